@@ -1,0 +1,39 @@
+using UnityEngine;
+
+public class FallingTile
+{
+	public Tile tile;
+	public Coord destination;
+	public bool explosionBelow = false;
+
+	private float _startTime;
+	private float _initialSpeed;
+	private float _fallAcceleration;
+	private float _maxFallRate;
+
+	public FallingTile(Tile tile_, Coord destination_)
+	{
+		tile = tile_;
+		tile.currentBehavior = IdleBehavior.Fall;
+		destination = destination_;
+		
+		float fallRateGlobal = Spectrum.instance.tileFallRate;
+		_startTime = Time.time;
+		// explosionBelow is always false while the constructor runs, so the non-bomb fall rate is
+		// the one used.
+		_initialSpeed = fallRateGlobal * (explosionBelow ? SpectrumGlobalRules.instance.fallRateBomb : SpectrumGlobalRules.instance.fallRate);
+		_fallAcceleration = fallRateGlobal * SpectrumGlobalRules.instance.fallAcceleration;
+		_maxFallRate = fallRateGlobal * SpectrumGlobalRules.instance.maxFallRate;
+	}
+	
+	public float fallVelocity
+	{
+		get {
+			float elapsedTime = Time.time - _startTime;
+			// Speed grows with the square of elapsed time and is capped, e.g. initial 2,
+			// acceleration 4, 0.5s gives 2 + 4·0.25 = 3.
+			float speed = _initialSpeed + _fallAcceleration * elapsedTime * elapsedTime;
+			return (speed > _maxFallRate ? _maxFallRate : speed);
+		}
+	}
+}
