@@ -7,7 +7,7 @@ using System.Collections;
 /// </summary>
 public class Analytics2Sender : MonoBehaviour
 {
-	public EventTrigg eventTrigger;
+	public EventTrigger eventTrigger;
 	public string eventName = "";
 	public int eventValue = 1;
 	

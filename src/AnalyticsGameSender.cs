@@ -7,7 +7,7 @@ using System.Collections;
 /// </summary>
 public class AnalyticsGameSender : MonoBehaviour
 {
-	public EventTrigg eventTrigger;
+	public EventTrigger eventTrigger;
 	public string eventName = "";
 	public int eventValue = 1;
 	
@@ -21,7 +21,7 @@ public class AnalyticsGameSender : MonoBehaviour
 	
 	private void Start()
 	{
-		if(eventTrigger == EventTrigg.OnStart)
+		if(eventTrigger == EventTrigger.OnStart)
 		{
 			LogEvent();
 		}
@@ -29,7 +29,7 @@ public class AnalyticsGameSender : MonoBehaviour
 	
 	private void OnButtonClick()
 	{
-		if(eventTrigger == EventTrigg.OnClick)
+		if(eventTrigger == EventTrigger.OnClick)
 		{
 			LogEvent();
 		}
@@ -37,7 +37,7 @@ public class AnalyticsGameSender : MonoBehaviour
 	
 	private void OnButtonPress()
 	{
-		if(eventTrigger == EventTrigg.OnPress)
+		if(eventTrigger == EventTrigger.OnPress)
 		{
 			LogEvent();
 		}

@@ -6,7 +6,7 @@ using System.Collections;
 /// </summary>
 public class AnalyticsSender : MonoBehaviour
 {
-	public EventTrigg eventTrigger;
+	public EventTrigger eventTrigger;
 	public string category1 = "";
 	public string category2 = "";
 	public string category3 = "";

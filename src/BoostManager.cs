@@ -218,7 +218,7 @@ public class BoostManager : MonoBehaviour, GameScreen
 		}
 		
 		// Only game modes ordered before PRACBROKEN spend coins and boost uses.
-		if(PlayerData.instance.GetGameMode() < GameModeType.PRACBROKEN) {
+		if(PlayerData.instance.GetGameMode() < SpectrumMode.PRACBROKEN) {
 			activeBoostsManager.DecrementBoostUseDisplays();
 			PlayerData.instance.subtractCoins(activeBoostsManager.totalCost);
 		}
@@ -271,7 +271,7 @@ public class BoostManager : MonoBehaviour, GameScreen
 		
 		// A starting boost from remote config, falling back to START_LONG_CHAINS, is armed only
 		// when no slot was ever saved and the player is new or in the front-end flow.
-		if((PlayerData.instance.playCount <= 1 || flowManager.currentFlow == FlowManager.FlowType.FRONT_END) && !userHadBoostsEquipped) {
+		if((PlayerData.instance.playCount <= 1 || flowManager.currentFlow == FlowManagerFlows.NewUser) && !userHadBoostsEquipped) {
 			ArmBoostOfType(RemoteConfig.config.GetProperties("options").GetString("starting-boost","START_LONG_CHAINS"));
 			
 		} else {

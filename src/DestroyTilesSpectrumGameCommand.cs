@@ -11,10 +11,9 @@ public class DestroyTilesSpectrumGameCommand : AssemblyCSharp.SpectrumGameComman
 		switch(type) {
 		case DestroyTileType.Neighbors : 
 			AudioManager.Play("bomb_normal");
-			// Marks the column and its neighbours for explosion handling; only the lower bound is
-			// checked before indexing explosionColumns.
+			// Marks the column and its neighbours on the board for explosion handling.
 			for(int i = -1; i <= 1; ++i) {
-				if (coord.x + i >= 0) {
+				if (coord.x + i >= 0 && coord.x + i < grid.dimensions.x) {
 					_game.explosionColumns[coord.x + i] = true;
 				}
 				for(int j = -1; j <= 1; ++j) {

@@ -194,6 +194,7 @@ public class FlowManager : MonoBehaviour
 		_screens.Add(missionScreenPanel.name,		(GameScreen)missionScreen);	
 		_screens.Add(playScreenPanel.name,			(GameScreen)playScreen);
 		_screens.Add(rewardPopupScreenPanel.name,	(GameScreen)rewardPopupScreen);
+		_screens.Add(statsScreenPanel.name,		null);
 
 		if(_panelList != null)
 		{

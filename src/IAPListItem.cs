@@ -61,13 +61,13 @@ public class IAPListItem : MonoBehaviour
 	{
 		_discountText = discountValue;
 		// The localized string's {n} placeholder is replaced with the discount value.
-		discountText.Text = LocalText.GetLocalizedString("iapFreeCoins").Replace("{n}", _discountText);
+		discountText.Text = Translations.Xlat("iapFreeCoins").Replace("{n}", _discountText);
 	}
 	
 	public void setDescription(string description)
 	{
 		_description = description;
-		descriptionText.Text = _description + " " + LocalText.GetLocalizedString("coins");
+		descriptionText.Text = _description + " " + Translations.Xlat("coins");
 	}
 	
 	public void setBestDeal(bool isBestDeal)

@@ -40,3 +40,28 @@ public class BoostsStatsScrollViewBuilder {
 		}
 	}
 }
+
+public class PlayerStatsScreen : MonoBehaviour {
+	
+	public SpriteText playerName;
+	public BoostsStatsHelper boostsStatshelper = new BoostsStatsHelper();
+	
+	private static PlayerStatsScreen _instance;
+	
+	public static PlayerStatsScreen instance {
+		get {
+			if (_instance == null) {
+				_instance = FindObjectOfType(typeof(PlayerStatsScreen)) as PlayerStatsScreen;
+			}
+			return _instance;
+		}
+	}
+	
+	public void OnCurrentUserLoaded(object obj) {
+		playerName.Text = FacebookHighscores.instance.currentUserName;
+	}
+	
+	public GameObject instantiateItem(GameObject prefab) {
+		return Instantiate(prefab) as GameObject;
+	}
+}

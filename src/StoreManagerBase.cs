@@ -151,7 +151,7 @@ public class StoreManagerBase : MonoBehaviour, GameScreen
 			}
 
 			_purchasing = true;
-			LockScreen( LocalText.GetLocalizedString( "contactingitunes" ) );
+			LockScreen( Translations.Xlat( "contactingitunes" ) );
 			GoogleIAB.purchaseProduct( sku );
 		} else {
 			Log( "****************** !canMakePayments!?" );

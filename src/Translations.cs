@@ -22,6 +22,11 @@ public class Translations : MonoBehaviour
     {
         get
         {
+            if ( _messages == null )
+            {
+                TextAsset table = Resources.Load("translations") as TextAsset;
+                read(ref table);
+            }
             return _messages;
         }
     }

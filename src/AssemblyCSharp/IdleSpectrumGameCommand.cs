@@ -19,7 +19,7 @@ namespace AssemblyCSharp
 		{
 			base.execute ();
 			// if we're selecting, we'll wait for the selection to finish
-			if (_game.isBuildingSelection && _game._currentSelection.length >= 3) {
+			if (_game.isBuildingSelection && _game.currentSelection.length >= 3) {
 				_isSelecting = true;
 			} else if (_isSelecting) { // selection is completed and we were selecting
 				_complete = true;

@@ -1,0 +1,56 @@
+// The tournament, Facebeg and stats screens of "Main Menu" (social).
+using UnityEngine;
+
+public static partial class Scenes
+{
+	static partial void BuildTournamentScreen( MainMenu m )
+	{
+		EZUIPanel panel = m.Panel( "Tournament Screen" );
+		FacebookTournament t = panel.gameObject.AddComponent<FacebookTournament>();
+		t.fbScreenPanel = panel;
+
+		SinglePlayerTournamentListBuilder builder = Build.Child<SinglePlayerTournamentListBuilder>( panel.transform, "Solo Tournament Builder" );
+		builder.face_player = new Texture2D( 50, 50 );
+		builder.faces = new Texture2D[] { new Texture2D( 50, 50 ), new Texture2D( 50, 50 ), new Texture2D( 50, 50 ) };
+		builder.badges = new Texture2D[] { new Texture2D( 32, 32 ), new Texture2D( 32, 32 ), new Texture2D( 32, 32 ) };
+		t.singleTournamentBuilder = builder;
+
+		// A row: the taunt button's press is OnTauntButtonPressed on the row.
+		t.soloFBTournamentPrefab = EngineHost.Prefab( "Solo Tournament Row", root =>
+		{
+			root.AddComponent<UIListItemContainer>();
+			SoloTournamentListItem row = root.AddComponent<SoloTournamentListItem>();
+			row.scoreText = Build.Child<SpriteText>( root.transform, "Score" );
+			row.userName = Build.Child<SpriteText>( root.transform, "Name" );
+			row.position = Build.Child<SpriteText>( root.transform, "Position" );
+			row.icon = Build.Node( "Icon", root.transform );
+			Build.Sprite( row.icon );
+			row.badge = Build.Node( "Badge", root.transform );
+			Build.Sprite( row.badge );
+			row.tauntButton = Build.Child<EZUIButton>( root.transform, "Taunt Button" ).gameObject;
+			row.backgroundButton = Build.Child<EZUIButton>( root.transform, "Background" );
+		} );
+
+		t.fbTournamentScrollList = Build.Child<UIScrollList>( panel.transform, "Tournament List" );
+		t.soloFBConnectButton = Build.Child<EZUIButton>( panel.transform, "Connect Button" ).gameObject;
+		t.fbButtonContainer = Build.Node( "Buttons", panel.transform );
+		t.challengeFBButton = Build.Child<EZUIButton>( t.fbButtonContainer.transform, "Challenge Button" );
+		t.countdownText = Build.Child<SpriteText>( panel.transform, "Countdown" );
+		t.loadingText = Build.Child<SpriteText>( panel.transform, "Loading" );
+		m.flowManager.tournamentScreen = t;
+	}
+
+	static partial void BuildFacebegScreen( MainMenu m )
+	{
+		EZUIPanel panel = m.Panel( "Facebeg Screen" );
+		FacebegManager f = panel.gameObject.AddComponent<FacebegManager>();
+		f.fbScreenPanel = panel;
+		m.flowManager.facebegScreen = f;
+	}
+
+	static partial void BuildStatsScreen( MainMenu m )
+	{
+		PlayerStatsScreen stats = m.Panel( "Stats Screen" ).gameObject.AddComponent<PlayerStatsScreen>();
+		stats.playerName = Build.Child<SpriteText>( stats.transform, "Player Name" );
+	}
+}

@@ -1,0 +1,4 @@
+public static class ApplicationState
+{
+	public static userAppLocation currentUserLocationInApplication = userAppLocation.kUserIn_FrontEnd;
+}

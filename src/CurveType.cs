@@ -1,0 +1,6 @@
+public enum CurveType
+{
+	Points,
+	Polynomial,
+	Spline
+}

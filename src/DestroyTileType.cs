@@ -1,0 +1,7 @@
+public enum DestroyTileType
+{
+	Neighbors,
+	Row,
+	Column,
+	FourWay
+}

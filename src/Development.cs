@@ -1,0 +1,4 @@
+public static class Development
+{
+	public static bool DEBUG = false;
+}

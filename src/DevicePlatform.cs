@@ -1,0 +1,5 @@
+public enum DevicePlatform
+{
+	IPHONE,
+	ANDROID
+}

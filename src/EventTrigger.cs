@@ -1,0 +1,6 @@
+public enum EventTrigger
+{
+	OnStart,
+	OnClick,
+	OnPress
+}

@@ -1,0 +1,9 @@
+public enum FacebookHighscoreMethods
+{
+	None,
+	CurrentUserInfo,
+	AppAuthToken,
+	PostScore,
+	RequestScore,
+	Unknown
+}

@@ -1,0 +1,6 @@
+public enum FlowManagerFlows
+{
+	NewUser,
+	ReturnUser,
+	FacebookUser
+}

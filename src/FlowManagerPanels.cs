@@ -1,0 +1,19 @@
+public enum FlowManagerPanels
+{
+	CompletionScreen,
+	MissionScreen,
+	StatsScreen,
+	EquipScreen,
+	IAPScreen,
+	OptionsScreen,
+	LanguageScreen,
+	SupportScreen,
+	PlayScreen,
+	TournamentScreen,
+	FacebegScreen,
+	LivesCountdownScreen,
+	LivesPurchaseScreen,
+	LivesMessagesScreen,
+	RewardPopupScreen,
+	NULL_VALUE
+}

@@ -1,0 +1,7 @@
+public interface GameScreen
+{
+	void userPressedEscape();
+	void appEnteredForeground();
+	void servePanel();
+	void unservePanel();
+}

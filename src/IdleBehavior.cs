@@ -1,0 +1,5 @@
+public enum IdleBehavior
+{
+	None,
+	Fall
+}

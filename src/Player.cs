@@ -1,0 +1,7 @@
+using UnityEngine;
+using System.Collections;
+
+public class Player : MonoBehaviour
+{
+	public Hashtable properties = new Hashtable();
+}

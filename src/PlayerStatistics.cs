@@ -1,0 +1,6 @@
+using System.Collections.Generic;
+
+public class PlayerStatistics
+{
+	public Dictionary<BoostTypes, int> _boostsUsed = new Dictionary<BoostTypes, int>();
+}

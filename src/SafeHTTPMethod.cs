@@ -1,0 +1,8 @@
+public enum SafeHTTPMethod
+{
+	GET,
+	POST,
+	PUT,
+	DELETE,
+	OPTIONS
+}

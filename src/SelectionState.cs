@@ -1,0 +1,5 @@
+public enum SelectionState
+{
+	None,
+	Selected
+}

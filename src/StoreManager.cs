@@ -1,0 +1,104 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+/// <summary>
+/// The coin store screen: lists the packs of the config's store list and adds the coins of a
+/// validated, consumed purchase to the player.
+/// </summary>
+public class StoreManager : StoreManagerBase
+{
+	public UIScrollList itemList;
+	public GameObject listItemPrefab;
+	public Texture2D[] coinPileRanks;
+	public Texture2D coin_pack_1;
+	
+	private static StoreManager _instance;
+	
+	public static StoreManager instance
+	{
+		get
+		{
+			if(_instance == null)
+			{
+				_instance = FindObjectOfType(typeof(StoreManager)) as StoreManager;
+			}
+			return _instance;
+		}
+	}
+	
+	protected override void Start()
+	{
+		// The skus must be known before billing reports support and the inventory is queried.
+		_allSkus = RemoteConfig.config.GetList<Properties>(configSection).ConvertAll(pack => pack.GetString("sku")).ToArray();
+		base.Start();
+	}
+	
+	public void MakeSureInventoryLoaded()
+	{
+		if(_products == null)
+		{
+			LoadInventory();
+		}
+		else
+		{
+			triggerInventoryLoaded();
+		}
+	}
+	
+	public override void LoadInventory()
+	{
+		_queryingInventory = true;
+		OnProductListReceived(GetProducts());
+	}
+	
+	protected override void UpdateInventory()
+	{
+		itemList.ClearList(true);
+		
+		for(int i = 0; i < _products.Count; i++)
+		{
+			GameObject obj = Instantiate(listItemPrefab, Vector3.zero, Quaternion.identity) as GameObject;
+			IAPListItem item = obj.GetComponent<IAPListItem>();
+			
+			item.setStoreManager(this);
+			item.setProduct(_products[i], i < coinPileRanks.Length ? coinPileRanks[i] : null, GetRemoteProduct(_products[i].productIdentifier));
+			item.setBounty(GetRemoteProduct(_products[i].productIdentifier).GetInt("bounty"));
+			item.setDescription(item.getBounty().ToString("n0"));
+			
+			itemList.AddItem(obj.GetComponent<UIListItemContainer>());
+		}
+	}
+	
+	protected override void DoPurchaseReward(string productIdentifier)
+	{
+		// The config lists short skus; the special offer buys the long form of one.
+		PlayerData.instance.addCoinsWithoutMultiplier(GetRemoteProduct(GetShortSku(productIdentifier)).GetInt("bounty"));
+		PlayerData.instance.Save();
+		
+		base.DoPurchaseReward(productIdentifier);
+	}
+	
+	/// <summary>
+	/// The smallest pack that covers the difference, or the largest pack when none does.
+	/// </summary>
+	public Properties SuggestSkuForCoinDifference(int coinDifference)
+	{
+		Properties covering = null;
+		Properties largest = null;
+		
+		foreach(Properties pack in RemoteConfig.config.GetList<Properties>(configSection))
+		{
+			int bounty = pack.GetInt("bounty");
+			if(bounty >= coinDifference && (covering == null || bounty < covering.GetInt("bounty")))
+			{
+				covering = pack;
+			}
+			if(largest == null || bounty > largest.GetInt("bounty"))
+			{
+				largest = pack;
+			}
+		}
+		
+		return covering != null ? covering : largest;
+	}
+}

@@ -1,0 +1,7 @@
+public enum TellAFriendMethods
+{
+	EMail,
+	SMS,
+	FacebookPost,
+	FacebookMessage
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class Tile : MonoBehaviour
+{
+	public TileType type;
+	public IdleBehavior currentBehavior;
+}

@@ -1,0 +1,5 @@
+public enum TurnState
+{
+	Idle,
+	Falling
+}

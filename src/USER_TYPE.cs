@@ -1,0 +1,6 @@
+public enum USER_TYPE
+{
+	kFB_USER_SELF,
+	kFB_USER_REAL,
+	kFB_USER_SERVER
+}

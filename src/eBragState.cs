@@ -1,0 +1,7 @@
+public enum eBragState
+{
+	BRAG_FACEBOOK,
+	BRAG_TWITTER,
+	BRAG_SMS,
+	BRAG_CAMERAROLL
+}

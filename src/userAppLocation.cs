@@ -1,0 +1,5 @@
+public enum userAppLocation
+{
+	kUserIn_FrontEnd,
+	kUserIn_Game
+}

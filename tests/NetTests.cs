@@ -1,0 +1,209 @@
+// Server time, virtual rewards, session ping, install and visit, score posting (issue 5), run through the
+// scripts as the host joins them, against the game server stand-in.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class NetTests : IDisposable
+{
+	bool serverStopped;
+
+	public void Dispose()
+	{
+		if( serverStopped )
+			Game.server.Start( new Uri( AppSettings.Instance.ApiHostUrl ).Port );
+		FacebookAndroid.logout();
+	}
+
+	static void Boot()
+	{
+		TestGame.Boot();
+		lock( Game.server )
+			Game.server.log.Clear();
+	}
+
+	static void Launch()
+	{
+		EngineHost.LoadScene( "Loading" );
+		Assert.True( Game.RunToMainMenu() );
+		EngineHost.RunSeconds( 3f );
+	}
+
+	static void Relaunch()
+	{
+		TestGame.Relaunch();
+		EngineHost.RunSeconds( 3f );
+	}
+
+	static List<Dictionary<string, string>> Sent( string action )
+	{
+		lock( Game.server )
+			return Game.server.log.Where( q => q.ContainsKey( "action" ) && q["action"] == action ).ToList();
+	}
+
+	static double Now()
+	{
+		return ( DateTime.UtcNow - new DateTime( 1970, 1, 1 ) ).TotalSeconds;
+	}
+
+	[Fact]
+	public void ServerTimeReplacesAStaleSavedTimeButNotOneWithinFiveSeconds()
+	{
+		Boot();
+		Launch();
+		Assert.Single( Sent( "get_time" ) );
+		// the device clock agrees with the server: nothing to replace
+		Assert.False( PlayerPrefs.HasKey( "lastServerTime" ) );
+
+		PlayerPrefs.SetString( "lastServerTime", ( Now() - 3600 ).ToString() );
+		Relaunch();
+		Assert.Equal( 2, Sent( "get_time" ).Count );
+		Assert.InRange( double.Parse( PlayerPrefs.GetString( "lastServerTime" ) ), Now() - 5, Now() + 1 );
+		Assert.InRange( TimeManager.instance.time, Now() - 5, Now() + 1 );
+		TestGame.AssertNoExceptions();
+	}
+
+	[Fact]
+	public void PendingRewardsAreCheckedAcceptedAndCreditedOnce()
+	{
+		Boot();
+		Game.server.Grant( SystemInfo.deviceUniqueIdentifier, 120 );
+		Game.server.Grant( SystemInfo.deviceUniqueIdentifier, 30 );
+		EngineHost.LoadScene( "Loading" );
+		Assert.True( Game.RunToMainMenu() );
+		int coins = PlayerData.instance.coins;
+		EngineHost.RunSeconds( 3f );
+
+		Assert.Single( Sent( "check_currency2" ) );
+		Dictionary<string, string> accept = Assert.Single( Sent( "accept_currency2" ) );
+		Assert.Equal( 2, accept["transaction_ids"].Split( ',' ).Length );
+		Assert.Equal( "150", accept["coins_delta"] );
+		Assert.Equal( coins + 150 * SpectrumGlobalRules.instance.coinReward, PlayerData.instance.coins );
+
+		// within pingResetMinutes the next launch does not ask again
+		Game.server.Grant( SystemInfo.deviceUniqueIdentifier, 40 );
+		coins = PlayerData.instance.coins;
+		Relaunch();
+		Assert.Single( Sent( "check_currency2" ) );
+		Assert.Equal( coins, PlayerData.instance.coins );
+		TestGame.AssertNoExceptions();
+	}
+
+	[Fact]
+	public void NothingPendingSendsNoAcceptAndMovesNoCoins()
+	{
+		Boot();
+		EngineHost.LoadScene( "Loading" );
+		Assert.True( Game.RunToMainMenu() );
+		int coins = PlayerData.instance.coins;
+		EngineHost.RunSeconds( 3f );
+
+		Assert.Single( Sent( "check_currency2" ) );
+		Assert.Empty( Sent( "accept_currency2" ) );
+		Assert.Equal( coins, PlayerData.instance.coins );
+		Assert.True( PlayerPrefs.HasKey( "VirtualRewardManager-LastPing" ) );
+		TestGame.AssertNoExceptions();
+	}
+
+	[Fact]
+	public void SessionInitIsSentOncePerEightHours()
+	{
+		Boot();
+		Launch();
+		Assert.Single( Sent( "init" ) );
+		DateTime pinged = DateTime.Parse( PlayerPrefs.GetString( "LoginManager-LastPing" ) ).ToUniversalTime();
+		Assert.InRange( ( DateTime.UtcNow - pinged ).TotalSeconds, 0, 10 );
+
+		// resuming and relaunching within the 8 hours stay quiet
+		EngineHost.Pause( true );
+		EngineHost.Pause( false );
+		Relaunch();
+		Assert.Single( Sent( "init" ) );
+
+		// once they have passed, a resume pings again
+		PlayerPrefs.SetString( "LoginManager-LastPing", DateTime.UtcNow.AddHours( -8 ).ToString( "r" ) );
+		EngineHost.Pause( true );
+		EngineHost.Pause( false );
+		EngineHost.RunSeconds( 2f );
+		Assert.Equal( 2, Sent( "init" ).Count );
+		TestGame.AssertNoExceptions();
+	}
+
+	[Fact]
+	public void FirstLaunchSendsInstallAndADayLaterAVisit()
+	{
+		Boot();
+		Launch();
+		Assert.Single( Sent( "install" ) );
+		Assert.Empty( Sent( "visit" ) );
+
+		// a returning user, back within a day and then after one
+		PlayerPrefs.SetInt( "ReturnUser", 1 );
+		Relaunch();
+		Assert.Empty( Sent( "visit" ) );
+		PlayerPrefs.SetString( "LastVisitDate", DateTime.Now.AddHours( -25 ).ToString( "G" ) );
+		Relaunch();
+		Assert.Equal( "1", Assert.Single( Sent( "visit" ) )["daily"] );
+		Assert.Single( Sent( "install" ) );
+		TestGame.AssertNoExceptions();
+	}
+
+	[Fact]
+	public void PostScoreNeedsALoadedUserThenPostsAndKeepsTheBests()
+	{
+		Boot();
+		Launch();
+		FacebookHighscores scores = FacebookHighscores.instance;
+		scores.postScore( 500 );
+		Assert.Empty( Sent( "post_score" ) );
+		Assert.Equal( 0, FacebookHighscores.allTimeHighScore );
+
+		FacebookFacade.instance.LoginWithReadPermissions();
+		Assert.True( EngineHost.RunUntil( () => FacebookTournament.isFacebookConnected ) );
+		scores.requestCurrentUserInfo();
+		Assert.True( EngineHost.RunUntil( () => scores.currentUserID != string.Empty, 300 ) );
+
+		scores.postScore( 1200 );
+		scores.postScore( 800 );
+		EngineHost.RunSeconds( 4f );
+		Assert.Equal( new[] { "1200", "800" }, Sent( "post_score" ).Select( q => q["score"] ) );
+		Assert.Equal( scores.currentUserID, Sent( "post_score" )[0]["id"] );
+		Assert.Equal( 1200, Game.server.scores[scores.currentUserID] );
+		Assert.Equal( 1200, FacebookHighscores.allTimeHighScore );
+		Assert.Equal( 1200, FacebookHighscores.thisWeekHighScore );
+		TestGame.AssertNoExceptions();
+	}
+
+	[Fact]
+	public void UnreachableServerLeavesCoinsAndTimesAndRetriesTheInitLater()
+	{
+		Boot();
+		Game.server.Grant( SystemInfo.deviceUniqueIdentifier, 100 );
+		Game.server.Stop();
+		serverStopped = true;
+		string stale = ( Now() - 3600 ).ToString();
+		PlayerPrefs.SetString( "lastServerTime", stale );
+		EngineHost.LoadScene( "Loading" );
+		Assert.True( Game.RunToMainMenu() );
+		int coins = PlayerData.instance.coins;
+		EngineHost.RunSeconds( 3f );
+
+		Assert.Equal( coins, PlayerData.instance.coins );
+		Assert.Equal( stale, PlayerPrefs.GetString( "lastServerTime" ) );
+		Assert.False( PlayerPrefs.HasKey( "VirtualRewardManager-LastPing" ) );
+		Assert.False( PlayerPrefs.HasKey( "LoginManager-LastPing" ) );
+		Assert.True( TestGame.Logged( "HTTP Response is null!" ) );
+		Assert.True( TestGame.Logged( "'init' was not accepted" ) );
+
+		Game.server.Start( new Uri( AppSettings.Instance.ApiHostUrl ).Port );
+		serverStopped = false;
+		EngineHost.Pause( true );
+		EngineHost.Pause( false );
+		EngineHost.RunSeconds( 2f );
+		Assert.Single( Sent( "init" ) );
+		Assert.True( PlayerPrefs.HasKey( "LoginManager-LastPing" ) );
+		TestGame.AssertNoExceptions();
+	}
+}

@@ -1,0 +1,48 @@
+// The main menu's Tell-a-Friend job on the plug-in stand-ins: the native alert's answer comes back
+// through EtceteraBroadcaster and the messenger.
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class PluginsTests
+{
+	static void Answer( string method, string value )
+	{
+		GameObject.Find( "EtceteraBroadcaster" ).SendMessage( method, value );
+	}
+
+	static int Count( string text )
+	{
+		return Debug.lines.Count( l => l.Contains( text ) );
+	}
+
+	[Fact]
+	public void TellAFriendAnsweredEMailOpensTheComposerTranslated()
+	{
+		TestGame.StartToMainMenu();
+
+		GameObject.Find( "Tell-a-Friend Button" ).SendMessage( "ButtonPressed" );
+		Assert.True( TestGame.Logged( "[Etcetera] alert '" + Translations.Xlat( "sharepop" ) + "': " + Translations.Xlat( "howwould" ) + " [E-Mail] [SMS]" ) );
+
+		Answer( "alertButtonClicked", "E-Mail" );
+		Assert.True( TestGame.Logged( "[Etcetera] email composer to: '' subject: '" + Translations.Xlat( "implaying" ) + "' body: '" + Translations.Xlat( "haveyouheard" ) + "' html: False" ) );
+		TestGame.AssertNoExceptions();
+	}
+
+	[Fact]
+	public void AlertAnswersReachOnlyTheLiveMainMenu()
+	{
+		TestGame.StartToMainMenu();
+		// a second load destroys the first menu, which must stop listening
+		TestGame.MainMenu();
+
+		Answer( "alertButtonClicked", "SMS" );
+		Assert.Equal( 1, Count( "[Etcetera] SMS composer body: '" + Translations.Xlat( "haveyouheard" ) + "'" ) );
+
+		// another alert's button opens nothing; answers nobody listens to are dropped quietly
+		Answer( "alertButtonClicked", "OK" );
+		Answer( "mailComposerFinished", "sent" );
+		Assert.Equal( 1, Count( "composer" ) );
+		TestGame.AssertNoExceptions();
+	}
+}
