@@ -11,9 +11,13 @@ public static class Game
 	/// <summary>Starts afresh: an empty engine with the scenes registered, its saved data under dataPath when given.</summary>
 	public static void Boot( string dataPath = null )
 	{
-		if( dataPath != null )
-			Environment.SetEnvironmentVariable( Application.DataPathVariable, dataPath );
+		// The last run ends on its own data (its scripts may save while torn down) before the folder changes.
 		EngineHost.Reset();
+		if( dataPath != null )
+		{
+			Environment.SetEnvironmentVariable( Application.DataPathVariable, dataPath );
+			EngineHost.Reset();
+		}
 		Scenes.Register();
 		if( server == null )
 		{

@@ -38,6 +38,7 @@ public static partial class Scenes
 		t.countdownText = Build.Child<SpriteText>( panel.transform, "Countdown" );
 		t.loadingText = Build.Child<SpriteText>( panel.transform, "Loading" );
 		m.flowManager.tournamentScreen = t;
+		m.mainMenuManager.facebookTournament = t;
 	}
 
 	static partial void BuildFacebegScreen( MainMenu m )

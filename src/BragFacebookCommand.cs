@@ -80,6 +80,7 @@ public class BragFacebookCommand : BragPhotoPostCommand
         if (!FacebookFacade.instance.HasPublishPermissions && !FacebookFacade.instance.HasAskedForPublishPermission)
         {
             FacebookFacade.instance.ReauthorizeWithPublishPermissions(this.facebookLogin);
+            return;
         }
         
         FacebookManager.sessionOpenedEvent -= facebookLogin;

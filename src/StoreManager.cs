@@ -26,6 +26,29 @@ public class StoreManager : StoreManagerBase
 		}
 	}
 	
+	protected override void Awake()
+	{
+		base.Awake();
+		Messenger<string>.AddListener("store_purchased_happyhour", OnHappyHourPurchase);
+	}
+	
+	protected override void OnDestroy()
+	{
+		Messenger<string>.RemoveListener("store_purchased_happyhour", OnHappyHourPurchase);
+		base.OnDestroy();
+	}
+	
+	// The limited offer dialog reports its purchase before queueing it.
+	void OnHappyHourPurchase(string sku)
+	{
+		if(AnalyticsManager.instance)
+		{
+			AnalyticsManager.category1 = "iap";
+			AnalyticsManager.category2 = "happyhour";
+			AnalyticsManager.instance.logEvent("click_" + GetShortSku(sku));
+		}
+	}
+	
 	protected override void Start()
 	{
 		// The skus must be known before billing reports support and the inventory is queried.

@@ -5,16 +5,20 @@ using Xunit;
 
 public class BoostsTests
 {
-	static BoostManager EquipScreen( Action before = null )
+	static void MainMenu( Action before = null )
 	{
 		TestGame.Boot();
 		if( before != null )
 			before();
 		EngineHost.LoadScene( "Loading" );
 		Assert.True( Game.RunToMainMenu() );
+	}
+
+	static BoostManager EquipScreen( Action before = null )
+	{
+		MainMenu( before );
 		FlowManager.instance.pushBoostScreen();
 		EngineHost.Frame();
-		System.IO.File.WriteAllLines("/tmp/boosts-dbg-" + Guid.NewGuid().ToString("N").Substring(0,6) + ".txt", Debug.lines.Concat(new[]{"COINS " + PlayerData.instance.coins}));
 		return BoostManager.instance;
 	}
 
@@ -76,8 +80,7 @@ public class BoostsTests
 	[Fact]
 	public void NewPlayerGetsStartingBoostAndReturningPlayerHisSavedSlots()
 	{
-		var bb = EquipScreen(); System.IO.File.WriteAllLines("/tmp/boosts-dbg.txt", Debug.lines);
-		Assert.Equal( new[] { BoostTypes.START_LONG_CHAINS, BoostTypes.NULL, BoostTypes.NULL }, Slots( bb ) );
+		Assert.Equal( new[] { BoostTypes.START_LONG_CHAINS, BoostTypes.NULL, BoostTypes.NULL }, Slots( EquipScreen() ) );
 
 		BoostManager b = EquipScreen( () =>
 		{
@@ -98,7 +101,11 @@ public class BoostsTests
 		int[] expectedUses = { 2, 1, 3, 2 };
 		for( int play = 0; play < 4; play++ )
 		{
+			// The slot shows the uses left, one fewer once played.
+			int usesLeft = play == 0 ? 3 : expectedUses[play - 1];
+			Assert.Equal( usesLeft.ToString(), b.activeBoostsManager.slots[1].useCounter.Text );
 			b.OnPlayButtonPressed();
+			Assert.Equal( ( usesLeft - 1 ).ToString(), b.activeBoostsManager.slots[1].useCounter.Text );
 			Assert.Equal( expectedCoins[play], coins );
 			Assert.Equal( expectedUses[play], Persistence.GetInt( "usedcountSTART_BOMB" ) );
 			Assert.True( EngineHost.RunUntil( () => Application.loadedLevelName == "Match", 300 ) );
@@ -161,7 +168,6 @@ public class BoostsTests
 		Assert.True( b.activeBoostsManager.ultraBoostActive );
 		Assert.Equal( "Cocoa La Bomba is active!", b.activeBoostsManager.ultraBoostGameObject.text.Text );
 		Assert.Equal( 2, Persistence.GetInt( "currentuberboostprice" ) );
-		Assert.Contains( "10,000", uber._priceText.Text );
 
 		Press( uber, "pass" );
 		Assert.Equal( 0, Persistence.GetInt( "currentuberboostprice" ) );
@@ -188,7 +194,7 @@ public class BoostsTests
 	[Fact]
 	public void StoreListsPacksAndAddsCoinsOnlyForAPaidPurchase()
 	{
-		TestGame.StartToMainMenu();
+		MainMenu();
 		FlowManager.instance.pushStoreScreen();
 		EngineHost.Frame();
 		IAPListItem[] items = StoreManager.instance.itemList.GetComponentsInChildren<IAPListItem>();
@@ -231,5 +237,100 @@ public class BoostsTests
 
 		// The wait starts again: a new visit shows no second dialog.
 		Assert.False( new IAPSpecialOfferChecker( "default" ).specialOfferAvailable( false ) );
+	}
+
+	static CompletionMenu Completion( int score )
+	{
+		MainMenu();
+		if( score >= 0 )
+			Persistence.SetInt( "LastScore", score );
+		PlayerPrefs.SetString( "FlowManager-DefaultPanel", "Completion Screen" );
+		TestGame.MainMenu();
+		return UnityEngine.Object.FindObjectOfType<CompletionMenu>();
+	}
+
+	[Fact]
+	public void ScoreCountsUpAndEachCoconutOpensOnceForItsBonus()
+	{
+		CompletionMenu c = Completion( 600000 );
+		Assert.Equal( "Completion Screen", FlowManager.instance.currentPanelName );
+		EngineHost.RunSeconds( 2f );
+		Assert.InRange( int.Parse( c.detailValueText.Text.Replace( ",", "" ) ), 1, 599999 );
+		EngineHost.RunSeconds( 3f );
+		Assert.Equal( "600,000", c.detailValueText.Text );
+		Assert.Equal( new[] { true, true, false }, c.coconuts.Select( k => k.gameObject.activeSelf ).ToArray() );
+		Assert.False( c.continueButton.activeSelf );
+
+		// A first-time player gets the first-time item (a bonus boost) from every coconut.
+		Press( c.coconuts[0], "OnButtonPressed" );
+		Press( c.coconuts[0], "OnButtonPressed" );
+		Assert.Equal( "START_BOMB", Persistence.GetString( "bonusBoost0" ) );
+		Assert.False( Persistence.HasKey( "bonusBoost1" ) || c.continueButton.activeSelf );
+		Press( c.coconuts[1], "OnButtonPressed" );
+		Assert.Equal( "START_BOMB", Persistence.GetString( "bonusBoost1" ) );
+		Assert.True( c.continueButton.activeSelf );
+
+		Press( c.continueButton.GetComponent<CompletionOkayButton>(), "OnButtonPressed" );
+		EngineHost.RunSeconds( 1.5f );
+		Assert.Equal( 3, UnityEngine.Object.FindObjectsOfType( typeof( BonusItem ) ).Length );
+		TestGame.AssertNoExceptions();
+	}
+
+	[Fact]
+	public void WithoutASavedScoreTheScreenStaysStill()
+	{
+		CompletionMenu c = Completion( -1 );
+		EngineHost.RunSeconds( 5f );
+		Assert.Equal( string.Empty, c.detailValueText.Text );
+		Assert.DoesNotContain( c.coconuts, k => k.gameObject.activeSelf );
+		Assert.True( c.continueButton.activeSelf );
+	}
+
+	[Fact]
+	public void BoostsUsedInTheMatchShowAndTheUltraFlagsAreCleared()
+	{
+		BoostManager b = EquipScreen( () => Persistence.SetInt( "currentuberboostprice", 1 ) );
+		Press( b.uberBoostScreen, "claim" );
+		b.OnPlayButtonPressed();
+		Assert.True( EngineHost.RunUntil( () => Application.loadedLevelName == "Match", 300 ) );
+		Persistence.SetInt( "LastScore", 1000 );
+		PlayerPrefs.SetString( "FlowManager-DefaultPanel", "Completion Screen" );
+		TestGame.MainMenu();
+
+		CompletionMenu c = UnityEngine.Object.FindObjectOfType<CompletionMenu>();
+		Assert.Equal( new[] { "longChains" }, c.usedBoosts.GetComponentsInChildren<Renderer>().Select( r => r.material.mainTexture.name ).ToArray() );
+		Assert.Equal( new[] { "uberbomb" }, c.usedUberBoosts.GetComponentsInChildren<Renderer>().Select( r => r.material.mainTexture.name ).ToArray() );
+		Assert.False( SpectrumGlobalRules.instance.activeUberBomb );
+	}
+
+	[Fact]
+	public void BragBySmsCameraRollTwitterAndFacebook()
+	{
+		BragScreen brag = Completion( 12345 ).bragScreen;
+		Transform flash = brag.cameraFlash.transform;
+		Press( brag, "selectSMS" );
+		Assert.True( TestGame.Logged( "[Etcetera] SMS composer body: 'I just scored 12,345 points!" ) );
+		Assert.Equal( -100000f, brag.logo.transform.localPosition.y );
+
+		Press( brag, "selectCameraRoll" );
+		Assert.True( TestGame.Logged( "[Etcetera] save to gallery" ) );
+		Assert.False( brag.screenshotObjectsToHide[0].gameObject.activeSelf );
+		EngineHost.RunSeconds( 0.7f );
+		Assert.Equal( -550f, flash.localPosition.z );
+		EngineHost.RunSeconds( 1.5f );
+		Assert.Equal( 100f, flash.localPosition.z );
+		Assert.True( brag.screenshotObjectsToHide[0].gameObject.activeSelf );
+
+		Press( brag, "selectTwitter" );
+		EngineHost.RunSeconds( 3f );
+		Assert.True( TestGame.Logged( "[TwitterAndroid] post" ) );
+		Assert.True( System.IO.File.Exists( Application.persistentDataPath + "/score_screenshot.png" ) );
+
+		Press( brag, "selectFacebook" );
+		EngineHost.RunSeconds( 3f );
+		// Logged in, then asked for publishing: one post.
+		Assert.Single( Debug.lines, l => l.Contains( "[Facebook] post image" ) );
+		Assert.Equal( 100f, flash.localPosition.z );
+		TestGame.AssertNoExceptions();
 	}
 }

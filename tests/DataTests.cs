@@ -122,7 +122,7 @@ public class DataTests : IDisposable
 	}
 
 	[Fact]
-	public void TheCoinMultiplierBoostDoublesRewardsButNotPurchasesOrBonusItems()
+	public void TheCoinMultiplierBoostDoublesAddedCoinsButNotTheWithoutMultiplierForms()
 	{
 		TestGame.StartToMainMenu();
 		int coins = PlayerData.instance.coins;

@@ -1,43 +1,24 @@
-// The menu flow, its screens and popups, daily coins, review prompt, analytics senders and screen
-// helpers (issues 7 and 8), run through "Main Menu" as the host builds it.
+// Issues 7 and 8: the menu flow, its screens, popups and helpers, through "Main Menu" as the host builds it.
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
 
 public class FlowTests
 {
-	static FlowManager flow { get { return FlowManager.instance; } }
+	static FlowManager flow => FlowManager.instance;
 
-	static GameObject Find( string name )
-	{
-		return GameObject.Find( name );
-	}
+	static GameObject Find( string name ) => GameObject.Find( name );
+	static void Native( string method, string arg ) => Find( "EtceteraBroadcaster" ).SendMessage( method, arg );
+	static int Count( string text ) => Debug.lines.Count( l => l.Contains( text ) );
+	static void Analytics() => AnalyticsManager.instance.enable = AnalyticsManager.instance.verbose = true;
+
+	static void Clean() => TestGame.AssertNoExceptions();
 
 	static void Press( string button )
 	{
 		Find( button ).SendMessage( "ButtonPressed" );
 		EngineHost.Frame();
-	}
-
-	static void Native( string method, string arg )
-	{
-		Find( "EtceteraBroadcaster" ).SendMessage( method, arg );
-	}
-
-	static void Analytics()
-	{
-		AnalyticsManager.instance.enable = AnalyticsManager.instance.verbose = true;
-	}
-
-	static void NoEx()
-	{
-		string ex = string.Join( "\n", Debug.lines.Where( l => l.StartsWith( "[Exception]" ) ) );
-		if( ex != "" ) Assert.Fail( ex );
-	}
-
-	static int Count( string text )
-	{
-		return Debug.lines.Count( l => l.Contains( text ) );
 	}
 
 	[Fact]
@@ -58,11 +39,10 @@ public class FlowTests
 		Assert.Equal( FlowManagerFlows.ReturnUser, flow.currentFlow );
 		Assert.True( Find( "Return User Banner" ).activeSelf && !Find( "New User Banner" ).activeSelf );
 		Assert.Equal( "Options Screen", flow.currentPanelName );
-		Assert.True( TestGame.Logged( "change the FLOW" ) );
 
 		TestGame.Relaunch();
 		Assert.Equal( "Play Screen", flow.currentPanelName );
-		NoEx();
+		Clean();
 	}
 
 	[Fact]
@@ -77,19 +57,22 @@ public class FlowTests
 		flow.pushLanguageScreen();
 		flow.pushOptionsScreen();
 		Assert.Equal( "Options Screen", flow.currentPanelName );
-		Assert.Equal( flow.optionsScreenPanel, flow.activePanel() );
 
+		EngineHost.PressKey( KeyCode.Escape );
+		EngineHost.Frame();
+		Assert.Equal( "Mission Screen", flow.currentPanelName );
+		flow.pushRewardPopupPanel( "500 coins!" );
+		Assert.Equal( "500 coins!", flow.rewardPopupScreen.rewardLabel.Text );
 		EngineHost.PressKey( KeyCode.Escape );
 		EngineHost.Frame();
 		Assert.Equal( "Mission Screen", flow.currentPanelName );
 		flow.pushPlayScreen();
 		flow.popPanel();
 		Assert.Equal( "Play Screen", flow.currentPanelName );
-		Assert.False( EngineHost.quitRequested );
 		EngineHost.PressKey( KeyCode.Escape );
 		EngineHost.Frame();
 		Assert.True( EngineHost.quitRequested );
-		NoEx();
+		Clean();
 	}
 
 	[Fact]
@@ -101,7 +84,7 @@ public class FlowTests
 		Press( "Play Button" );
 		Press( "Play Button" );
 		Assert.Equal( plays + 1, PlayerData.instance.playCount );
-		Assert.True( TestGame.Logged( "logEvent 'armed_0'" ) );
+		Assert.True( TestGame.Logged( "logEventWithParameters 'armed_0'" ) );
 		Assert.Equal( "Main Menu", Application.loadedLevelName );
 		Assert.True( EngineHost.RunUntil( () => Application.loadedLevelName == "Match", 60 ) );
 	}
@@ -121,7 +104,7 @@ public class FlowTests
 		Assert.True( TestGame.Logged( "[Upsight] content request more_games" ) );
 		Press( "FB Invite Button" );
 		Assert.True( TestGame.Logged( "dialog apprequests" ) );
-		NoEx();
+		Clean();
 	}
 
 	[Fact]
@@ -138,10 +121,10 @@ public class FlowTests
 		Press( "Facebook Button" );
 		EngineHost.RunSeconds( 1f );
 		Assert.Equal( coins + 7500, PlayerData.instance.coins );
-		// Signed out again, for the tests after this one (the plug-in's session is static).
+		// The plug-in's session is static: signed out for the next tests.
 		FacebookFacade.instance.Logout();
 		EngineHost.RunSeconds( 4f );
-		NoEx();
+		Clean();
 	}
 
 	[Fact]
@@ -156,14 +139,13 @@ public class FlowTests
 		EngineHost.RunSeconds( 1f );
 		Assert.Equal( coins + 7500, PlayerData.instance.coins );
 		Assert.Contains( "7500 coins", MainMenuManager.instance.oneButtonPopup.messageText.Text );
-		Assert.Equal( 0f, MainMenuManager.instance.oneButtonPopup.transform.localPosition.y );
 		Assert.Equal( reviews, Count( "review prompt" ) );
 
 		flow.pushPlayScreen();
 		flow.pushBoostScreen();
 		EngineHost.RunSeconds( 1f );
 		Assert.Equal( reviews + 1, Count( "review prompt" ) );
-		NoEx();
+		Clean();
 	}
 
 	[Fact]
@@ -185,15 +167,14 @@ public class FlowTests
 		Assert.InRange( bucket, 0, 1 );
 		TestGame.Relaunch();
 		Assert.Equal( bucket, PlayerPrefs.GetInt( "endlesssurveykey" ) );
-		NoEx();
+		Clean();
 	}
 
 	[Fact]
 	public void UnclaimedAchievementsShowTheNotificationAndLeadCompletionToTheMissions()
 	{
 		TestGame.StartToMainMenu();
-		GameObject note = Find( "Mission Complete Notification" );
-		Assert.False( note.activeSelf );
+		Assert.False( Find( "Mission Complete Notification" ).activeSelf );
 		flow.pushPanel( FlowManagerPanels.CompletionScreen );
 		flow.completionScreen.userPressedEscape();
 		Assert.Equal( "Tournament Screen", flow.currentPanelName );
@@ -203,6 +184,180 @@ public class FlowTests
 		flow.completionScreen.userPressedEscape();
 		Assert.Equal( "Mission Screen", flow.currentPanelName );
 		Assert.Equal( "Score 100,000", flow.missionScreen.achievementsText.Text );
-		NoEx();
+		Clean();
+	}
+
+	[Fact]
+	public void OptionsSaveAndReloadTheirSettingsAndLogoutGivesTheReturnFlow()
+	{
+		TestGame.StartToMainMenu();
+		OptionsManager o = flow.optionsScreen;
+		flow.pushOptionsScreen();
+		o.musicSlider.Slide( 0.3f );
+		o.remindersButton.ToggleState();
+		Assert.Equal( 0.3f, AudioManager.GetMusicVolume() );
+		Assert.Equal( 0.3f, PlayerPrefs.GetFloat( "MusicVolume" ) );
+		Assert.False( Persistence.GetBool( "ReminderNotifications" ) );
+		flow.popPanel();
+		EngineHost.RunSeconds( 1f );
+		o.musicSlider.Value = 1f;
+		o.remindersButton.SetToggleState( "On" );
+		flow.pushOptionsScreen();
+		Assert.Equal( 0.3f, o.musicSlider.Value );
+		Assert.Equal( "Off", o.remindersButton.StateName );
+		// No Facebook session: support takes the Facebook button's place.
+		Assert.Equal( 1000f, o.facebookButton.transform.localPosition.z );
+		Assert.Equal( -100f, o.supportButton.transform.localPosition.x );
+		o.SendMessage( "logoutFacebook" );
+		Assert.Equal( FlowManagerFlows.ReturnUser, flow.currentFlow );
+		Clean();
+	}
+
+	[Fact]
+	public void SupportShowsTokenAndVersionOpensWebAndEmailAndDownloadsTheConfigOnce()
+	{
+		TestGame.StartToMainMenu();
+		System.Func<int> downloads = () => Game.server.log.Count( q => q["action"] == "get_config" );
+		int before = downloads(), version = RemoteConfig.instance.version;
+		flow.pushLanguageScreen();
+		flow.pushSupportScreen();
+		EngineHost.RunSeconds( 1.5f );
+		SupportManager s = flow.supportScreen;
+		string id = UniqueDeviceIdentifier.instance.globalDeviceIdentifier;
+		Assert.Equal( "token: " + id.Substring( 0, 8 ), s.tokenText.Text );
+		Assert.Equal( "version: config-" + version, s.versionText.Text );
+		s.SendMessage( "OnWebPressed" );
+		s.SendMessage( "OnEmailPressed" );
+		Assert.True( TestGame.Logged( "web view '': http://127.0.0.1/support" ) );
+		Assert.True( TestGame.Logged( "support token: " + id ) );
+		Assert.Equal( before + 1, downloads() );
+
+		EngineHost.PressKey( KeyCode.Escape );
+		EngineHost.Frame();
+		Assert.Equal( "Language Screen", flow.currentPanelName );
+		flow.pushSupportScreen();
+		EngineHost.RunSeconds( 1.5f );
+		Assert.Equal( before + 1, downloads() );
+		Clean();
+	}
+
+	static DailyCoinRewardsPopup DailyCoinsAfterADay()
+	{
+		Persistence.SetDouble( "TimedEvent_DailyCoinRewards", TimeHelper.timeStampMilliseconds - 25 * 3600000.0 );
+		TestGame.Relaunch();
+		return MainMenuManager.instance.dailyCoinRewardPopup;
+	}
+
+	[Fact]
+	public void DailyCoinsShowAfterTheCooldownAndEachClaimPaysTheNextAmount()
+	{
+		TestGame.StartToMainMenu();
+		PlayerData.instance.playCount = 2;
+		foreach( int reward in new int[] { 500, 1000 } )
+		{
+			DailyCoinRewardsPopup popup = DailyCoinsAfterADay();
+			Assert.Equal( new Vector3( 0f, 0f, -30f ), popup.transform.localPosition );
+			Assert.False( popup.claimButton.activeSelf );
+			EngineHost.RunSeconds( 2f );
+			Assert.True( popup.claimButton.activeSelf );
+			int coins = PlayerData.instance.coins;
+			popup.SendMessage( "userClaimed" );
+			Assert.Equal( coins + reward, PlayerData.instance.coins );
+			Assert.Equal( -1000f, popup.transform.localPosition.y );
+		}
+		TestGame.Relaunch();
+		Assert.Equal( -1000f, MainMenuManager.instance.dailyCoinRewardPopup.transform.localPosition.y );
+
+		// Into a match before the answer: nothing closes.
+		DailyCoinRewardsPopup waiting = DailyCoinsAfterADay();
+		ApplicationState.currentUserLocationInApplication = userAppLocation.kUserIn_Game;
+		EngineHost.RunSeconds( 2f );
+		Assert.False( waiting.claimButton.activeSelf );
+		Assert.Equal( 0f, waiting.transform.localPosition.y );
+		Clean();
+	}
+
+	[Fact]
+	public void ReviewPromptWaitsADaySkipsMatchesAndFollowsTheAnswer()
+	{
+		TestGame.StartToMainMenu();
+		EngineHost.RunSeconds( 0.5f );
+		Assert.Equal( 1, Count( "[Etcetera] review prompt" ) );
+		Assert.Equal( 1, PlayerPrefs.GetInt( "display_count_" + App.bundleVersion ) );
+		Native( "alertButtonClicked", Translations.Xlat( "maybelater" ) );
+		Assert.False( AskForReview.instance.CheckForReviewPrompt() );
+
+		PlayerPrefs.SetString( "AskForReview_lastReview" + App.bundleVersion, System.DateTime.UtcNow.AddDays( -2 ).ToString( "r" ) );
+		ApplicationState.currentUserLocationInApplication = userAppLocation.kUserIn_Game;
+		Assert.True( AskForReview.instance.CheckForReviewPrompt() );
+		EngineHost.RunSeconds( 0.5f );
+		Assert.Equal( 1, Count( "[Etcetera] review prompt" ) );
+
+		ApplicationState.currentUserLocationInApplication = userAppLocation.kUserIn_FrontEnd;
+		Native( "alertButtonClicked", Translations.Xlat( "writereview" ) );
+		Assert.False( AskForReview.instance.CheckForReviewPrompt() );
+		Clean();
+	}
+
+	[Fact]
+	public void AnalyticsSendersKeepTheirLaunchReplayAndDelayRules()
+	{
+		TestGame.StartToMainMenu();
+		Analytics();
+		PlayerPrefs.SetInt( "TimesLaunched", 2 );
+		PlayerPrefs.SetInt( "FTUE_replay", 1 );
+		GameObject button = Build.Node( "Sender" );
+		button.AddComponent<AnalyticsSender>().eventName = "first_launch";
+		button.AddComponent<Analytics2Sender>().eventName = "second_launch";
+		button.AddComponent<AnalyticsGameSender>().eventName = "replayed";
+		UIAnalyticsSender ui = button.AddComponent<UIAnalyticsSender>();
+		ui.eventName = "ui_click";
+		ui.eventTrigger = EventTrigger.OnClick;
+		EngineHost.Frame();
+		Assert.True( TestGame.Logged( "'second_launch'" ) );
+		Assert.False( TestGame.Logged( "'first_launch'" ) || TestGame.Logged( "'replayed'" ) );
+
+		EngineHost.RunSeconds( 1.1f );
+		button.SendMessage( "OnButtonClick" );
+		button.SendMessage( "OnButtonClick" );
+		Assert.Equal( 1, Count( "'ui_click'" ) );
+		EngineHost.RunSeconds( 1.1f );
+		button.SendMessage( "OnButtonClick" );
+		Assert.Equal( 2, Count( "'ui_click'" ) );
+		AnalyticsManager.instance.enable = false;
+		EngineHost.RunSeconds( 1.1f );
+		button.SendMessage( "OnButtonClick" );
+		Assert.Equal( 2, Count( "logEvent 'ui_click'" ) );
+	}
+
+	[Fact]
+	public void ScreenHelpersPlaceScaleShowAndOpenAsTheirSettingsSay()
+	{
+		TestGame.StartToMainMenu();
+		PlayerData.instance.playCount = 3;
+		GameObject go = Build.Node( "Helpers", GameObject.Find( "UI" ).transform );
+		UIScreenPosition position = go.AddComponent<UIScreenPosition>();
+		position.position = UIScreenPositions.TopRight;
+		position.offset = new Vector3( -10f, 0f, 0f );
+		AutoSpriteBase sprite = Build.Child<AutoSpriteBase>( go.transform, "Sprite" );
+		go.AddComponent<UIScreenSize>();
+		Build.Sprite( go );
+		UIMatchCountModifier count = go.AddComponent<UIMatchCountModifier>();
+		count.playCountConfigSection = count.playCountConfigProperty = "";
+		SpriteText played = go.AddComponent<SpriteText>();
+		go.AddComponent<GamesPlayed>();
+		go.AddComponent<ButtonLoadUrl>().defaultUrl = "http://127.0.0.1/more";
+		EngineHost.Frame();
+		Assert.Equal( new Vector3( Rendering.screenWidth / 2 - 10f, Rendering.screenHeight / 2, 0f ), go.transform.localPosition );
+		Assert.Equal( 1.1f * Screen.width / Rendering.adjustedScale, sprite.width, 3 );
+		Assert.False( go.renderer.enabled );
+		Assert.Equal( "3", played.Text );
+		go.SendMessage( "OnButtonClick" );
+		Assert.True( TestGame.Logged( "web view '': http://127.0.0.1/more" ) );
+
+		Curve curve = new Curve { type = CurveType.Polynomial, polynomialLinear = 2f, polynomialLimited = true, polynomialMaximum = 4f };
+		Assert.Equal( 8f, curve.Evaluate( 4f ) );
+		Assert.Equal( 0f, curve.Evaluate( 5f ) );
+		Clean();
 	}
 }

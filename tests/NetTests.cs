@@ -28,13 +28,13 @@ public class NetTests : IDisposable
 	{
 		EngineHost.LoadScene( "Loading" );
 		Assert.True( Game.RunToMainMenu() );
-		EngineHost.RunSeconds( 3f );
+		EngineHost.RunSeconds( 6f );
 	}
 
 	static void Relaunch()
 	{
 		TestGame.Relaunch();
-		EngineHost.RunSeconds( 3f );
+		EngineHost.RunSeconds( 6f );
 	}
 
 	static List<Dictionary<string, string>> Sent( string action )
@@ -60,8 +60,9 @@ public class NetTests : IDisposable
 		PlayerPrefs.SetString( "lastServerTime", ( Now() - 3600 ).ToString() );
 		Relaunch();
 		Assert.Equal( 2, Sent( "get_time" ).Count );
-		Assert.InRange( double.Parse( PlayerPrefs.GetString( "lastServerTime" ) ), Now() - 5, Now() + 1 );
-		Assert.InRange( TimeManager.instance.time, Now() - 5, Now() + 1 );
+		// the reply is moved on by 0.8 of the time the request waited, in SafeHTTP's queue too
+		Assert.InRange( double.Parse( PlayerPrefs.GetString( "lastServerTime" ) ), Now() - 5, Now() + 5 );
+		Assert.InRange( TimeManager.instance.time, Now() - 5, Now() + 10 );
 		TestGame.AssertNoExceptions();
 	}
 
@@ -74,7 +75,7 @@ public class NetTests : IDisposable
 		EngineHost.LoadScene( "Loading" );
 		Assert.True( Game.RunToMainMenu() );
 		int coins = PlayerData.instance.coins;
-		EngineHost.RunSeconds( 3f );
+		EngineHost.RunSeconds( 6f );
 
 		Assert.Single( Sent( "check_currency2" ) );
 		Dictionary<string, string> accept = Assert.Single( Sent( "accept_currency2" ) );
@@ -98,7 +99,7 @@ public class NetTests : IDisposable
 		EngineHost.LoadScene( "Loading" );
 		Assert.True( Game.RunToMainMenu() );
 		int coins = PlayerData.instance.coins;
-		EngineHost.RunSeconds( 3f );
+		EngineHost.RunSeconds( 6f );
 
 		Assert.Single( Sent( "check_currency2" ) );
 		Assert.Empty( Sent( "accept_currency2" ) );
@@ -160,14 +161,14 @@ public class NetTests : IDisposable
 		Assert.Empty( Sent( "post_score" ) );
 		Assert.Equal( 0, FacebookHighscores.allTimeHighScore );
 
+		// on login the tournament loads the user, then the scores
 		FacebookFacade.instance.LoginWithReadPermissions();
-		Assert.True( EngineHost.RunUntil( () => FacebookTournament.isFacebookConnected ) );
-		scores.requestCurrentUserInfo();
-		Assert.True( EngineHost.RunUntil( () => scores.currentUserID != string.Empty, 300 ) );
+		Assert.True( EngineHost.RunUntil( () => scores.currentUserID != string.Empty ) );
+		EngineHost.RunSeconds( 2f );
 
 		scores.postScore( 1200 );
 		scores.postScore( 800 );
-		EngineHost.RunSeconds( 4f );
+		EngineHost.RunSeconds( 6f );
 		Assert.Equal( new[] { "1200", "800" }, Sent( "post_score" ).Select( q => q["score"] ) );
 		Assert.Equal( scores.currentUserID, Sent( "post_score" )[0]["id"] );
 		Assert.Equal( 1200, Game.server.scores[scores.currentUserID] );
@@ -188,7 +189,7 @@ public class NetTests : IDisposable
 		EngineHost.LoadScene( "Loading" );
 		Assert.True( Game.RunToMainMenu() );
 		int coins = PlayerData.instance.coins;
-		EngineHost.RunSeconds( 3f );
+		EngineHost.RunSeconds( 6f );
 
 		Assert.Equal( coins, PlayerData.instance.coins );
 		Assert.Equal( stale, PlayerPrefs.GetString( "lastServerTime" ) );

@@ -14,7 +14,11 @@ public class SocialTests
 
 	static void Start( bool connect )
 	{
-		TestGame.StartToMainMenu();
+		TestGame.Boot();
+		// teardown of the last test's world can save its prefs into the new folder
+		PlayerPrefs.DeleteAll();
+		EngineHost.LoadScene( "Loading" );
+		Assert.True( Game.RunToMainMenu() );
 		FacebookAndroid.logout();
 		if( connect )
 		{
@@ -62,7 +66,7 @@ public class SocialTests
 		Thread.Sleep( 1100 );
 		EngineHost.RunSeconds( 1 );
 		Assert.NotEqual( shown, t.countdownText.Text );
-		Assert.True( !Debug.lines.Any( l => l.StartsWith( "[Exception]" ) ), string.Join( "\n", Debug.lines.Where( l => l.StartsWith( "[Exception]" ) ) ) );
+		TestGame.AssertNoExceptions();
 	}
 
 	[Fact]
@@ -93,7 +97,7 @@ public class SocialTests
 		EngineHost.RunFrames( 5 );
 		Assert.True( TestGame.Logged( "AnalyticsManager::send FB_Connect/Friends_Connected/DAU_Update event=" + ( rows.Length - 1 ) ) );
 		Assert.Equal( rows.Length, Rows( t ).Length );
-		Assert.True( !Debug.lines.Any( l => l.StartsWith( "[Exception]" ) ), string.Join( "\n", Debug.lines.Where( l => l.StartsWith( "[Exception]" ) ) ) );
+		TestGame.AssertNoExceptions();
 	}
 
 	[Fact]
@@ -123,7 +127,7 @@ public class SocialTests
 		Assert.False( t.CanTaunt( "400" ) );
 		PlayerPrefs.SetString( "LastNudge-400", DateTime.UtcNow.AddHours( -25 ).ToString( "r" ) );
 		Assert.True( t.CanTaunt( "400" ) );
-		Assert.True( !Debug.lines.Any( l => l.StartsWith( "[Exception]" ) ), string.Join( "\n", Debug.lines.Where( l => l.StartsWith( "[Exception]" ) ) ) );
+		TestGame.AssertNoExceptions();
 	}
 
 	[Fact]
@@ -158,7 +162,7 @@ public class SocialTests
 		FlowManager.instance.pushFacebegScreen();
 		facebeg.SendMessage( "skip" );
 		Assert.Equal( "Play Screen", FlowManager.instance.currentPanelName );
-		Assert.True( !Debug.lines.Any( l => l.StartsWith( "[Exception]" ) ), string.Join( "\n", Debug.lines.Where( l => l.StartsWith( "[Exception]" ) ) ) );
+		TestGame.AssertNoExceptions();
 	}
 
 	[Fact]
@@ -191,6 +195,6 @@ public class SocialTests
 		Assert.Equal( Translations.Xlat( "boost_start_bomb" ), cells[0].title.Text );
 		BoostIconTextureHelper icons = BoostManager.instance.boostIconTextureHelper;
 		Assert.Same( icons.boardShuffle, cells[1].icon.renderer.material.mainTexture );
-		Assert.True( !Debug.lines.Any( l => l.StartsWith( "[Exception]" ) ), string.Join( "\n", Debug.lines.Where( l => l.StartsWith( "[Exception]" ) ) ) );
+		TestGame.AssertNoExceptions();
 	}
 }

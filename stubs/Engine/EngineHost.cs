@@ -26,6 +26,9 @@ namespace UnityEngine
 
 		internal static bool buildingAsset;
 
+		/// <summary>Raised by Reset, so that stand-ins holding state outside the scene start afresh too.</summary>
+		public static event Action resetting;
+
 		public static bool quitRequested { get; internal set; }
 		public static string loadedLevelName { get; private set; }
 		public static int frameCount { get; private set; }
@@ -33,9 +36,15 @@ namespace UnityEngine
 		/// <summary>Starts afresh: every object, scene, prefab, timer and key is dropped and PlayerPrefs reloaded from its file.</summary>
 		public static void Reset()
 		{
-			foreach( GameObject go in objects.ToList() )
-				DestroyNow( go );
+			// Objects that scripts make while being torn down go the same way.
+			for( int round = 0; round < 10 && objects.Count > 0; round++ )
+			{
+				foreach( GameObject go in objects.ToList() )
+					DestroyNow( go );
+			}
 			objects.Clear();
+			if( resetting != null )
+				resetting();
 			scenes.Clear();
 			prefabs.Clear();
 			coroutines.Clear();
