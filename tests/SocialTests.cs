@@ -15,8 +15,6 @@ public class SocialTests
 	static void Start( bool connect )
 	{
 		TestGame.Boot();
-		// teardown of the last test's world can save its prefs into the new folder
-		PlayerPrefs.DeleteAll();
 		EngineHost.LoadScene( "Loading" );
 		Assert.True( Game.RunToMainMenu() );
 		FacebookAndroid.logout();

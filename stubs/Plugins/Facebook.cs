@@ -76,8 +76,10 @@ public static class FacebookAndroid
 	const string userId = "100001";
 	const string userName = "Local Player";
 
-	static bool _sessionValid;
-	static List<object> _permissions = new List<object>();
+	// The session is kept in the app's storage, as the SDK keeps its token on the device: a fresh
+	// install starts logged out.
+	const string sessionKey = "FacebookAndroid.session";
+
 	static List<Tuple<string, string, long>> _friends = new List<Tuple<string, string, long>>();
 
 	// A friend with a score, as a test would set up the graph.
@@ -100,44 +102,44 @@ public static class FacebookAndroid
 	public static void loginWithReadPermissions( string[] permissions )
 	{
 		Debug.Log( "[FacebookAndroid] login as " + userName + " with " + string.Join( ",", permissions ) );
-		_sessionValid = true;
-		_permissions.AddRange( permissions );
+		grant( permissions );
 		NativeSide.Send( FacebookManager.sessionOpened );
 	}
 
 	public static void reauthorizeWithPublishPermissions( string[] permissions )
 	{
 		Debug.Log( "[FacebookAndroid] publish permissions " + string.Join( ",", permissions ) );
-		_permissions.AddRange( permissions );
+		grant( permissions );
 		NativeSide.Send( FacebookManager.reauthorizationSucceeded );
+	}
+
+	static void grant( string[] permissions )
+	{
+		var granted = getSessionPermissions();
+		granted.AddRange( permissions );
+		PlayerPrefs.SetString( sessionKey, string.Join( ",", granted ) );
 	}
 
 	public static bool isSessionValid()
 	{
-		return _sessionValid;
-	}
-
-	public static string getAccessToken()
-	{
-		return _sessionValid ? "local-access-token-" + userId : string.Empty;
+		return PlayerPrefs.HasKey( sessionKey );
 	}
 
 	public static List<object> getSessionPermissions()
 	{
-		return new List<object>( _permissions );
+		return new List<object>( PlayerPrefs.GetString( sessionKey ).Split( new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries ) );
 	}
 
 	public static void logout()
 	{
 		Debug.Log( "[FacebookAndroid] logout" );
-		_sessionValid = false;
-		_permissions.Clear();
+		PlayerPrefs.DeleteKey( sessionKey );
 	}
 
 	public static void graphRequest( string graphPath, string httpMethod, Dictionary<string, object> parameters )
 	{
 		Debug.Log( "[FacebookAndroid] graph " + httpMethod + " " + graphPath );
-		if( !_sessionValid )
+		if( !isSessionValid() )
 		{
 			NativeSide.Send( () => FacebookManager.graphRequestFailed( new P31Error( "No open session for " + graphPath ) ) );
 			return;

@@ -27,8 +27,8 @@ public static class TwitterManager
 public static class TwitterAndroid
 {
 	const string username = "localplayer";
-
-	static bool _loggedIn;
+	// kept in the app's storage, as the plug-in keeps its token on the device
+	const string loggedInKey = "TwitterAndroid.loggedIn";
 
 	public static void init( string consumerKey, string consumerSecret, string callbackUrlScheme )
 	{
@@ -37,13 +37,13 @@ public static class TwitterAndroid
 
 	public static bool isLoggedIn()
 	{
-		return _loggedIn;
+		return PlayerPrefs.HasKey( loggedInKey );
 	}
 
 	public static void showLoginDialog( bool useExternalBrowser )
 	{
 		Debug.Log( "[TwitterAndroid] login as " + username );
-		_loggedIn = true;
+		PlayerPrefs.SetInt( loggedInKey, 1 );
 		NativeSide.Send( () => TwitterManager.loginSucceeded( username ) );
 	}
 
