@@ -6,11 +6,28 @@ using UnityEngine;
 /// </summary>
 public static class LocalNotifications
 {
+    /// <summary>
+    /// Schedules the reminder of each enabled slot, replacing any scheduled before.
+    /// </summary>
     public static void enable()
     {
+        disable();
+        foreach (LocalNotificationSlots slot in Enum.GetValues(typeof(LocalNotificationSlots)))
+        {
+            if (slotIsEnabled(slot))
+                EtceteraAndroid.scheduleNotification(getSecondsForSlot(slot), getActionForSlot(slot), getMessageForSlot(slot));
+        }
     }
     public static void disable()
     {
+        EtceteraAndroid.cancelAllNotifications();
+    }
+
+    // The delay is read from the slot's key: "12-hours" is 12 hours, "2-days" 48.
+    private static long getSecondsForSlot(LocalNotificationSlots slot)
+    {
+        string[] parts = getKeyForSlot(slot).Split('-');
+        return long.Parse(parts[0]) * (parts[1].StartsWith("hour") ? 3600 : 86400);
     }
 
     // Config data getters

@@ -99,7 +99,8 @@ public class FlowTests
 		Assert.True( TestGame.Logged( "[Etcetera] alert" ) );
 		Native( "alertButtonClicked", "E-Mail" );
 		Native( "alertButtonClicked", "SMS" );
-		Assert.True( TestGame.Logged( "email composer" ) && TestGame.Logged( "SMS composer" ) );
+		Assert.True( TestGame.Logged( "email composer to: '' subject: '" + Translations.Xlat( "implaying" ) + "' body: '" + Translations.Xlat( "haveyouheard" ) + "'" ) );
+		Assert.True( TestGame.Logged( "SMS composer body: '" + Translations.Xlat( "haveyouheard" ) + "'" ) );
 		Press( "More Games Button" );
 		Assert.True( TestGame.Logged( "[Upsight] content request more_games" ) );
 		Press( "FB Invite Button" );
@@ -124,6 +125,31 @@ public class FlowTests
 		// The plug-in's session is static: signed out for the next tests.
 		FacebookFacade.instance.Logout();
 		EngineHost.RunSeconds( 4f );
+		Clean();
+	}
+
+	[Fact]
+	public void AdsShowOnTheFirstMenuLoadOnlyAsTheConfigAllows()
+	{
+		// A returning user gets an ad on the first menu load of a launch; later loads only preload one.
+		TestGame.Boot();
+		PlayerPrefs.SetInt( "ReturnUser", 1 );
+		RemoteConfig.config.GetProperties( "ad_controller" ).SetObject( "show_ads_on_main_menu_start", true );
+		EngineHost.LoadScene( "Loading" );
+		Game.RunToMainMenu();
+		EngineHost.RunFrames( 3 );
+		Assert.Equal( 1, Count( "[MoPub] show interstitial" ) );
+		TestGame.MainMenu();
+		EngineHost.RunFrames( 3 );
+		Assert.Equal( 1, Count( "[MoPub] show interstitial" ) );
+
+		// A new user gets none unless first-load ads are on.
+		TestGame.Boot();
+		RemoteConfig.config.GetProperties( "ad_controller" ).SetObject( "show_ads_on_main_menu_start", true );
+		EngineHost.LoadScene( "Loading" );
+		Game.RunToMainMenu();
+		EngineHost.RunFrames( 3 );
+		Assert.Equal( 0, Count( "[MoPub] show interstitial" ) );
 		Clean();
 	}
 
@@ -205,6 +231,14 @@ public class FlowTests
 		flow.pushOptionsScreen();
 		Assert.Equal( 0.3f, o.musicSlider.Value );
 		Assert.Equal( "Off", o.remindersButton.StateName );
+		Assert.True( TestGame.Logged( "[Etcetera] notifications cancelled" ) );
+		Assert.Equal( 0, Count( "[Etcetera] notification in " ) );
+		o.remindersButton.ToggleState();
+		flow.popPanel();
+		EngineHost.RunSeconds( 1f );
+		flow.pushOptionsScreen();
+		Assert.True( TestGame.Logged( "[Etcetera] notification in 86400s 'Collect': Your daily coins are ready!" ) );
+		Assert.False( TestGame.Logged( "[Etcetera] notification in 43200s" ) );
 		// No Facebook session: support takes the Facebook button's place.
 		Assert.Equal( 1000f, o.facebookButton.transform.localPosition.z );
 		Assert.Equal( -100f, o.supportButton.transform.localPosition.x );

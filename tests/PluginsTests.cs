@@ -1,5 +1,4 @@
-// The main menu's Tell-a-Friend job on the plug-in stand-ins: the native alert's answer comes back
-// through EtceteraBroadcaster and the messenger.
+// The native alert's answer comes back through EtceteraBroadcaster and the messenger to the live main menu only.
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -14,19 +13,6 @@ public class PluginsTests
 	static int Count( string text )
 	{
 		return Debug.lines.Count( l => l.Contains( text ) );
-	}
-
-	[Fact]
-	public void TellAFriendAnsweredEMailOpensTheComposerTranslated()
-	{
-		TestGame.StartToMainMenu();
-
-		GameObject.Find( "Tell-a-Friend Button" ).SendMessage( "ButtonPressed" );
-		Assert.True( TestGame.Logged( "[Etcetera] alert '" + Translations.Xlat( "sharepop" ) + "': " + Translations.Xlat( "howwould" ) + " [E-Mail] [SMS]" ) );
-
-		Answer( "alertButtonClicked", "E-Mail" );
-		Assert.True( TestGame.Logged( "[Etcetera] email composer to: '' subject: '" + Translations.Xlat( "implaying" ) + "' body: '" + Translations.Xlat( "haveyouheard" ) + "' html: False" ) );
-		TestGame.AssertNoExceptions();
 	}
 
 	[Fact]

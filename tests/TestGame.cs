@@ -65,7 +65,7 @@ public static class TestGame
 
 	public static void AssertNoExceptions()
 	{
-		Assert.Empty( Debug.lines.Where( l => l.StartsWith( "[Exception]" ) ) );
+		Assert.DoesNotContain( Debug.lines, l => l.StartsWith( "[Exception]" ) );
 	}
 
 	public static bool Logged( string text )

@@ -1,4 +1,4 @@
-// Stands in for the Etcetera Android plug-in: prints what it would show. Button answers come back as
+// Stands in for the Etcetera Android plug-in: prints what it would show or schedule. Button answers come back as
 // the native side sends them, a message by name to the EtceteraBroadcaster object.
 using System;
 using UnityEngine;
@@ -43,6 +43,16 @@ public static class EtceteraAndroid
 	public static void hideProgressDialog()
 	{
 		Debug.Log( "[Etcetera] progress dialog hidden" );
+	}
+
+	public static void scheduleNotification( long secondsFromNow, string title, string message )
+	{
+		Debug.Log( "[Etcetera] notification in " + secondsFromNow + "s '" + title + "': " + message );
+	}
+
+	public static void cancelAllNotifications()
+	{
+		Debug.Log( "[Etcetera] notifications cancelled" );
 	}
 
 	public static void saveImageToGallery( string pathToPhoto, string title )
