@@ -26,9 +26,6 @@ namespace UnityEngine
 
 		internal static bool buildingAsset;
 
-		/// <summary>Raised by Reset, so that stand-ins holding state outside the scene start afresh too.</summary>
-		public static event Action resetting;
-
 		public static bool quitRequested { get; internal set; }
 		public static string loadedLevelName { get; private set; }
 		public static int frameCount { get; private set; }
@@ -43,8 +40,6 @@ namespace UnityEngine
 					DestroyNow( go );
 			}
 			objects.Clear();
-			if( resetting != null )
-				resetting();
 			scenes.Clear();
 			prefabs.Clear();
 			coroutines.Clear();
