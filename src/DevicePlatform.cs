@@ -1,5 +1,4 @@
 public enum DevicePlatform
 {
-	IPHONE,
 	ANDROID
 }

@@ -7,9 +7,6 @@ using UnityEngine;
 /// </summary>
 public class NetworkManager
 {
-	public static string hashSalt = "YOUR_HASH_SALT";
-	public static int hashOffset = 13;
-
 	private static NetworkManager _instance;
 
 	private string serverUrl { get { return AppSettings.Instance.ApiHostUrl; } }
@@ -60,7 +57,7 @@ public class NetworkManager
 		hashtable["udid"] = UniqueDeviceIdentifier.instance.deviceIdentifier;
 		hashtable["ugdid"] = UniqueDeviceIdentifier.instance.globalDeviceIdentifier;
 		hashtable["rand"] = UnityEngine.Random.Range(111111, 999999).ToString();
-		string query = SafeHTTP.QueryFromHashtable(hashtable) + "&hash=" + SafeHTTP.GenerateHash(hashtable, hashSalt, hashOffset);
+		string query = SafeHTTP.QueryFromHashtable(hashtable) + "&hash=" + SafeHTTP.GenerateHash(hashtable, TimeManager.hashSalt, TimeManager.hashOffset);
 
 		SafeHTTP.instance.request(SafeHTTPMethod.GET, serverUrl + "?" + query, delegate(SafeHTTPResult result)
 		{

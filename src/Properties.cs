@@ -1,11 +1,10 @@
-using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 
 /// <summary>
-/// A table of settings decoded from JSON. Reads never fail: an absent section gives an empty
-/// Properties, an absent list an empty list, and an absent or unreadable value the default.
+/// A table of settings decoded from JSON: an absent section gives an empty Properties, an absent
+/// list an empty list, and an absent value the default.
 /// </summary>
 public class Properties
 {
@@ -98,14 +97,7 @@ public class Properties
 			return defaultValue;
 		}
 		
-		try
-		{
-			return Convert<T>(value);
-		}
-		catch(Exception)
-		{
-			return defaultValue;
-		}
+		return Convert<T>(value);
 	}
 	
 	private static T Convert<T>(object value)

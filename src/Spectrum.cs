@@ -31,7 +31,6 @@ public class Spectrum : MonoBehaviour
 	public GameBoostObjectManager gameBoosts = new GameBoostObjectManager();
 	private List<GameBoostObject> _gameBoostObjects = new List<GameBoostObject>();
 	private bool _paused = false;
-	public List<BoostTypes> reportedBoosts = new List<BoostTypes>();
 
 	public static Spectrum instance
 	{
@@ -258,12 +257,8 @@ public class Spectrum : MonoBehaviour
 		return type;
 	}
 
-	/// <summary>
-	/// Keeps the boosts used in this match for the achievements that count them.
-	/// </summary>
 	public void reportBoostToAchievementSystem(BoostTypes type)
 	{
-		reportedBoosts.Add(type);
 		Debug.Log("Spectrum: boost [" + type + "] reported to the achievement system");
 	}
 

@@ -38,7 +38,8 @@ public class TileGrid
 	/// </summary>
 	public Coord CoordOf(Tile tile)
 	{
-		for (int i = 0; i < _tiles.Length; ++i) {
+		for (int i = 0; i < _tiles.Length; ++i)
+		{
 			if (System.Object.ReferenceEquals(_tiles[i], tile))
 				return new Coord(i / dimensions.y, i % dimensions.y);
 		}

@@ -67,7 +67,7 @@ public class BoardTests
 		foreach( TileType tile in injected.Values )
 			Assert.Equal( 1, Count( s, tile ) );
 		Assert.Contains( s.grid.GetAllTiles().GroupBy( t => t.type ), g => g.Key <= TileType.GoldChain && g.Count() >= 30 );
-		Assert.Equal( new[] { BoostTypes.START_LONG_CHAINS }, s.reportedBoosts );
+		Assert.True( TestGame.Logged( "boost [START_LONG_CHAINS] reported to the achievement system" ) );
 
 		foreach( BoostTypes type in new[] { BoostTypes.CHAIN_BOMBS, BoostTypes.FIRE_ORANGE, BoostTypes.COIN_MULTIPLIER, BoostTypes.TIME_MULTIPLIER, BoostTypes.RANDOM } )
 			Activate( s, type );

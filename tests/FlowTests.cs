@@ -318,7 +318,7 @@ public class FlowTests
 		EngineHost.RunSeconds( 0.5f );
 		Assert.Equal( 1, Count( "[Etcetera] review prompt" ) );
 		Assert.Equal( 1, PlayerPrefs.GetInt( "display_count_" + App.bundleVersion ) );
-		Native( "alertButtonClicked", Translations.Xlat( "maybelater" ) );
+		EtceteraAndroidManager.RaiseAskForReviewRemindMeLater();
 		Assert.False( AskForReview.instance.CheckForReviewPrompt() );
 
 		PlayerPrefs.SetString( "AskForReview_lastReview" + App.bundleVersion, System.DateTime.UtcNow.AddDays( -2 ).ToString( "r" ) );
@@ -328,8 +328,17 @@ public class FlowTests
 		Assert.Equal( 1, Count( "[Etcetera] review prompt" ) );
 
 		ApplicationState.currentUserLocationInApplication = userAppLocation.kUserIn_FrontEnd;
-		Native( "alertButtonClicked", Translations.Xlat( "writereview" ) );
+		EtceteraAndroidManager.RaiseAskForReviewWillOpenMarket();
 		Assert.False( AskForReview.instance.CheckForReviewPrompt() );
+
+		// "No" disables it as well, and records no time.
+		string last = System.DateTime.UtcNow.AddDays( -2 ).ToString( "r" );
+		PlayerPrefs.SetString( "AskForReview_lastReview" + App.bundleVersion, last );
+		PlayerPrefs.DeleteKey( "AskForReview_reviewsEnabled_" + App.bundleVersion );
+		Assert.True( AskForReview.instance.CheckForReviewPrompt() );
+		EtceteraAndroidManager.RaiseAskForReviewDontAskAgain();
+		Assert.False( AskForReview.instance.CheckForReviewPrompt() );
+		Assert.Equal( last, PlayerPrefs.GetString( "AskForReview_lastReview" + App.bundleVersion ) );
 		Clean();
 	}
 

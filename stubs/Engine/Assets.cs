@@ -68,16 +68,6 @@ namespace UnityEngine
 		{
 		}
 
-		public Color GetPixel( int x, int y )
-		{
-			return pixels[y * width + x];
-		}
-
-		public void SetPixel( int x, int y, Color color )
-		{
-			pixels[y * width + x] = color;
-		}
-
 		public byte[] EncodeToPNG()
 		{
 			MemoryStream raw = new MemoryStream();
@@ -284,11 +274,6 @@ namespace UnityEngine
 		{
 			fields.Add( new KeyValuePair<string, string>( fieldName, value ) );
 		}
-
-		public void AddField( string fieldName, int value )
-		{
-			AddField( fieldName, value.ToString() );
-		}
 	}
 
 	public class WWW : IDisposable
@@ -304,13 +289,12 @@ namespace UnityEngine
 
 		// The call is made at once, but as in the engine it reads as done from the next frame on.
 		public bool isDone { get { return EngineHost.frameCount > madeInFrame; } }
-		public float progress { get { return isDone ? 1f : 0f; } }
 
 		public WWW( string url ) : this( url, (WWWForm)null )
 		{
 		}
 
-		// The request is made here and is done when the constructor returns.
+		// The request is made here; isDone turns true from the next frame on.
 		public WWW( string url, WWWForm form )
 		{
 			this.url = url;

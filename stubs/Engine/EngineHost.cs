@@ -16,7 +16,7 @@ namespace UnityEngine
 		static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
 		static readonly List<CoroutineState> coroutines = new List<CoroutineState>();
 		static readonly List<InvokeState> invokes = new List<InvokeState>();
-		static readonly List<KeyValuePair<Object, float>> destroyQueue = new List<KeyValuePair<Object, float>>();
+		static readonly List<Object> destroyQueue = new List<Object>();
 		static readonly Dictionary<string, MethodInfo> methodCache = new Dictionary<string, MethodInfo>();
 		internal static readonly Dictionary<string, Object> prefabs = new Dictionary<string, Object>();
 		internal static readonly List<KeyCode> queuedKeys = new List<KeyCode>();
@@ -200,10 +200,10 @@ namespace UnityEngine
 
 		static void EndOfFrame()
 		{
-			foreach( KeyValuePair<Object, float> d in destroyQueue.Where( d => d.Value <= Time.time ).ToList() )
+			foreach( Object d in destroyQueue.ToList() )
 			{
 				destroyQueue.Remove( d );
-				DestroyNow( d.Key );
+				DestroyNow( d );
 			}
 			if( pendingLevel != null )
 			{
@@ -292,10 +292,10 @@ namespace UnityEngine
 			}
 		}
 
-		internal static void QueueDestroy( Object obj, float delay )
+		internal static void QueueDestroy( Object obj )
 		{
 			if( obj )
-				destroyQueue.Add( new KeyValuePair<Object, float>( obj, Time.time + delay ) );
+				destroyQueue.Add( obj );
 		}
 
 		internal static void DestroyNow( Object obj )
@@ -571,16 +571,6 @@ namespace UnityEngine
 		internal static void ScheduleInvoke( MonoBehaviour owner, string method, float delay )
 		{
 			invokes.Add( new InvokeState { owner = owner, method = method, at = Time.time + delay } );
-		}
-
-		internal static void CancelInvoke( MonoBehaviour owner, string method )
-		{
-			invokes.RemoveAll( i => i.owner == owner && ( method == null || i.method == method ) );
-		}
-
-		internal static bool IsInvoking( MonoBehaviour owner, string method )
-		{
-			return invokes.Any( i => i.owner == owner && i.method == method );
 		}
 
 		class InvokeState

@@ -53,29 +53,14 @@ namespace UnityEngine
 			return name + " (" + GetType().Name + ")";
 		}
 
-		public int GetInstanceID()
-		{
-			return GetHashCode();
-		}
-
 		public static void Destroy( Object obj )
 		{
-			EngineHost.QueueDestroy( obj, 0f );
-		}
-
-		public static void Destroy( Object obj, float t )
-		{
-			EngineHost.QueueDestroy( obj, t );
+			EngineHost.QueueDestroy( obj );
 		}
 
 		public static void DestroyObject( Object obj )
 		{
-			EngineHost.QueueDestroy( obj, 0f );
-		}
-
-		public static void DestroyObject( Object obj, float t )
-		{
-			EngineHost.QueueDestroy( obj, t );
+			EngineHost.QueueDestroy( obj );
 		}
 
 		public static void DestroyImmediate( Object obj )
@@ -157,12 +142,6 @@ namespace UnityEngine
 			get { return !destroyed && _activeSelf && ( transform.parent == null || transform.parent.gameObject.activeInHierarchy ); }
 		}
 
-		public bool active
-		{
-			get { return activeInHierarchy; }
-			set { SetActive( value ); }
-		}
-
 		public void SetActive( bool value )
 		{
 			if( value == _activeSelf )
@@ -233,11 +212,6 @@ namespace UnityEngine
 			SendMessage( methodName, value, SendMessageOptions.RequireReceiver );
 		}
 
-		public void SendMessage( string methodName, SendMessageOptions options )
-		{
-			SendMessage( methodName, null, options );
-		}
-
 		public void SendMessage( string methodName, object value, SendMessageOptions options )
 		{
 			bool received = false;
@@ -250,25 +224,14 @@ namespace UnityEngine
 				Debug.LogError( "SendMessage " + methodName + " has no receiver!" );
 		}
 
-		public bool CompareTag( string tag )
-		{
-			return this.tag == tag;
-		}
-
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
 		public Animation animation { get { return GetComponent<Animation>(); } }
 		public Camera camera { get { return GetComponent<Camera>(); } }
 		public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
-		public GameObject gameObject { get { return this; } }
 
 		public static GameObject Find( string name )
 		{
 			return EngineHost.SceneObjects().FirstOrDefault( g => g.name == name );
-		}
-
-		public static GameObject FindWithTag( string tag )
-		{
-			return FindGameObjectsWithTag( tag ).FirstOrDefault();
 		}
 
 		public static GameObject[] FindGameObjectsWithTag( string tag )
@@ -283,7 +246,6 @@ namespace UnityEngine
 
 		public Transform transform { get { return gameObject.transform; } }
 		public Renderer renderer { get { return gameObject.renderer; } }
-		public Animation animation { get { return gameObject.animation; } }
 		public Camera camera { get { return gameObject.camera; } }
 		public ParticleSystem particleSystem { get { return gameObject.particleSystem; } }
 
@@ -299,17 +261,11 @@ namespace UnityEngine
 			set { gameObject.tag = value; }
 		}
 
-		public Component GetComponent( Type type ) { return gameObject.GetComponent( type ); }
 		public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
-		public Component GetComponent( string type ) { return gameObject.GetComponent( type ); }
-		public T[] GetComponents<T>() { return gameObject.GetComponents<T>(); }
-		public T GetComponentInChildren<T>() { return gameObject.GetComponentInChildren<T>(); }
 		public Component GetComponentInChildren( Type type ) { return gameObject.GetComponentInChildren( type ); }
 		public T[] GetComponentsInChildren<T>( bool includeInactive = false ) { return gameObject.GetComponentsInChildren<T>( includeInactive ); }
 		public void SendMessage( string methodName ) { gameObject.SendMessage( methodName ); }
 		public void SendMessage( string methodName, object value ) { gameObject.SendMessage( methodName, value ); }
-		public void SendMessage( string methodName, object value, SendMessageOptions options ) { gameObject.SendMessage( methodName, value, options ); }
-		public bool CompareTag( string tag ) { return gameObject.tag == tag; }
 
 		// Engine-made components copy their state here when a GameObject is cloned.
 		internal virtual void CopyFrom( Component original )
@@ -375,26 +331,6 @@ namespace UnityEngine
 		{
 			EngineHost.ScheduleInvoke( this, methodName, time );
 		}
-
-		public void CancelInvoke()
-		{
-			EngineHost.CancelInvoke( this, null );
-		}
-
-		public void CancelInvoke( string methodName )
-		{
-			EngineHost.CancelInvoke( this, methodName );
-		}
-
-		public bool IsInvoking( string methodName )
-		{
-			return EngineHost.IsInvoking( this, methodName );
-		}
-
-		public static void print( object message )
-		{
-			Debug.Log( message );
-		}
 	}
 
 	public class Transform : Component, IEnumerable
@@ -445,12 +381,6 @@ namespace UnityEngine
 			}
 		}
 
-		public Quaternion rotation
-		{
-			get { return localRotation; }
-			set { localRotation = value; }
-		}
-
 		public Transform root
 		{
 			get { return _parent == null ? this : _parent.root; }
@@ -464,18 +394,6 @@ namespace UnityEngine
 		public Transform GetChild( int index )
 		{
 			return children[index];
-		}
-
-		public Transform Find( string name )
-		{
-			Transform t = this;
-			foreach( string part in name.Split( '/' ) )
-			{
-				t = t.children.FirstOrDefault( c => c.gameObject.name == part );
-				if( t == null )
-					return null;
-			}
-			return t;
 		}
 
 		public IEnumerator GetEnumerator()
@@ -517,10 +435,6 @@ namespace UnityEngine
 
 	public class ScriptableObject : Object
 	{
-		public static T CreateInstance<T>() where T : ScriptableObject, new()
-		{
-			return new T();
-		}
 	}
 
 	public enum SendMessageOptions

@@ -17,7 +17,6 @@ namespace UnityEngine
 		public static float smoothDeltaTime { get { return deltaTime; } }
 		public static float unscaledDeltaTime { get; private set; }
 		public static float realtimeSinceStartup { get; private set; }
-		public static int frameCount { get { return EngineHost.frameCount; } }
 
 		public static float timeScale
 		{
@@ -42,8 +41,6 @@ namespace UnityEngine
 
 	public class AsyncOperation : YieldInstruction
 	{
-		public bool isDone { get { return true; } }
-		public float progress { get { return 1f; } }
 	}
 
 	public static class Application
@@ -51,10 +48,7 @@ namespace UnityEngine
 		public const string DataPathVariable = "GAME_PERSISTENT_DATA";
 
 		public static string loadedLevelName { get { return EngineHost.loadedLevelName; } }
-		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
-		public static bool isEditor { get { return false; } }
 
-		/// <summary>The system language; a host or test may set another.</summary>
 		public static SystemLanguage systemLanguage = SystemLanguage.English;
 
 		public static string persistentDataPath
@@ -105,11 +99,6 @@ namespace UnityEngine
 		{
 			return EngineHost.keysDown.Contains( key );
 		}
-
-		public static bool GetKeyUp( KeyCode key )
-		{
-			return EngineHost.keysDown.Contains( key );
-		}
 	}
 
 	public static class PlayerPrefs
@@ -142,7 +131,6 @@ namespace UnityEngine
 
 		public static bool HasKey( string key ) { return values.ContainsKey( key ); }
 		public static void DeleteKey( string key ) { values.Remove( key ); }
-		public static void DeleteAll() { values.Clear(); }
 		public static void SetInt( string key, int value ) { values[key] = value; }
 		public static void SetFloat( string key, float value ) { values[key] = value; }
 		public static void SetString( string key, string value ) { values[key] = value; }
@@ -183,16 +171,6 @@ namespace UnityEngine
 			string file = Directory.GetFiles( folder ).FirstOrDefault( f => Path.GetFileNameWithoutExtension( f ) == name );
 			return file == null ? null : new TextAsset( File.ReadAllBytes( file ) ) { name = name };
 		}
-
-		public static Object Load( string path, Type type )
-		{
-			Object o = Load( path );
-			return type.IsInstanceOfType( o ) ? o : null;
-		}
-
-		public static void UnloadUnusedAssets()
-		{
-		}
 	}
 
 	public static class Debug
@@ -208,11 +186,8 @@ namespace UnityEngine
 		}
 
 		public static void Log( object message ) { Write( "Log", message ); }
-		public static void Log( object message, Object context ) { Write( "Log", message ); }
 		public static void LogWarning( object message ) { Write( "Warning", message ); }
-		public static void LogWarning( object message, Object context ) { Write( "Warning", message ); }
 		public static void LogError( object message ) { Write( "Error", message ); }
-		public static void LogError( object message, Object context ) { Write( "Error", message ); }
 		public static void LogException( Exception exception ) { Write( "Exception", exception ); }
 	}
 
@@ -229,7 +204,5 @@ namespace UnityEngine
 				return File.ReadAllText( file ).Trim();
 			}
 		}
-
-		public static string deviceModel { get { return "stand-in device"; } }
 	}
 }

@@ -38,13 +38,8 @@ namespace UnityEngine
 			this.z = z;
 		}
 
-		public Vector3( float x, float y ) : this( x, y, 0f )
-		{
-		}
-
 		public static Vector3 zero { get { return new Vector3( 0, 0, 0 ); } }
 		public static Vector3 one { get { return new Vector3( 1, 1, 1 ); } }
-		public static Vector3 up { get { return new Vector3( 0, 1, 0 ); } }
 
 		public float magnitude { get { return (float)Math.Sqrt( x * x + y * y + z * z ); } }
 
@@ -53,23 +48,9 @@ namespace UnityEngine
 			return new Vector3( a.x * b.x, a.y * b.y, a.z * b.z );
 		}
 
-		public static Vector3 Lerp( Vector3 a, Vector3 b, float t )
-		{
-			t = Mathf.Clamp01( t );
-			return a + ( b - a ) * t;
-		}
-
-		public static float Distance( Vector3 a, Vector3 b )
-		{
-			return ( a - b ).magnitude;
-		}
-
 		public static Vector3 operator +( Vector3 a, Vector3 b ) { return new Vector3( a.x + b.x, a.y + b.y, a.z + b.z ); }
 		public static Vector3 operator -( Vector3 a, Vector3 b ) { return new Vector3( a.x - b.x, a.y - b.y, a.z - b.z ); }
-		public static Vector3 operator -( Vector3 a ) { return new Vector3( -a.x, -a.y, -a.z ); }
 		public static Vector3 operator *( Vector3 a, float d ) { return new Vector3( a.x * d, a.y * d, a.z * d ); }
-		public static Vector3 operator *( float d, Vector3 a ) { return a * d; }
-		public static Vector3 operator /( Vector3 a, float d ) { return new Vector3( a.x / d, a.y / d, a.z / d ); }
 		public static bool operator ==( Vector3 a, Vector3 b ) { return ( a - b ).magnitude < 1e-5f; }
 		public static bool operator !=( Vector3 a, Vector3 b ) { return !( a == b ); }
 		public static implicit operator Vector3( Vector2 v ) { return new Vector3( v.x, v.y, 0 ); }
@@ -125,13 +106,7 @@ namespace UnityEngine
 			this.a = a;
 		}
 
-		public Color( float r, float g, float b ) : this( r, g, b, 1f )
-		{
-		}
-
 		public static Color red { get { return new Color( 1, 0, 0, 1 ); } }
-		public static Color green { get { return new Color( 0, 1, 0, 1 ); } }
-		public static Color blue { get { return new Color( 0, 0, 1, 1 ); } }
 		public static Color white { get { return new Color( 1, 1, 1, 1 ); } }
 		public static Color black { get { return new Color( 0, 0, 0, 1 ); } }
 		public static Color gray { get { return new Color( 0.5f, 0.5f, 0.5f, 1 ); } }
@@ -189,33 +164,18 @@ namespace UnityEngine
 			this.center = center;
 			this.size = size;
 		}
-
-		public Vector3 extents { get { return size * 0.5f; } }
 	}
 
 	public static class Mathf
 	{
-		public const float PI = (float)Math.PI;
-
 		public static float Abs( float f ) { return Math.Abs( f ); }
-		public static int Abs( int i ) { return Math.Abs( i ); }
-		public static float Min( float a, float b ) { return Math.Min( a, b ); }
 		public static int Min( int a, int b ) { return Math.Min( a, b ); }
-		public static float Max( float a, float b ) { return Math.Max( a, b ); }
-		public static int Max( int a, int b ) { return Math.Max( a, b ); }
 		public static float Clamp( float v, float min, float max ) { return v < min ? min : v > max ? max : v; }
 		public static int Clamp( int v, int min, int max ) { return v < min ? min : v > max ? max : v; }
 		public static float Clamp01( float v ) { return Clamp( v, 0f, 1f ); }
 		public static float Lerp( float a, float b, float t ) { return a + ( b - a ) * Clamp01( t ); }
 		public static int FloorToInt( float f ) { return (int)Math.Floor( f ); }
-		public static int CeilToInt( float f ) { return (int)Math.Ceiling( f ); }
 		public static int RoundToInt( float f ) { return (int)Math.Round( f, MidpointRounding.ToEven ); }
-		public static float Floor( float f ) { return (float)Math.Floor( f ); }
-		public static float Round( float f ) { return (float)Math.Round( f, MidpointRounding.ToEven ); }
-		public static float Sqrt( float f ) { return (float)Math.Sqrt( f ); }
-		public static float Pow( float f, float p ) { return (float)Math.Pow( f, p ); }
-		public static float Sin( float f ) { return (float)Math.Sin( f ); }
-		public static float Cos( float f ) { return (float)Math.Cos( f ); }
 	}
 
 	public static class Random
@@ -237,11 +197,6 @@ namespace UnityEngine
 		{
 			return min + (float)generator.NextDouble() * ( max - min );
 		}
-
-		public static float value
-		{
-			get { return (float)generator.NextDouble(); }
-		}
 	}
 
 	// A curve through keys (time, value), evaluated by straight lines between them.
@@ -249,16 +204,6 @@ namespace UnityEngine
 	public class AnimationCurve
 	{
 		public Keyframe[] keys;
-
-		public AnimationCurve()
-		{
-			keys = new Keyframe[0];
-		}
-
-		public AnimationCurve( params Keyframe[] keys )
-		{
-			this.keys = keys;
-		}
 
 		public float Evaluate( float time )
 		{
@@ -283,64 +228,31 @@ namespace UnityEngine
 	{
 		public float time;
 		public float value;
-
-		public Keyframe( float time, float value )
-		{
-			this.time = time;
-			this.value = value;
-		}
 	}
 
 	public enum KeyCode
 	{
-		None,
-		Escape,
-		Return,
-		Space
+		Escape
 	}
 
 	public enum SystemLanguage
 	{
-		Chinese,
-		English,
-		French,
-		German,
-		Indonesian,
-		Italian,
-		Japanese,
-		Korean,
-		Portuguese,
-		Russian,
-		Spanish,
-		Thai,
-		Unknown
+		English
 	}
 
 	public enum ThreadPriority
 	{
-		Low,
-		BelowNormal,
-		Normal,
-		High
+		BelowNormal
 	}
 
 	public enum TextureFormat
 	{
 		ARGB32,
-		RGB24,
-		RGBA32
+		RGB24
 	}
 
 	public enum TextureWrapMode
 	{
-		Repeat,
 		Clamp
-	}
-
-	public enum RuntimePlatform
-	{
-		Android,
-		IPhonePlayer,
-		LinuxPlayer
 	}
 }

@@ -67,7 +67,7 @@ public static class EtceteraAndroidManager
 	public static event Action askForReviewRemindMeLaterEvent;
 	public static event Action askForReviewDontAskAgainEvent;
 
-	// The user's answer to the review prompt, as the native side would report it.
+	// The user's answer to the review prompt, as the native side reports it.
 	public static void RaiseAskForReviewWillOpenMarket()
 	{
 		if( askForReviewWillOpenMarketEvent != null )

@@ -1,10 +1,8 @@
-// Stands in for the messenger (a static event hub keyed by message name) and its Callback delegates.
+// Stands in for the messenger (a static event hub keyed by message name) and its Callback delegate.
 using System;
 using System.Collections.Generic;
 
-public delegate void Callback();
 public delegate void Callback<T>( T arg1 );
-public delegate void Callback<T, U>( T arg1, U arg2 );
 
 public enum MessengerMode
 {
@@ -24,29 +22,10 @@ static class MessengerRules
 
 public static class Messenger
 {
-	static Dictionary<string, Callback> _listeners = new Dictionary<string, Callback>();
-
-	public static void AddListener( string eventType, Callback handler )
-	{
-		Callback current;
-		_listeners.TryGetValue( eventType, out current );
-		_listeners[eventType] = current + handler;
-	}
-
-	public static void RemoveListener( string eventType, Callback handler )
-	{
-		Callback current;
-		if( _listeners.TryGetValue( eventType, out current ) )
-			_listeners[eventType] = current - handler;
-	}
-
+	// Nothing listens for messages without arguments: a broadcast only checks its mode.
 	public static void Broadcast( string eventType, MessengerMode mode = MessengerMode.REQUIRE_LISTENER )
 	{
-		Callback current;
-		if( _listeners.TryGetValue( eventType, out current ) && current != null )
-			current();
-		else
-			MessengerRules.NoListener( eventType, mode );
+		MessengerRules.NoListener( eventType, mode );
 	}
 }
 
@@ -80,28 +59,9 @@ public static class Messenger<T>
 
 public static class Messenger<T, U>
 {
-	static Dictionary<string, Callback<T, U>> _listeners = new Dictionary<string, Callback<T, U>>();
-
-	public static void AddListener( string eventType, Callback<T, U> handler )
-	{
-		Callback<T, U> current;
-		_listeners.TryGetValue( eventType, out current );
-		_listeners[eventType] = current + handler;
-	}
-
-	public static void RemoveListener( string eventType, Callback<T, U> handler )
-	{
-		Callback<T, U> current;
-		if( _listeners.TryGetValue( eventType, out current ) )
-			_listeners[eventType] = current - handler;
-	}
-
+	// Nothing listens for messages with two arguments: a broadcast only checks its mode.
 	public static void Broadcast( string eventType, T arg1, U arg2, MessengerMode mode = MessengerMode.REQUIRE_LISTENER )
 	{
-		Callback<T, U> current;
-		if( _listeners.TryGetValue( eventType, out current ) && current != null )
-			current( arg1, arg2 );
-		else
-			MessengerRules.NoListener( eventType, mode );
+		MessengerRules.NoListener( eventType, mode );
 	}
 }
