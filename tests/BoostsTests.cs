@@ -162,12 +162,15 @@ public class BoostsTests
 		// A saved price step makes the chain bomb ultra boost the one offered.
 		BoostManager b = EquipScreen( () => Persistence.SetInt( "currentuberboostprice", 1 ) );
 		UberBoostPopupScreen uber = b.uberBoostScreen;
+		Assert.Equal( "Buy more Ultra Boosts: 12,000 coins", uber._priceText.Text );
 		Press( uber, "claim" );
 		Assert.Equal( 20000 - 12000, coins );
 		Assert.True( SpectrumGlobalRules.instance.activeUberBomb );
 		Assert.True( b.activeBoostsManager.ultraBoostActive );
 		Assert.Equal( "Cocoa La Bomba is active!", b.activeBoostsManager.ultraBoostGameObject.text.Text );
 		Assert.Equal( 2, Persistence.GetInt( "currentuberboostprice" ) );
+		Assert.Matches( "^Buy more Ultra Boosts: [1-9][0-9,]* coins$", uber._priceText.Text );
+		Assert.NotEqual( "Buy more Ultra Boosts: 12,000 coins", uber._priceText.Text );
 
 		Press( uber, "pass" );
 		Assert.Equal( 0, Persistence.GetInt( "currentuberboostprice" ) );
