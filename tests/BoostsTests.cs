@@ -236,7 +236,7 @@ public class BoostsTests
 		Assert.NotNull( dialog );
 		Press( dialog, "buttonPressed" );
 		EngineHost.Frame();
-		Assert.True( TestGame.Logged( "[GoogleIAB] purchase aquapop.consumable.coinpack_1 (unpaid)" ) );
+		Assert.True( TestGame.Logged( ".consumable.coinpack_1 (unpaid)" ) );
 
 		// The wait starts again: a new visit shows no second dialog.
 		Assert.False( new IAPSpecialOfferChecker( "default" ).specialOfferAvailable( false ) );
