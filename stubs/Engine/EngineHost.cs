@@ -123,12 +123,12 @@ namespace UnityEngine
 				if( b.destroyed || !b.enabled || !b.gameObject.activeInHierarchy || b.started )
 					continue;
 				b.started = true;
-				Invoke( b, "Start", null, false );
+				Invoke( b, "Start", null );
 			}
 			foreach( Behaviour b in ActiveBehaviours().Where( b => b.started ) )
 			{
 				if( !b.destroyed && b.enabled && b.gameObject.activeInHierarchy )
-					Invoke( b, "Update", null, false );
+					Invoke( b, "Update", null );
 			}
 			foreach( InvokeState inv in invokes.Where( i => i.at <= Time.time ).ToList() )
 			{
@@ -144,7 +144,7 @@ namespace UnityEngine
 			foreach( Behaviour b in ActiveBehaviours().Where( b => b.started ) )
 			{
 				if( !b.destroyed && b.enabled && b.gameObject.activeInHierarchy )
-					Invoke( b, "LateUpdate", null, false );
+					Invoke( b, "LateUpdate", null );
 			}
 			EndOfFrame();
 		}
@@ -185,7 +185,7 @@ namespace UnityEngine
 		public static void Pause( bool pause )
 		{
 			foreach( Behaviour b in ActiveBehaviours() )
-				Invoke( b, "OnApplicationPause", pause, false );
+				Invoke( b, "OnApplicationPause", pause );
 		}
 
 		public static T Find<T>() where T : Object
@@ -254,9 +254,9 @@ namespace UnityEngine
 			if( b == null || b.awakened || c.gameObject.isAsset || deferred != null )
 				return;
 			b.awakened = true;
-			Invoke( b, "Awake", null, false );
+			Invoke( b, "Awake", null );
 			if( b.enabled && !b.destroyed && b.gameObject.activeInHierarchy )
-				Invoke( b, "OnEnable", null, false );
+				Invoke( b, "OnEnable", null );
 		}
 
 		static void WakeObject( GameObject go )
@@ -280,12 +280,12 @@ namespace UnityEngine
 						if( !b.awakened )
 							Wake( b );
 						else if( b.enabled )
-							Invoke( b, "OnEnable", null, false );
+							Invoke( b, "OnEnable", null );
 					}
 					else
 					{
 						if( b.awakened && b.enabled )
-							Invoke( b, "OnDisable", null, false );
+							Invoke( b, "OnDisable", null );
 						StopCoroutines( b as MonoBehaviour, null );
 					}
 				}
@@ -324,8 +324,8 @@ namespace UnityEngine
 			if( b != null && b.awakened && !b.destroyed )
 			{
 				if( b.enabled && b.gameObject.activeInHierarchy )
-					Invoke( b, "OnDisable", null, false );
-				Invoke( b, "OnDestroy", null, false );
+					Invoke( b, "OnDisable", null );
+				Invoke( b, "OnDestroy", null );
 			}
 			c.destroyed = true;
 			coroutines.RemoveAll( co => co.owner == c );
@@ -475,7 +475,7 @@ namespace UnityEngine
 		}
 
 		// Calls a message; a Start or message that returns IEnumerator runs as a coroutine.
-		internal static bool Invoke( Component target, string name, object arg, bool isMessage )
+		internal static bool Invoke( Component target, string name, object arg )
 		{
 			MethodInfo m = FindMethod( target.GetType(), name, arg );
 			if( m == null )

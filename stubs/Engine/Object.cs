@@ -218,7 +218,7 @@ namespace UnityEngine
 			foreach( Component c in components.ToArray() )
 			{
 				if( c is MonoBehaviour && !c.destroyed )
-					received |= EngineHost.Invoke( c, methodName, value, true );
+					received |= EngineHost.Invoke( c, methodName, value );
 			}
 			if( !received && options == SendMessageOptions.RequireReceiver )
 				Debug.LogError( "SendMessage " + methodName + " has no receiver!" );
@@ -286,7 +286,7 @@ namespace UnityEngine
 					return;
 				_enabled = value;
 				if( gameObject.activeInHierarchy && awakened )
-					EngineHost.Invoke( this, value ? "OnEnable" : "OnDisable", null, false );
+					EngineHost.Invoke( this, value ? "OnEnable" : "OnDisable", null );
 			}
 		}
 
