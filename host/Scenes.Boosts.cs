@@ -54,7 +54,7 @@ public static partial class Scenes
 	static SelectedBoostSlot Slot( Transform parent, string name )
 	{
 		SelectedBoostSlot slot = Build.Child<SelectedBoostSlot>( parent, name );
-		slot.button = SpriteNode( slot.transform, "Button" );
+		slot.button = Wire( SpriteNode( slot.transform, "Button" ), slot, "userSelectedButton" ).gameObject;
 		slot.useCounter = Label( slot.transform, "Use Counter" );
 		return slot;
 	}
@@ -92,6 +92,8 @@ public static partial class Scenes
 		b.totalText = Label( t, "Total Text" );
 		b.itemScrollList = Build.Child<UIScrollList>( t, "Boost List" );
 		b.boostUsePopup = Popup<MMPopup>( "Boost Use Popup" );
+		Button( t, "Play Button", b, "OnPlayButtonPressed" );
+		Button( t, "Store Button", m.flowManager, "pushStoreScreen" );
 
 		b.boostListItemPrefab = EngineHost.Prefab( "Boost List Item", go =>
 		{
@@ -99,7 +101,7 @@ public static partial class Scenes
 			BoostTableCell cell = go.AddComponent<BoostTableCell>();
 			cell.boostName = Label( go.transform, "Name" );
 			cell.cost = Label( go.transform, "Cost" );
-			cell.button = Build.Node( "Button", go.transform );
+			cell.button = Button( go.transform, "Button", cell, "userSelectedButton" ).gameObject;
 			cell.boostIcon = Build.Child<EZUIButton>( go.transform, "Icon Button" );
 			cell.lockIcon = Build.Node( "Lock", go.transform );
 		} );
@@ -120,8 +122,9 @@ public static partial class Scenes
 		uber._titleText = Label( uber.transform, "Title" );
 		uber._priceText = Label( uber.transform, "Price" );
 		uber._descriptionText = Label( uber.transform, "Description" );
-		uber._claimButton = Build.Node( "Claim Button", uber.transform );
-		uber._coinsButton = Build.Node( "Coins Button", uber.transform );
+		uber._claimButton = Button( uber.transform, "Claim Button", uber, "claim" ).gameObject;
+		uber._coinsButton = Button( uber.transform, "Coins Button", uber, "getCoins" ).gameObject;
+		Button( uber.transform, "Pass Button", uber, "pass" );
 		uber._boostIcon = SpriteNode( uber.transform, "Boost Icon" );
 		uber._helper = UberIcons( uber.transform );
 		b.uberBoostScreen = uber;
@@ -130,6 +133,8 @@ public static partial class Scenes
 		suggest.transform.localPosition = hidden;
 		suggest._description = Label( suggest.transform, "Description", "Get {quantity} coins and play now?" );
 		b._suggestIAPScreen = suggest;
+		Button( suggest.transform, "Yes Button", suggest, "userHitYes" );
+		Button( suggest.transform, "No Button", suggest, "userHitNo" );
 
 		BoostsAddTimeButton addTime = Build.Child<BoostsAddTimeButton>( t, "Add Time Button" );
 		addTime.extensionProgress = Build.Child<EZUIProgressBar>( addTime.transform, "Progress" );
@@ -154,7 +159,7 @@ public static partial class Scenes
 		{
 			go.AddComponent<UIListItemContainer>();
 			IAPListItem item = go.AddComponent<IAPListItem>();
-			item.purchaseButton = Build.Child<EZUIButton>( go.transform, "Purchase Button" );
+			item.purchaseButton = Button( go.transform, "Purchase Button", item, "purchaseItem" );
 			item.priceText = Label( go.transform, "Price" );
 			item.miscText = Label( go.transform, "Misc" );
 			item.descriptionText = Label( go.transform, "Description" );
@@ -164,6 +169,12 @@ public static partial class Scenes
 		IAPCloseButton close = Build.Child<IAPCloseButton>( panel.transform, "Close Button" );
 		close.iapScreenPanel = panel;
 		close.boostManager = m.flowManager.equipScreen;
+		Wire( close.gameObject, close, "OnButtonPressed" );
+		GetMoreButton more = Build.Child<GetMoreButton>( panel.transform, "Get More Button" );
+		Wire( more.gameObject, more, "OnButtonPressed" );
+		InAppFuelShowSlotsButton slots = Build.Child<InAppFuelShowSlotsButton>( panel.transform, "Free Coins Button" );
+		if( slots )
+			Wire( slots.gameObject, slots, "OnSlotButtonPress" );
 
 		// The limited offer dialog IAPSpecialOfferSystem loads.
 		EngineHost.Prefab( "Limited IAP Offer Dialog", go =>
@@ -172,8 +183,9 @@ public static partial class Scenes
 			dialog._header = Label( go.transform, "Header", "Limited offer!" );
 			dialog._discountText = Label( go.transform, "Discount" );
 			dialog._description = Label( go.transform, "Description", "{n} coins for only {price}!" );
-			dialog._button = Build.Child<EZUIButton>( go.transform, "Buy Button" );
+			dialog._button = Button( go.transform, "Buy Button", dialog, "buttonPressed" );
 			Build.Sprite( dialog._button.gameObject );
+			Button( go.transform, "Close Button", dialog, "userClosed" );
 		} );
 	}
 
@@ -215,8 +227,9 @@ public static partial class Scenes
 		c.usedBoosts.iconPrefab = usedIcon;
 		c.usedUberBoosts = Build.Child<ScoreBoostList>( t, "Used Ultra Boosts" );
 		c.usedUberBoosts.iconPrefab = usedIcon;
-		c.continueButton = Build.Node( "Continue Button", t );
+		c.continueButton = Button( t, "Continue Button", m.flowManager, "resetWithBoostScreen" ).gameObject;
 		c.continueButton.AddComponent<CompletionOkayButton>();
+		Button( t, "Replay Button", c, "OnReplayPressed" );
 
 		BonusItemsManager bonus = Build.Child<BonusItemsManager>( t, "Bonus Items" );
 		bonus.availableBonusItems = new BonusItem[]

@@ -15,11 +15,26 @@ public static partial class Scenes
 		return popup;
 	}
 
+	// A button whose press the MessengerButton on it broadcasts.
 	static GameObject Button( Transform parent, string name )
 	{
 		GameObject go = Build.Child<EZUIButton>( parent, name ).gameObject;
-		go.AddComponent<MessengerButton>();
+		Wire( go, go.AddComponent<MessengerButton>(), "ButtonPressed" );
 		return go;
+	}
+
+	// The inspector's wiring of a button (added to the object if it has none): its press calls method on script.
+	static EZUIButton Wire( GameObject go, MonoBehaviour script, string method )
+	{
+		EZUIButton button = go.GetComponent<EZUIButton>() ?? go.AddComponent<EZUIButton>();
+		button.scriptWithMethodToInvoke = script;
+		button.methodToInvoke = method;
+		return button;
+	}
+
+	static EZUIButton Button( Transform parent, string name, MonoBehaviour script, string method )
+	{
+		return Wire( Build.Node( name, parent ), script, method );
 	}
 
 	static partial void BuildMenuFlow( MainMenu m )
@@ -33,7 +48,7 @@ public static partial class Scenes
 		menu.popupDialogManager.endlessModeSurveyPopup = Popup<MMPopup>( "Endless Survey Popup" );
 		menu.popupDialogManager.endlessModeSurveyMessage = "Would you play an endless mode?";
 		menu.dailyCoinRewardPopup = Popup<DailyCoinRewardsPopup>( "Daily Coin Popup" );
-		menu.dailyCoinRewardPopup.claimButton = Build.Child<EZUIButton>( menu.dailyCoinRewardPopup.transform, "Claim Button" ).gameObject;
+		menu.dailyCoinRewardPopup.claimButton = Button( menu.dailyCoinRewardPopup.transform, "Claim Button", menu.dailyCoinRewardPopup, "userClaimed" ).gameObject;
 
 		m.flowManager.rainbow = Build.Node( "Rainbow" );
 		m.flowManager.rainbow.AddComponent<Animation>().clip = "rainbow";
@@ -65,6 +80,12 @@ public static partial class Scenes
 		foreach( string name in new string[] { "Play Button", "Tutorial Button", "Advanced Tutorial Button", "Tell-a-Friend Button",
 			"More Games Button", "Facebook Button", "FB Invite Button", "Home Button" } )
 			Button( panel.transform, name );
+		Button( panel.transform, "Boosts Button", m.flowManager, "pushBoostScreen" );
+		Button( panel.transform, "Store Button", m.flowManager, "pushStoreScreen" );
+		Button( panel.transform, "Options Button", m.flowManager, "pushOptionsScreen" );
+		Button( panel.transform, "Tournament Button", m.flowManager, "pushTournamentScreen" );
+		Button( panel.transform, "Missions Button", m.flowManager, "pushMissionScreen" );
+		Button( panel.transform, "Connect Facebook Button", m.flowManager, "pushFacebegScreen" );
 		Build.Child<MissionCompleteNotification>( panel.transform, "Mission Complete Notification" );
 	}
 
@@ -79,9 +100,9 @@ public static partial class Scenes
 		o.tournamentButton = Build.Child<UIStateToggleBtn>( panel.transform, "Tournament Toggle" );
 		o.remindersButton = Build.Child<UIStateToggleBtn>( panel.transform, "Reminders Toggle" );
 		o.soloTournamentUsersBottom = Build.Child<UIStateToggleBtn>( panel.transform, "Fake Users Toggle" );
-		o.facebookButton = Build.Child<EZUIButton>( panel.transform, "Facebook Logout Button" ).gameObject;
-		o.languageButton = Build.Child<EZUIButton>( panel.transform, "Language Button" ).gameObject;
-		o.supportButton = Build.Child<EZUIButton>( panel.transform, "Support Button" ).gameObject;
+		o.facebookButton = Button( panel.transform, "Facebook Logout Button", o, "logoutFacebook" ).gameObject;
+		o.languageButton = Button( panel.transform, "Language Button", m.flowManager, "pushLanguageScreen" ).gameObject;
+		o.supportButton = Button( panel.transform, "Support Button", m.flowManager, "pushSupportScreen" ).gameObject;
 		o.facebookButton.transform.localPosition = new Vector3( -100f, -200f, 0f );
 		o.languageButton.transform.localPosition = new Vector3( 0f, -200f, 0f );
 		o.supportButton.transform.localPosition = new Vector3( 100f, -200f, 0f );
@@ -90,7 +111,11 @@ public static partial class Scenes
 
 	static partial void BuildLanguageScreen( MainMenu m )
 	{
-		m.flowManager.languageScreen = m.Panel( "Language Screen" ).gameObject.AddComponent<LanguageManager>();
+		EZUIPanel panel = m.Panel( "Language Screen" );
+		m.flowManager.languageScreen = panel.gameObject.AddComponent<LanguageManager>();
+		foreach( string language in new string[] { "English", "French", "German", "Italian", "Spanish", "Russian", "Chinese",
+			"Japanese", "Portugese", "Korean", "Thai", "Indonesian", "Klingon" } )
+			Button( panel.transform, language + " Button", m.mainMenuManager, "On" + language );
 	}
 
 	static partial void BuildSupportScreen( MainMenu m )
@@ -101,6 +126,8 @@ public static partial class Scenes
 		s.emailSupportAddress = "support@example.com";
 		s.tokenText = Build.Child<SpriteText>( panel.transform, "Token" );
 		s.versionText = Build.Child<SpriteText>( panel.transform, "Version" );
+		Button( panel.transform, "Web Button", s, "OnWebPressed" );
+		Button( panel.transform, "Email Button", s, "OnEmailPressed" );
 		Build.Node( "Web Page View" ).AddComponent<WebPageView>();
 		m.flowManager.supportScreen = s;
 	}

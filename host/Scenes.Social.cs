@@ -28,7 +28,7 @@ public static partial class Scenes
 			row.badge = Build.Node( "Badge", root.transform );
 			Build.Sprite( row.badge );
 			row.tauntButton = Build.Child<EZUIButton>( root.transform, "Taunt Button" ).gameObject;
-			row.backgroundButton = Build.Child<EZUIButton>( root.transform, "Background" );
+			row.backgroundButton = Button( root.transform, "Background", t, "showStatsScreenWithRemoteUserId" );
 		} );
 
 		t.fbTournamentScrollList = Build.Child<UIScrollList>( panel.transform, "Tournament List" );

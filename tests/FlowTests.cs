@@ -15,10 +15,60 @@ public class FlowTests
 
 	static void Clean() => TestGame.AssertNoExceptions();
 
-	static void Press( string button )
+	static void Press( string button, string screen = "Play Screen" )
 	{
-		Find( button ).SendMessage( "ButtonPressed" );
+		Find( screen ).GetComponentsInChildren<EZUIButton>( true ).First( b => b.name == button ).Press();
 		EngineHost.Frame();
+	}
+
+	[Fact]
+	public void ButtonsLeadFromThePlayScreenToEachScreenAndTheirJobs()
+	{
+		TestGame.StartToMainMenu();
+		string[][] steps =
+		{
+			new[] { "Boosts Button", "Equip Screen" }, new[] { "Store Button", "IAP Screen" }, new[] { "Options Button", "Options Screen" },
+			new[] { "Tournament Button", "Tournament Screen" }, new[] { "Missions Button", "Mission Screen" }, new[] { "Connect Facebook Button", "Facebeg Screen" }
+		};
+		foreach( string[] step in steps )
+		{
+			flow.pushPlayScreen();
+			Press( step[0] );
+			Assert.Equal( step[1], flow.currentPanelName );
+		}
+
+		flow.pushPlayScreen();
+		Press( "Store Button" );
+		EngineHost.RunSeconds( 1f );
+		Press( "Purchase Button", "IAP Screen" );
+		EngineHost.RunSeconds( 1f );
+		Assert.True( TestGame.Logged( "[Etcetera] alert 'Error'" ) );
+
+		Press( "Options Button" );
+		Press( "Support Button", "Options Screen" );
+		Press( "Email Button", "Support Screen" );
+		Assert.True( TestGame.Logged( "[Etcetera] email composer to: 'support@example.com'" ) );
+		Press( "Options Button" );
+		Press( "Language Button", "Options Screen" );
+		MainMenuManager menu = MainMenuManager.instance;
+		Press( "French Button", "Language Screen" );
+		Assert.True( EngineHost.RunUntil( () => MainMenuManager.instance != menu, 60 ) );
+		EngineHost.Frame();
+		Press( "Boosts Button" );
+		Assert.StartsWith( "Prix", Object.FindObjectOfType<BoostsAddTimeButton>().costText.Text );
+
+		int coins = PlayerData.instance.coins;
+		Press( "Button", "Equip Screen" );
+		Press( "Play Button", "Equip Screen" );
+		Assert.True( EngineHost.RunUntil( () => Application.loadedLevelName == "Match", 60 ) );
+		Assert.True( PlayerData.instance.coins < coins );
+
+		PlayerPrefs.SetString( "FlowManager-DefaultPanel", "Completion Screen" );
+		TestGame.MainMenu();
+		flow.completionScreen.continueButton.SetActive( true );
+		Press( "Continue Button", "Completion Screen" );
+		Assert.Equal( "Equip Screen", flow.currentPanelName );
+		Clean();
 	}
 
 	[Fact]
@@ -242,7 +292,7 @@ public class FlowTests
 		// No Facebook session: support takes the Facebook button's place.
 		Assert.Equal( 1000f, o.facebookButton.transform.localPosition.z );
 		Assert.Equal( -100f, o.supportButton.transform.localPosition.x );
-		o.SendMessage( "logoutFacebook" );
+		Press( "Facebook Logout Button", "Options Screen" );
 		Assert.Equal( FlowManagerFlows.ReturnUser, flow.currentFlow );
 		Clean();
 	}
@@ -260,8 +310,8 @@ public class FlowTests
 		string id = UniqueDeviceIdentifier.instance.globalDeviceIdentifier;
 		Assert.Equal( "token: " + id.Substring( 0, 8 ), s.tokenText.Text );
 		Assert.Equal( "version: config-" + version, s.versionText.Text );
-		s.SendMessage( "OnWebPressed" );
-		s.SendMessage( "OnEmailPressed" );
+		Press( "Web Button", "Support Screen" );
+		Press( "Email Button", "Support Screen" );
 		Assert.True( TestGame.Logged( "web view '': http://127.0.0.1/support" ) );
 		Assert.True( TestGame.Logged( "support token: " + id ) );
 		Assert.Equal( before + 1, downloads() );
@@ -295,7 +345,7 @@ public class FlowTests
 			EngineHost.RunSeconds( 2f );
 			Assert.True( popup.claimButton.activeSelf );
 			int coins = PlayerData.instance.coins;
-			popup.SendMessage( "userClaimed" );
+			Press( "Claim Button", "Daily Coin Popup" );
 			Assert.Equal( coins + reward, PlayerData.instance.coins );
 			Assert.Equal( -1000f, popup.transform.localPosition.y );
 		}

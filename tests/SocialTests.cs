@@ -167,7 +167,7 @@ public class SocialTests
 	public void StatsPanelComesInAndListsOneRowPerBoostUsed()
 	{
 		FacebookTournament t = OpenTournament( 0, false );
-		t.showStatsScreenWithRemoteUserId( "200" );
+		t.fbTournamentScrollList.GetComponentsInChildren<SoloTournamentListItem>()[0].backgroundButton.Press();
 		Assert.Equal( "Stats Screen", FlowManager.instance.currentPanelName );
 		// the back key on a screen with no GameScreen does nothing
 		EngineHost.PressKey( KeyCode.Escape );
