@@ -25,7 +25,12 @@ public class NetworkManager
 	{
 		Hashtable hashtable = new Hashtable();
 		hashtable.Add("action", "install");
-		Send(hashtable, null);
+		// Once the server has the install, the next launch is a returning one.
+		Send(hashtable, delegate(NetworkReply reply)
+		{
+			if (reply.success)
+				PlayerPrefs.SetInt("ReturnUser", 1);
+		});
 	}
 
 	public void SendVisit(bool daily)

@@ -81,8 +81,8 @@ public class FlowTests
 		Assert.Equal( 0f, Find( "New User Banner" ).transform.localPosition.y );
 		Assert.Equal( 500f, Find( "New User Special" ).transform.localPosition.y );
 
-		// What a returning install has saved.
-		PlayerPrefs.SetInt( "ReturnUser", 1 );
+		// What a returning install has saved, once the server has the install.
+		EngineHost.RunSeconds( 1f );
 		PlayerPrefs.SetString( "FlowManager-DefaultPanel", "Options Screen" );
 		PlayerPrefs.SetInt( "FlowManager-DefaultFlow", 1 );
 		TestGame.Relaunch();
@@ -168,7 +168,11 @@ public class FlowTests
 		Assert.Equal( FlowManagerFlows.FacebookUser, flow.currentFlow );
 		Assert.Equal( coins + 7500, PlayerData.instance.coins );
 
-		FacebookFacade.instance.Logout();
+		// Logged out on the options screen: a returning player, and it stays so.
+		Press( "Options Button" );
+		Press( "Facebook Logout Button", "Options Screen" );
+		EngineHost.RunSeconds( 3f );
+		Assert.Equal( FlowManagerFlows.ReturnUser, flow.currentFlow );
 		Press( "Facebook Button" );
 		EngineHost.RunSeconds( 1f );
 		Assert.Equal( coins + 7500, PlayerData.instance.coins );
@@ -237,7 +241,7 @@ public class FlowTests
 		Assert.Equal( 2, Count( "named=Games_started" ) );
 		// A new user gets no survey bucket; a returning one gets one that stays.
 		Assert.False( PlayerPrefs.HasKey( "endlesssurveykey" ) );
-		PlayerPrefs.SetInt( "ReturnUser", 1 );
+		EngineHost.RunSeconds( 1f );
 		TestGame.Relaunch();
 		int bucket = PlayerPrefs.GetInt( "endlesssurveykey", -1 );
 		Assert.InRange( bucket, 0, 1 );

@@ -133,16 +133,18 @@ public class NetTests : IDisposable
 	}
 
 	[Fact]
-	public void FirstLaunchSendsInstallAndADayLaterAVisit()
+	public void FirstLaunchSendsInstallThenReturnsAndADayLaterAVisit()
 	{
 		Boot();
 		Launch();
+		Assert.Equal( FlowManagerFlows.NewUser, FlowManager.instance.currentFlow );
 		Assert.Single( Sent( "install" ) );
 		Assert.Empty( Sent( "visit" ) );
 
-		// a returning user, back within a day and then after one
-		PlayerPrefs.SetInt( "ReturnUser", 1 );
+		// the recorded install makes the next launch a returning one, within a day and then after one
 		Relaunch();
+		Assert.Equal( FlowManagerFlows.ReturnUser, FlowManager.instance.currentFlow );
+		Assert.True( GameObject.Find( "Return User Banner" ).activeSelf );
 		Assert.Empty( Sent( "visit" ) );
 		PlayerPrefs.SetString( "LastVisitDate", DateTime.Now.AddHours( -25 ).ToString( "G" ) );
 		Relaunch();
