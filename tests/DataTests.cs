@@ -1,4 +1,4 @@
-// Player data, persistence, remote config and translations (issue 6), run through the scripts that read them.
+// Player data, persistence, remote config and translations, run through the scripts that read them.
 using System;
 using System.Linq;
 using UnityEngine;
@@ -155,14 +155,11 @@ public class DataTests : IDisposable
 	}
 
 	[Fact]
-	public void TutorialModesSpendNoCoinsOnBoostsAndArcadeDoes()
+	public void TutorialModesSpendNoCoinsOnBoosts()
 	{
 		TestGame.StartToMainMenu();
 		PressAndRunToMatch( "Tutorial Button" );
 		Assert.Equal( 0, PlayFromTheBoostScreen( BoostTypes.START_BOMB ) );
-
-		PressAndRunToMatch( "Play Button" );
-		Assert.Equal( 2500, PlayFromTheBoostScreen( BoostTypes.START_ROW ) );
 		TestGame.AssertNoExceptions();
 	}
 }

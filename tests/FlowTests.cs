@@ -1,4 +1,4 @@
-// Issues 7 and 8: the menu flow, its screens, popups and helpers, through "Main Menu" as the host builds it.
+// The menu flow, its screens, popups and helpers, through "Main Menu" as the host builds it.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;

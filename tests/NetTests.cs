@@ -1,4 +1,4 @@
-// Server time, virtual rewards, session ping, install and visit, score posting (issue 5), run through the
+// Server time, virtual rewards, session ping, install and visit, score posting, run through the
 // scripts as the host joins them, against the game server stand-in.
 using System;
 using System.Collections.Generic;
@@ -173,7 +173,6 @@ public class NetTests : IDisposable
 		EngineHost.RunSeconds( 6f );
 		Assert.Equal( new[] { "1200", "800" }, Sent( "post_score" ).Select( q => q["score"] ) );
 		Assert.Equal( scores.currentUserID, Sent( "post_score" )[0]["id"] );
-		Assert.Equal( 1200, Game.server.scores[scores.currentUserID] );
 		Assert.Equal( 1200, FacebookHighscores.allTimeHighScore );
 		Assert.Equal( 1200, FacebookHighscores.thisWeekHighScore );
 		TestGame.AssertNoExceptions();

@@ -1,4 +1,4 @@
-// The weekly tournament, Facebook sign-in, high scores and the stats screen (issue 11), run through the
+// The weekly tournament, Facebook sign-in, high scores and the stats screen, run through the
 // "Main Menu" scene as the host builds it.
 using System;
 using System.Collections.Generic;

@@ -216,7 +216,6 @@ namespace UnityEngine
 
 	public class Animation : Behaviour
 	{
-		public bool isPlaying { get; private set; }
 		public string clip = string.Empty;
 
 		public bool Play()
@@ -227,7 +226,6 @@ namespace UnityEngine
 		public bool Play( string name )
 		{
 			Debug.Log( "Animation.Play " + gameObject.name + " " + name );
-			isPlaying = true;
 			return true;
 		}
 

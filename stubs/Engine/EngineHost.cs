@@ -387,7 +387,6 @@ namespace UnityEngine
 		{
 			GameObject copy = new GameObject( source.name );
 			copy.tag = source.tag;
-			copy.layer = source.layer;
 			if( !source.activeSelf )
 				copy.SetActive( false );
 			copy.transform.parent = parent;

@@ -113,7 +113,6 @@ namespace UnityEngine
 		bool _activeSelf = true;
 
 		public string tag = "Untagged";
-		public int layer;
 
 		public GameObject() : this( "New Game Object" )
 		{
@@ -340,7 +339,6 @@ namespace UnityEngine
 
 		public Vector3 localPosition;
 		public Vector3 localScale = Vector3.one;
-		public Quaternion localRotation = Quaternion.identity;
 
 		public Transform parent
 		{
@@ -406,7 +404,6 @@ namespace UnityEngine
 			Transform t = (Transform)original;
 			localPosition = t.localPosition;
 			localScale = t.localScale;
-			localRotation = t.localRotation;
 		}
 	}
 

@@ -15,7 +15,6 @@ namespace UnityEngine
 		public static float time { get; private set; }
 		public static float deltaTime { get; private set; }
 		public static float smoothDeltaTime { get { return deltaTime; } }
-		public static float unscaledDeltaTime { get; private set; }
 		public static float realtimeSinceStartup { get; private set; }
 
 		public static float timeScale
@@ -26,7 +25,6 @@ namespace UnityEngine
 
 		internal static void Advance( float frame )
 		{
-			unscaledDeltaTime = frame;
 			deltaTime = frame * _timeScale;
 			time += deltaTime;
 			realtimeSinceStartup += frame;
@@ -34,7 +32,7 @@ namespace UnityEngine
 
 		internal static void Reset()
 		{
-			time = deltaTime = unscaledDeltaTime = realtimeSinceStartup = 0f;
+			time = deltaTime = realtimeSinceStartup = 0f;
 			_timeScale = 1f;
 		}
 	}
