@@ -54,7 +54,6 @@ public static partial class Scenes
 		Build.Node( "FacebookHighscores" ).AddComponent<FacebookHighscores>();
 		Build.Node( "AlertView" ).AddComponent<AlertView>();
 		ConfigureLoadingNet();
-		ConfigureLoadingData();
 	}
 
 	static void BuildMainMenu()
@@ -86,7 +85,6 @@ public static partial class Scenes
 		m.mainMenuManager.flowManager = m.flowManager;
 		m.mainMenuManager.mainMenuPanelManager = m.panelManager;
 
-		BuildMenuData( m );
 		BuildMenuFlow( m );
 		BuildPlayScreen( m );
 		BuildOptionsScreen( m );
@@ -107,11 +105,8 @@ public static partial class Scenes
 		BuildMatchBoard();
 	}
 
-	// Loading's inspector values and services (net; data).
+	// Loading's inspector values of the network services (net).
 	static partial void ConfigureLoadingNet();
-	static partial void ConfigureLoadingData();
-	// What the data every screen reads needs in "Main Menu" (data).
-	static partial void BuildMenuData( MainMenu m );
 	// Popups, fade, rainbow and the flow-tagged objects (flow).
 	static partial void BuildMenuFlow( MainMenu m );
 	static partial void BuildPlayScreen( MainMenu m );
