@@ -60,13 +60,16 @@ public static partial class Scenes
 	static void BuildMainMenu()
 	{
 		MainMenu m = new MainMenu();
+		// Woken in this order: the flow manager's OnEnable takes a saved default flow before the
+		// manager's Awake decides the flow, and that Awake grants the first-time coins the screens' Awake reads.
+		m.flowManager = Build.Node( "Flow Manager" ).AddComponent<FlowManager>();
+		m.mainMenuManager = Build.Node( "Main Menu Manager" ).AddComponent<MainMenuManager>();
 		m.ui = Build.Node( "UI" );
 		m.uiManager = m.ui.AddComponent<UIManager>();
 		m.panelManager = Build.Child<UIPanelManager>( m.ui.transform, "Panel Manager" );
 		foreach( string name in panelNames )
 			m.panels[name] = Build.Child<EZUIPanel>( m.panelManager.transform, name );
 
-		m.flowManager = Build.Node( "Flow Manager" ).AddComponent<FlowManager>();
 		m.flowManager.uiManagerObject = m.uiManager;
 		m.flowManager.panelManagerObject = m.panelManager;
 		m.flowManager.playScreenPanel = m.Panel( "Play Screen" );
@@ -82,7 +85,6 @@ public static partial class Scenes
 		m.flowManager.statsScreenPanel = m.Panel( "Stats Screen" );
 		m.flowManager.rewardPopupScreenPanel = m.Panel( "Reward Popup Screen" );
 
-		m.mainMenuManager = Build.Node( "Main Menu Manager" ).AddComponent<MainMenuManager>();
 		m.mainMenuManager.flowManager = m.flowManager;
 		m.mainMenuManager.mainMenuPanelManager = m.panelManager;
 

@@ -134,6 +134,12 @@ public class BoostManager : MonoBehaviour, GameScreen
 	
 	void TransitionCompleteDelegate(UIPanelBase panel, EZTransition transition)
 	{
+		if(uberBoostSystem.activeCalculator().canAppear()) {
+			ShowUberBoostPanel();
+		} else {
+			uberBoostSystem.activeCalculator().incrementAppearancePossibility();
+		}
+		uberBoostSystem.pushData();
 	}
 
 	// Serves special IAP offers once the user is online and has played more than once

@@ -94,9 +94,12 @@ public class StoreManager : StoreManagerBase
 	
 	protected override void DoPurchaseReward(string productIdentifier)
 	{
-		// The config lists short skus; the special offer buys the long form of one.
-		PlayerData.instance.addCoinsWithoutMultiplier(GetRemoteProduct(GetShortSku(productIdentifier)).GetInt("bounty"));
+		// The limited offer is bought under its own long sku, kept apart from the packs' short ones.
+		Properties offer = RemoteConfig.config.GetProperties("store_offer");
+		Properties pack = offer.GetString("sku") == productIdentifier ? offer : GetRemoteProduct(GetShortSku(productIdentifier));
+		PlayerData.instance.addCoinsWithoutMultiplier(pack.GetInt("bounty"));
 		PlayerData.instance.Save();
+		UnlockScreen();
 		
 		base.DoPurchaseReward(productIdentifier);
 	}

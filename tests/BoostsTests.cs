@@ -17,6 +17,11 @@ public class BoostsTests
 	static BoostManager EquipScreen( Action before = null )
 	{
 		MainMenu( before );
+		return PushBoostScreen();
+	}
+
+	static BoostManager PushBoostScreen()
+	{
 		FlowManager.instance.pushBoostScreen();
 		EngineHost.Frame();
 		return BoostManager.instance;
@@ -156,26 +161,45 @@ public class BoostsTests
 		Assert.Equal( 60f, PlayerData.instance.currentExtraGameTime );
 	}
 
-	[Fact]
-	public void UltraBoostClaimPassAndGetCoins()
+	static float SavedChance()
 	{
-		// A saved price step makes the chain bomb ultra boost the one offered.
-		BoostManager b = EquipScreen( () => Persistence.SetInt( "currentuberboostprice", 1 ) );
-		UberBoostPopupScreen uber = b.uberBoostScreen;
-		Assert.Equal( "Buy more Ultra Boosts: 12,000 coins", uber._priceText.Text );
-		Press( uber, "claim" );
-		Assert.Equal( 20000 - 12000, coins );
-		Assert.True( SpectrumGlobalRules.instance.activeUberBomb );
-		Assert.True( b.activeBoostsManager.ultraBoostActive );
-		Assert.Equal( "Cocoa La Bomba is active!", b.activeBoostsManager.ultraBoostGameObject.text.Text );
-		Assert.Equal( 2, Persistence.GetInt( "currentuberboostprice" ) );
-		Assert.Matches( "^Buy more Ultra Boosts: [1-9][0-9,]* coins$", uber._priceText.Text );
-		Assert.NotEqual( "Buy more Ultra Boosts: 12,000 coins", uber._priceText.Text );
+		return float.Parse( PlayerData.instance.uberBoostPopupData["UBERBOOST_CHAINBOMBS"].ToString() );
+	}
 
-		Press( uber, "pass" );
-		Assert.Equal( 0, Persistence.GetInt( "currentuberboostprice" ) );
+	[Fact]
+	public void UltraBoostPopupAppearsOverVisitsAndClaimPassAndGetCoins()
+	{
+		// A saved chance makes the chain bomb ultra boost (15,000) the one offered; a first launch's 20,000 coins cover it.
+		BoostManager b = EquipScreen( () => Persistence.SetString( "PlayerData-uberBoostPopupData", "{\"UBERBOOST_CHAINBOMBS\":1}" ) );
+		Assert.True( b.uberBoostScreen.isAffordable() );
+		// Each visit without the popup raises its chance by 7; from 100 it is sure to appear.
+		for( float chance = 8f; b.uberBoostScreen.transform.localPosition.y != 0f; chance += 7f )
+		{
+			Assert.True( chance <= 106f );
+			Assert.Equal( chance, SavedChance() );
+			TestGame.MainMenu();
+			b = PushBoostScreen();
+		}
+		UberBoostPopupScreen uber = b.uberBoostScreen;
+		Press( uber, "claim" );
+		Assert.Equal( 20000 - 15000, coins );
+		Assert.NotEqual( 0f, uber.transform.localPosition.y );
+		Assert.True( SpectrumGlobalRules.instance.activeUberBomb && b.activeBoostsManager.ultraBoostActive );
+		Assert.Equal( "Cocoa La Bomba is active!", b.activeBoostsManager.ultraBoostGameObject.text.Text );
+
+		// A claim makes the next visit's popup certain, at the next price.
+		TestGame.MainMenu();
+		uber = PushBoostScreen().uberBoostScreen;
+		Assert.Equal( 0f, uber.transform.localPosition.y );
+		Assert.Equal( "Buy more Ultra Boosts: 12,000 coins", uber._priceText.Text );
+		Assert.False( uber.isAffordable() );
 		Press( uber, "getCoins" );
 		Assert.Equal( "IAP Screen", FlowManager.instance.currentPanelName );
+		FlowManager.instance.popPanel();
+		Press( uber, "pass" );
+		Assert.NotEqual( 0f, uber.transform.localPosition.y );
+		Assert.Equal( 0, Persistence.GetInt( "currentuberboostprice" ) );
+		TestGame.AssertNoExceptions();
 	}
 
 	[Fact]
@@ -195,7 +219,7 @@ public class BoostsTests
 	}
 
 	[Fact]
-	public void StoreListsPacksAndAddsCoinsOnlyForAPaidPurchase()
+	public void StoreListsPacksAndStaysOpenAfterPaidPurchases()
 	{
 		MainMenu();
 		FlowManager.instance.pushStoreScreen();
@@ -214,18 +238,22 @@ public class BoostsTests
 		try
 		{
 			Press( items[1], "purchaseItem" );
-			Assert.True( EngineHost.RunUntil( () => coins != 20000, 200 ) );
+			Assert.True( EngineHost.RunUntil( () => coins == 20000 + 75000, 200 ) );
+			Press( items[0], "purchaseItem" );
+			Assert.True( EngineHost.RunUntil( () => coins == 20000 + 75000 + 20000, 200 ) );
 		}
 		finally
 		{
 			GoogleIAB.payForTesting = false;
 		}
-		Assert.Equal( 20000 + 75000, coins );
+		// Past the store's 25 s timeout: a completed purchase unlocked the screen.
+		EngineHost.RunSeconds( 30f );
+		Assert.Equal( "IAP Screen", FlowManager.instance.currentPanelName );
 		TestGame.AssertNoExceptions();
 	}
 
 	[Fact]
-	public void SpecialOfferShowsOnceAllowedAndQueuesItsPurchase()
+	public void SpecialOfferShowsOnceAllowedAndPaysWhatItShows()
 	{
 		EquipScreen( () =>
 		{
@@ -233,10 +261,18 @@ public class BoostsTests
 			Persistence.SetDouble( "TimedEvent_IAPSpecialOffer_default", TimeHelper.timeStampMilliseconds - 25 * 3600000.0 );
 		} );
 		IAPOfferDialog dialog = UnityEngine.Object.FindObjectOfType<IAPOfferDialog>();
-		Assert.NotNull( dialog );
-		Press( dialog, "buttonPressed" );
-		EngineHost.Frame();
-		Assert.True( TestGame.Logged( ".consumable.coinpack_1 (unpaid)" ) );
+		Assert.Equal( "50,000 coins for only $0.99!", dialog._description.Text );
+		GoogleIAB.payForTesting = true;
+		try
+		{
+			Press( dialog, "buttonPressed" );
+			Assert.True( EngineHost.RunUntil( () => coins != 20000, 200 ) );
+		}
+		finally
+		{
+			GoogleIAB.payForTesting = false;
+		}
+		Assert.Equal( 20000 + 50000, coins );
 
 		// The wait starts again: a new visit shows no second dialog.
 		Assert.False( new IAPSpecialOfferChecker( "default" ).specialOfferAvailable( false ) );
