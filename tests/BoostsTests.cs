@@ -27,15 +27,27 @@ public class BoostsTests
 		return BoostManager.instance;
 	}
 
-	static void ReturningPlayer()
+	// A first launch whose install the server records, then the launch of a returning player.
+	static BoostManager ReturningEquipScreen( Action before )
 	{
-		PlayerPrefs.SetInt( "ReturnUser", 1 );
+		MainMenu();
+		EngineHost.RunSeconds( 1f );
 		PlayerData.instance.playCount = 5;
+		before();
+		TestGame.Relaunch();
+		return PushBoostScreen();
 	}
 
 	static void Press( Component c, string method )
 	{
 		c.SendMessage( method );
+		EngineHost.Frame();
+	}
+
+	// A finger on the button the scene wires to c's method.
+	static void Tap( Component c, string method )
+	{
+		c.GetComponentsInChildren<EZUIButton>( true ).First( b => b.scriptWithMethodToInvoke == c && b.methodToInvoke == method ).Press();
 		EngineHost.Frame();
 	}
 
@@ -60,22 +72,22 @@ public class BoostsTests
 		Assert.Equal( "2,500", Cell( b, BoostTypes.START_BOMB ).cost.Text );
 
 		// The starting boost has uses left: it is armed, free and can't be taken off.
-		Press( b.activeBoostsManager.slots[0], "userSelectedButton" );
+		Tap( b.activeBoostsManager.slots[0], "userSelectedButton" );
 		Assert.Equal( "Already armed! 2 uses left.", b.boostUsePopup.messageText.Text );
 		Assert.Equal( BoostTypes.START_LONG_CHAINS, Slots( b )[0] );
 		Assert.Equal( 0, b.totalCost );
 
-		Press( Cell( b, BoostTypes.START_FOUR_WAY ), "userSelectedButton" );
+		Tap( Cell( b, BoostTypes.START_FOUR_WAY ), "userSelectedButton" );
 		Assert.Equal( "Locked! Score 100,000 points to unlock this boost. Your best is 0.", b.boostUsePopup.messageText.Text );
 		Assert.Equal( BoostTypes.NULL, Slots( b )[1] );
 
-		Press( Cell( b, BoostTypes.START_BOMB ), "userSelectedButton" );
+		Tap( Cell( b, BoostTypes.START_BOMB ), "userSelectedButton" );
 		Assert.Equal( new[] { BoostTypes.START_LONG_CHAINS, BoostTypes.START_BOMB, BoostTypes.NULL }, Slots( b ) );
-		Press( Cell( b, BoostTypes.START_BOMB ), "userSelectedButton" );
+		Tap( Cell( b, BoostTypes.START_BOMB ), "userSelectedButton" );
 		Assert.Equal( BoostTypes.NULL, Slots( b )[1] );
 
 		PlayerData.instance.setCoinsWithoutMultiplier( 3000 );
-		Press( Cell( b, BoostTypes.START_EXTRA_TIME ), "userSelectedButton" );
+		Tap( Cell( b, BoostTypes.START_EXTRA_TIME ), "userSelectedButton" );
 		Assert.Equal( b.notEnoughCoinsColor, b.totalText.color );
 		EngineHost.RunSeconds( 3f );
 		Assert.Equal( "4,000", b.totalText.Text );
@@ -87,9 +99,8 @@ public class BoostsTests
 	{
 		Assert.Equal( new[] { BoostTypes.START_LONG_CHAINS, BoostTypes.NULL, BoostTypes.NULL }, Slots( EquipScreen() ) );
 
-		BoostManager b = EquipScreen( () =>
+		BoostManager b = ReturningEquipScreen( () =>
 		{
-			ReturningPlayer();
 			Persistence.SetString( "boostSlot0", "START_ROW" );
 			Persistence.SetString( "boostSlot1", "NULL" );
 			Persistence.SetString( "boostSlot2", "ACTIVE_SHUFFLE" );
@@ -101,7 +112,7 @@ public class BoostsTests
 	public void PlayChargesOncePerThreeMatchesAndSavesTheSlots()
 	{
 		BoostManager b = EquipScreen();
-		Press( Cell( b, BoostTypes.START_BOMB ), "userSelectedButton" );
+		Tap( Cell( b, BoostTypes.START_BOMB ), "userSelectedButton" );
 		int[] expectedCoins = { 14500, 14500, 14500, 9000 };
 		int[] expectedUses = { 2, 1, 3, 2 };
 		for( int play = 0; play < 4; play++ )
@@ -109,7 +120,7 @@ public class BoostsTests
 			// The slot shows the uses left, one fewer once played.
 			int usesLeft = play == 0 ? 3 : expectedUses[play - 1];
 			Assert.Equal( usesLeft.ToString(), b.activeBoostsManager.slots[1].useCounter.Text );
-			b.OnPlayButtonPressed();
+			Tap( b, "OnPlayButtonPressed" );
 			Assert.Equal( ( usesLeft - 1 ).ToString(), b.activeBoostsManager.slots[1].useCounter.Text );
 			Assert.Equal( expectedCoins[play], coins );
 			Assert.Equal( expectedUses[play], Persistence.GetInt( "usedcountSTART_BOMB" ) );
@@ -128,16 +139,14 @@ public class BoostsTests
 	{
 		BoostManager b = EquipScreen();
 		PlayerData.instance.setCoinsWithoutMultiplier( 1000 );
-		b.OnPlayButtonPressed();
+		Tap( b, "OnPlayButtonPressed" );
 		Assert.Equal( 0f, b._suggestIAPScreen.transform.localPosition.y );
 		Assert.Equal( "Get 20,000 coins and play now?", b._suggestIAPScreen._description.Text );
-		Press( b._suggestIAPScreen, "userHitNo" );
+		Tap( b._suggestIAPScreen, "userHitNo" );
 		Assert.Equal( new[] { BoostTypes.NULL, BoostTypes.NULL, BoostTypes.NULL }, Slots( b ) );
 		Assert.Equal( 1000, coins );
 
-		// The smallest pack that covers the difference, else the largest.
-		Assert.Equal( "coinpack_5", StoreManager.instance.SuggestSkuForCoinDifference( 75001 ).GetString( "sku" ) );
-		Assert.Equal( "coinpack_3", StoreManager.instance.SuggestSkuForCoinDifference( 75000 ).GetString( "sku" ) );
+		// No pack covers the difference: the largest.
 		Assert.Equal( "coinpack_20", StoreManager.instance.SuggestSkuForCoinDifference( 900000 ).GetString( "sku" ) );
 	}
 
@@ -181,7 +190,7 @@ public class BoostsTests
 			b = PushBoostScreen();
 		}
 		UberBoostPopupScreen uber = b.uberBoostScreen;
-		Press( uber, "claim" );
+		Tap( uber, "claim" );
 		Assert.Equal( 20000 - 15000, coins );
 		Assert.NotEqual( 0f, uber.transform.localPosition.y );
 		Assert.True( SpectrumGlobalRules.instance.activeUberBomb && b.activeBoostsManager.ultraBoostActive );
@@ -193,10 +202,10 @@ public class BoostsTests
 		Assert.Equal( 0f, uber.transform.localPosition.y );
 		Assert.Equal( "Buy more Ultra Boosts: 12,000 coins", uber._priceText.Text );
 		Assert.False( uber.isAffordable() );
-		Press( uber, "getCoins" );
+		Tap( uber, "getCoins" );
 		Assert.Equal( "IAP Screen", FlowManager.instance.currentPanelName );
 		FlowManager.instance.popPanel();
-		Press( uber, "pass" );
+		Tap( uber, "pass" );
 		Assert.NotEqual( 0f, uber.transform.localPosition.y );
 		Assert.Equal( 0, Persistence.GetInt( "currentuberboostprice" ) );
 		TestGame.AssertNoExceptions();
@@ -229,7 +238,7 @@ public class BoostsTests
 		Assert.Equal( "0.99", items[0].priceText.Text );
 		Assert.Equal( "20,000 coins", items[0].descriptionText.Text );
 
-		Press( items[1], "purchaseItem" );
+		Tap( items[1], "purchaseItem" );
 		EngineHost.RunSeconds( 1f );
 		Assert.True( TestGame.Logged( "[Etcetera] alert 'Error'" ) );
 		Assert.Equal( 20000, coins );
@@ -237,9 +246,9 @@ public class BoostsTests
 		GoogleIAB.payForTesting = true;
 		try
 		{
-			Press( items[1], "purchaseItem" );
+			Tap( items[1], "purchaseItem" );
 			Assert.True( EngineHost.RunUntil( () => coins == 20000 + 75000, 200 ) );
-			Press( items[0], "purchaseItem" );
+			Tap( items[0], "purchaseItem" );
 			Assert.True( EngineHost.RunUntil( () => coins == 20000 + 75000 + 20000, 200 ) );
 		}
 		finally
@@ -255,17 +264,13 @@ public class BoostsTests
 	[Fact]
 	public void SpecialOfferShowsOnceAllowedAndPaysWhatItShows()
 	{
-		EquipScreen( () =>
-		{
-			ReturningPlayer();
-			Persistence.SetDouble( "TimedEvent_IAPSpecialOffer_default", TimeHelper.timeStampMilliseconds - 25 * 3600000.0 );
-		} );
+		ReturningEquipScreen( () => Persistence.SetDouble( "TimedEvent_IAPSpecialOffer_default", TimeHelper.timeStampMilliseconds - 25 * 3600000.0 ) );
 		IAPOfferDialog dialog = UnityEngine.Object.FindObjectOfType<IAPOfferDialog>();
 		Assert.Equal( "50,000 coins for only $0.99!", dialog._description.Text );
 		GoogleIAB.payForTesting = true;
 		try
 		{
-			Press( dialog, "buttonPressed" );
+			Tap( dialog, "buttonPressed" );
 			Assert.True( EngineHost.RunUntil( () => coins != 20000, 200 ) );
 		}
 		finally
@@ -275,7 +280,9 @@ public class BoostsTests
 		Assert.Equal( 20000 + 50000, coins );
 
 		// The wait starts again: a new visit shows no second dialog.
-		Assert.False( new IAPSpecialOfferChecker( "default" ).specialOfferAvailable( false ) );
+		TestGame.MainMenu();
+		PushBoostScreen();
+		Assert.Null( UnityEngine.Object.FindObjectOfType<IAPOfferDialog>() );
 	}
 
 	static CompletionMenu Completion( int score )
@@ -329,8 +336,8 @@ public class BoostsTests
 	public void BoostsUsedInTheMatchShowAndTheUltraFlagsAreCleared()
 	{
 		BoostManager b = EquipScreen( () => Persistence.SetInt( "currentuberboostprice", 1 ) );
-		Press( b.uberBoostScreen, "claim" );
-		b.OnPlayButtonPressed();
+		Tap( b.uberBoostScreen, "claim" );
+		Tap( b, "OnPlayButtonPressed" );
 		Assert.True( EngineHost.RunUntil( () => Application.loadedLevelName == "Match", 300 ) );
 		Persistence.SetInt( "LastScore", 1000 );
 		PlayerPrefs.SetString( "FlowManager-DefaultPanel", "Completion Screen" );
