@@ -1,5 +1,5 @@
-// The "Match" scene (board): the board with the effect prefabs it places, and the freeze effect the
-// pause boost loads.
+// The "Match" scene (board): the board with the effect prefabs it places, its game boost buttons, and
+// the freeze effect the pause boost loads.
 using UnityEngine;
 
 public static partial class Scenes
@@ -9,6 +9,12 @@ public static partial class Scenes
 		Spectrum spectrum = Build.Node( "Spectrum" ).AddComponent<Spectrum>();
 		spectrum._tileColorBoostPrefab = EngineHost.Prefab( "Tile Color Boost", go => { } );
 		spectrum._actionButtonEffectPrefab = EngineHost.Prefab( "Action Button Effect", go => { } );
+		foreach( string name in new[] { "Pause", "Shuffle", "ColorBomb" } )
+		{
+			EZUIButton button = Build.Node( name + " Button" ).AddComponent<EZUIButton>();
+			button.scriptWithMethodToInvoke = spectrum;
+			button.methodToInvoke = "On" + name + "Button";
+		}
 
 		EngineHost.Prefab( "FreezeTimeEffect", go =>
 		{

@@ -1,9 +1,12 @@
 using UnityEngine;
+using System.Collections;
 using System.Collections.Generic;
+using AssemblyCSharp;
 
 /// <summary>
 /// The match board: a grid of tiles one unit apart, tiles destroyed and the ones above falling into
-/// their place while new tiles drop in from the top, and the game boosts of the match.
+/// their place while new tiles drop in from the top, the player's chains, the clock and the game
+/// boosts of the match, and its end.
 /// </summary>
 public class Spectrum : MonoBehaviour
 {
@@ -28,8 +31,12 @@ public class Spectrum : MonoBehaviour
 	public SelectionState selectionState = SelectionState.None;
 	public bool isBuildingSelection = false;
 
+	public float timeLeft;
+	public int score;
+
 	public GameBoostObjectManager gameBoosts = new GameBoostObjectManager();
 	private List<GameBoostObject> _gameBoostObjects = new List<GameBoostObject>();
+	private ActiveSpectrumCommands _commands = new ActiveSpectrumCommands();
 	private bool _paused = false;
 
 	public static Spectrum instance
@@ -59,7 +66,8 @@ public class Spectrum : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The boosts equipped on the boost screen take effect on the new board.
+	/// The boosts equipped on the boost screen take effect on the new board, then the bonus boosts
+	/// won on the completion screen, which are used up; the extra time bought is spent on the clock.
 	/// </summary>
 	void Start()
 	{
@@ -71,11 +79,61 @@ public class Spectrum : MonoBehaviour
 				boost.Activate(this);
 			}
 		}
+		for (int i = 0; Persistence.HasKey("bonusBoost" + i); ++i)
+		{
+			string bonus = Persistence.GetString("bonusBoost" + i);
+			System.Array.Find(SpectrumGlobalRules.instance.boosts, boost => boost.type.ToString() == bonus).Activate(this);
+			Persistence.DeleteKey("bonusBoost" + i);
+		}
+		timeLeft = SpectrumGlobalRules.instance.matchTime + PlayerData.instance.currentExtraGameTime;
+		PlayerData.instance.currentExtraGameTime = 0;
+		StartCoroutine(Clock());
+	}
+
+	/// <summary>
+	/// The clock runs in game time. When it is out, the unused pause charges and then the colour
+	/// bombs fire one at a time, each run to its end, the mega bomb goes off, the boosts still running
+	/// are stopped, and the score is taken back to the completion screen.
+	/// </summary>
+	IEnumerator Clock()
+	{
+		while (timeLeft > 0)
+		{
+			yield return null;
+			timeLeft -= Time.deltaTime;
+		}
+		while (gameBoosts.fireNextPreLastHurrahBoost() || gameBoosts.fireNextLastHurrahBoost())
+		{
+			do
+			{
+				yield return null;
+			} while (_gameBoostObjects.Exists(boost => boost.isInUse()) || selectionState == SelectionState.Selected);
+		}
+		if (SpectrumGlobalRules.instance.activeMegaBomb)
+		{
+			_commands.addCommand(new BoardBombSpectrumGameCommand());
+			yield return null;
+		}
+
+		gameBoosts.clearActiveBoosts();
+		SpectrumGlobalRules.instance.lastScore = score;
+		Persistence.SetInt("LastScore", score);
+		FacebookHighscores.instance.postScore(score);
+		PlayerData.instance.addCoins(new ScoreCoinRewarder().coinsForScore(ref score));
+		ApplicationState.currentUserLocationInApplication = userAppLocation.kUserIn_FrontEnd;
+		PlayerPrefs.SetString("FlowManager-DefaultPanel", "Completion Screen");
+		Persistence.Save();
+		Application.LoadLevel("Main Menu");
 	}
 
 	void Update()
 	{
 		gameBoosts.update();
+		_commands.update();
+		if (selectionState == SelectionState.Selected)
+		{
+			ClearSelection();
+		}
 		FallTiles();
 		HandleFallingTiles(false);
 		turnState = (fallingTiles.Count == 0 ? TurnState.Idle : TurnState.Falling);
@@ -111,6 +169,89 @@ public class Spectrum : MonoBehaviour
 	}
 
 	/// <summary>
+	/// A finger lands on a tile: a new chain starts there.
+	/// </summary>
+	public void StartSelection(Tile tile)
+	{
+		currentSelection.Clear();
+		currentSelection.FastAddTile(tile);
+		isBuildingSelection = true;
+	}
+
+	/// <summary>
+	/// The finger slides onto a tile: it joins when it is around the last one, not yet chained, and
+	/// of the chain's colour; a special tile joins any chain.
+	/// </summary>
+	public void AddToSelection(Tile tile)
+	{
+		if (!isBuildingSelection || currentSelection.tiles.Contains(tile))
+			return;
+
+		Coord last = grid.CoordOf(currentSelection.tiles[currentSelection.length - 1]);
+		Coord next = grid.CoordOf(tile);
+		Tile colour = currentSelection.tiles.Find(chained => chained.type <= TileType.GoldChain);
+		if (Mathf.Abs(next.x - last.x) <= 1 && Mathf.Abs(next.y - last.y) <= 1 &&
+			(tile.type > TileType.GoldChain || colour == null || colour.type == tile.type))
+		{
+			currentSelection.FastAddTile(tile);
+		}
+	}
+
+	/// <summary>
+	/// The finger lifts: a chain of three or more is selected, a shorter one dropped.
+	/// </summary>
+	public void EndSelection()
+	{
+		isBuildingSelection = false;
+		if (currentSelection.length >= 3)
+		{
+			selectionState = SelectionState.Selected;
+		}
+		else
+		{
+			currentSelection.Clear();
+		}
+	}
+
+	/// <summary>
+	/// The selected chain's tiles are destroyed, then the special tiles in it go off at their cells.
+	/// </summary>
+	void ClearSelection()
+	{
+		List<Tile> tiles = currentSelection.tiles;
+		Coord[] cells = new Coord[tiles.Count];
+		for (int i = 0; i < tiles.Count; ++i)
+		{
+			cells[i] = grid.CoordOf(tiles[i]);
+			DestroyTile(tiles[i], false);
+		}
+		for (int i = 0; i < tiles.Count; ++i)
+		{
+			switch (tiles[i].type)
+			{
+			case TileType.DestroyNeighbors: DestroyTiles(DestroyTileType.Neighbors, cells[i]); break;
+			case TileType.DestroyRow: DestroyTiles(DestroyTileType.Row, cells[i]); break;
+			case TileType.DestroyColumn: DestroyTiles(DestroyTileType.Column, cells[i]); break;
+			case TileType.DestroyFourWay: DestroyTiles(DestroyTileType.FourWay, cells[i]); break;
+			case TileType.ExtraTime: timeLeft += SpectrumGlobalRules.instance.timeTileReward; break;
+			case TileType.CoinSmall: PlayerData.instance.addCoins(1); break;
+			case TileType.SlowTime:
+				gameBoosts.addAndFireTemporaryBoost(new GameBoostObjectBuilder().buildObjectForType(GameBoostTypes.kGAMEBOOST_SLOWMOTION, BoostTypes.ACTIVE_SLOWMOTION, this));
+				break;
+			}
+		}
+		currentSelection.Clear();
+		selectionState = SelectionState.None;
+	}
+
+	void DestroyTiles(DestroyTileType type, Coord coord)
+	{
+		DestroyTilesSpectrumGameCommand command = new DestroyTilesSpectrumGameCommand(type, coord);
+		command.initializeWith(this);
+		_commands.addCommand(command);
+	}
+
+	/// <summary>
 	/// Turns count random colour tiles of another type into the given type; specials already on the
 	/// board are kept.
 	/// </summary>
@@ -133,8 +274,8 @@ public class Spectrum : MonoBehaviour
 	}
 
 	/// <summary>
-	/// An explosion marks the tile's column, so the tiles falling into it know a bomb went off
-	/// below, and holds the falls until it has played.
+	/// Each tile destroyed scores. An explosion marks the tile's column, so the tiles falling into it
+	/// know a bomb went off below, and holds the falls until it has played.
 	/// </summary>
 	public void DestroyTile(Tile tile, bool explosion)
 	{
@@ -143,6 +284,7 @@ public class Spectrum : MonoBehaviour
 			return;
 
 		grid.SetTile(coord, null);
+		score += SpectrumGlobalRules.instance.pointsPerTile;
 		fallingTiles.RemoveAll(falling => falling.tile == tile);
 		if (explosion)
 		{
@@ -255,6 +397,30 @@ public class Spectrum : MonoBehaviour
 			}
 		}
 		return type;
+	}
+
+	void OnPauseButton()
+	{
+		FireGameBoostOfType(BoostTypes.ACTIVE_PAUSE);
+	}
+
+	void OnShuffleButton()
+	{
+		FireGameBoostOfType(BoostTypes.ACTIVE_SHUFFLE);
+	}
+
+	void OnColorBombButton()
+	{
+		FireGameBoostOfType(BoostTypes.ACTIVE_COLORBOMB);
+	}
+
+	void FireGameBoostOfType(BoostTypes type)
+	{
+		for (int i = 0; i < _gameBoostObjects.Count; ++i)
+		{
+			if (_gameBoostObjects[i].getType() == type && FireGameBoost(i) != BoostTypes.NULL)
+				return;
+		}
 	}
 
 	public void reportBoostToAchievementSystem(BoostTypes type)

@@ -11,6 +11,7 @@ public class SpectrumGlobalRules : MonoBehaviour
 	public float matchTime = 60f;
 	public int coinReward = 1;
 	public int timeTileReward = 5;
+	public int pointsPerTile = 1000;
 	
 	public float fallRate = 2f;
 	public float fallRateBomb = 3f;

@@ -4,4 +4,19 @@ public class Tile : MonoBehaviour
 {
 	public TileType type;
 	public IdleBehavior currentBehavior;
+
+	void OnMouseDown()
+	{
+		Spectrum.instance.StartSelection(this);
+	}
+
+	void OnMouseEnter()
+	{
+		Spectrum.instance.AddToSelection(this);
+	}
+
+	void OnMouseUp()
+	{
+		Spectrum.instance.EndSelection();
+	}
 }

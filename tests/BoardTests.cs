@@ -28,25 +28,136 @@ public class BoardTests
 
 	static Tile At( Spectrum s, int x, int y ) { return s.grid.GetTile( new Coord( x, y ) ); }
 
+	static Tile[] Typed( Spectrum s, TileType type, params int[] xy )
+	{
+		Tile[] tiles = new Tile[xy.Length / 2];
+		for( int i = 0; i < tiles.Length; i++ )
+			( tiles[i] = At( s, xy[2 * i], xy[2 * i + 1] ) ).type = type;
+		return tiles;
+	}
+
+	// A finger lands on the first tile, slides over the others and lifts; the board then has a frame.
+	static void Swipe( params Tile[] tiles )
+	{
+		tiles[0].SendMessage( "OnMouseDown" );
+		foreach( Tile tile in tiles.Skip( 1 ) )
+			tile.SendMessage( "OnMouseEnter" );
+		tiles[0].SendMessage( "OnMouseUp" );
+		EngineHost.Frame();
+	}
+
 	[Fact]
-	public void StartBoostsEquippedOnTheBoostScreenTakeEffectOnTheMatchBoard()
+	public void AMatchPlayedByTouchWithStartBoostsEndsOnTheCompletionScreenWithItsScore()
 	{
 		TestGame.StartToMainMenu();
+		FacebookFacade.instance.LoginWithReadPermissions();
+		Assert.True( EngineHost.RunUntil( () => FacebookHighscores.instance.currentUserID != string.Empty ) );
+		EngineHost.RunSeconds( 2f );
+		Persistence.SetString( "bonusBoost0", "START_ROW" );
 		FlowManager.instance.pushBoostScreen();
 		EngineHost.Frame();
-		float extraTime = PlayerData.instance.currentExtraGameTime;
 		BoostManager b = BoostManager.instance;
 		foreach( BoostTableCell cell in b.itemScrollList.GetComponentsInChildren<BoostTableCell>().Where( c => c.type == BoostTypes.START_BOMB || c.type == BoostTypes.START_EXTRA_TIME ) )
 			cell.SendMessage( "userSelectedButton" );
-		Assert.Equal( new[] { BoostTypes.START_LONG_CHAINS, BoostTypes.START_BOMB, BoostTypes.START_EXTRA_TIME }, b.activeBoostsManager.slots.Select( s => s.type ) );
 		b.OnPlayButtonPressed();
 		Assert.True( EngineHost.RunUntil( () => Application.loadedLevelName == "Match" ) );
 		EngineHost.Frame();
+		Spectrum s = Spectrum.instance;
+		int coins = PlayerData.instance.coins;
+		Assert.Equal( 90f, s.timeLeft, 0 );
+		Assert.Equal( 0f, PlayerData.instance.currentExtraGameTime );
+		Assert.Equal( 1, Count( s, TileType.DestroyRow ) );
+		Assert.False( Persistence.HasKey( "bonusBoost0" ) );
 
-		Tile[] tiles = Spectrum.instance.grid.GetAllTiles();
-		Assert.Single( tiles, t => t.type == TileType.DestroyNeighbors );
-		Assert.True( tiles.GroupBy( t => t.type ).Max( g => g.Count() ) >= 30 );
-		Assert.Equal( extraTime + 30f, PlayerData.instance.currentExtraGameTime );
+		Tile bomb = Assert.Single( s.grid.GetAllTiles(), t => t.type == TileType.DestroyNeighbors );
+		Coord c = s.grid.CoordOf( bomb );
+		Tile[] around = s.grid.GetAllTiles().Where( t => Mathf.Abs( s.grid.CoordOf( t ).x - c.x ) <= 1 && Mathf.Abs( s.grid.CoordOf( t ).y - c.y ) <= 1 ).ToArray();
+		Tile[] pair = around.Where( t => t != bomb ).Take( 2 ).ToArray();
+		pair[0].type = pair[1].type = TileType.Purple;
+		Swipe( pair[0], bomb, pair[1] );
+		Assert.All( around, t => Assert.True( t == null ) );
+		int score = 1000 * around.Length;
+		Assert.Equal( score, s.score );
+
+		Swipe( Typed( s, TileType.Red, 0, 0, 0, 1, 0, 2 ) );
+		Swipe( Typed( s, TileType.Blue, 2, 0, 2, 1, 2, 2, 2, 3, 2, 4 ) );
+		Swipe( Typed( s, TileType.Green, 4, 0, 4, 1 ) );
+		score += 8000;
+		Assert.Equal( score, s.score );
+
+		Assert.True( EngineHost.RunUntil( () => Application.loadedLevelName == "Main Menu" ) );
+		Assert.Equal( coins + 100, PlayerData.instance.coins );
+		Assert.Equal( userAppLocation.kUserIn_FrontEnd, ApplicationState.currentUserLocationInApplication );
+		EngineHost.RunSeconds( 5f );
+		Assert.Equal( "Completion Screen", FlowManager.instance.currentPanelName );
+		Assert.Equal( score.ToString( "n0" ), UnityEngine.Object.FindObjectOfType<CompletionMenu>().detailValueText.Text );
+		Assert.Equal( score, SpectrumGlobalRules.instance.lastScore );
+		Assert.Equal( score, FacebookHighscores.allTimeHighScore );
+		Assert.Equal( score, Game.server.scores[FacebookHighscores.instance.currentUserID] );
+		TestGame.AssertNoExceptions();
+	}
+
+	[Fact]
+	public void AChainJoinsNeighboursOfItsColourAndSpecialsAndNeedsThree()
+	{
+		Spectrum s = Match();
+		Tile[] red = Typed( s, TileType.Red, 0, 0, 1, 1, 3, 1, 3, 2 );
+		Tile blue = Typed( s, TileType.Blue, 2, 2 )[0];
+		Tile special = Typed( s, TileType.CoinSmall, 2, 1 )[0];
+		red[0].SendMessage( "OnMouseDown" );
+		foreach( Tile tile in new[] { red[1], red[2], blue, red[0], special, red[3] } )
+			tile.SendMessage( "OnMouseEnter" );
+		Assert.Equal( new[] { red[0], red[1], special, red[3] }, s.currentSelection.tiles );
+		red[0].SendMessage( "OnMouseUp" );
+		Assert.Equal( SelectionState.Selected, s.selectionState );
+		EngineHost.Frame();
+		Assert.Equal( 4000, s.score );
+
+		Tile[] two = Typed( s, TileType.Green, 5, 5, 5, 6 );
+		Swipe( two );
+		Assert.Equal( 0, s.currentSelection.length );
+		Assert.Equal( 4000, s.score );
+		Assert.All( two, t => Assert.True( t ) );
+	}
+
+	[Fact]
+	public void SpecialTilesInAChainAddTimeCoinsAndSlowTheClock()
+	{
+		Spectrum s = Match();
+		int coins = PlayerData.instance.coins;
+		float time = s.timeLeft;
+		Swipe( Typed( s, TileType.ExtraTime, 0, 0 )[0], Typed( s, TileType.CoinSmall, 0, 1 )[0], Typed( s, TileType.SlowTime, 0, 2 )[0] );
+		Assert.Equal( 3000, s.score );
+		Assert.Equal( coins + 1, PlayerData.instance.coins );
+		Assert.Equal( 0.5f, Time.timeScale );
+		Assert.Equal( time + 5f - 1f / 30, s.timeLeft, 2 );
+		EngineHost.RunSeconds( 2f );
+		Assert.Equal( time + 4f - 1f / 30, s.timeLeft, 2 );
+		TestGame.AssertNoExceptions();
+	}
+
+	[Fact]
+	public void BoostButtonsFireTheirChargesAndTheRestGoOffWhenTimeRunsOut()
+	{
+		Spectrum s = Match();
+		Activate( s, BoostTypes.ACTIVE_PAUSE, 2 );
+		Activate( s, BoostTypes.ACTIVE_COLORBOMB, 2 );
+		GameObject.Find( "ColorBomb Button" ).GetComponent<EZUIButton>().Press();
+		int score = 1000 * s.currentSelection.length;
+		EngineHost.Frame();
+		Assert.Equal( score, s.score );
+		GameObject.Find( "Pause Button" ).GetComponent<EZUIButton>().Press();
+		Assert.Equal( 0f, Time.timeScale );
+		EngineHost.RunSeconds( 6f );
+		Assert.Equal( 1f, Time.timeScale );
+
+		SpectrumGlobalRules.instance.activeMegaBomb = true;
+		s.timeLeft = 0f;
+		EngineHost.Frame();
+		Assert.Equal( 0f, Time.timeScale );
+		Assert.True( EngineHost.RunUntil( () => Application.loadedLevelName == "Main Menu", 300 ) );
+		Assert.True( s.gameBoosts.didBoostFinishAllExecutions( 0 ) && s.gameBoosts.didBoostFinishAllExecutions( 1 ) );
+		Assert.InRange( SpectrumGlobalRules.instance.lastScore, score + 49000, score + 96000 );
 		TestGame.AssertNoExceptions();
 	}
 
