@@ -21,7 +21,10 @@ public class NetTests : IDisposable
 	{
 		TestGame.Boot();
 		lock( Game.server )
+		{
 			Game.server.log.Clear();
+			Game.server.scores.Clear();
+		}
 	}
 
 	static void Launch()
