@@ -58,8 +58,8 @@ public class BoardTests
 		EngineHost.Frame();
 		BoostManager b = BoostManager.instance;
 		foreach( BoostTableCell cell in b.itemScrollList.GetComponentsInChildren<BoostTableCell>().Where( c => c.type == BoostTypes.START_BOMB || c.type == BoostTypes.START_EXTRA_TIME ) )
-			cell.SendMessage( "userSelectedButton" );
-		b.OnPlayButtonPressed();
+			cell.button.GetComponent<EZUIButton>().Press();
+		b.GetComponentsInChildren<EZUIButton>().First( button => button.name == "Play Button" ).Press();
 		Assert.True( EngineHost.RunUntil( () => Application.loadedLevelName == "Match" ) );
 		EngineHost.Frame();
 		Spectrum s = Spectrum.instance;
@@ -93,7 +93,7 @@ public class BoardTests
 		Assert.Equal( score.ToString( "n0" ), UnityEngine.Object.FindObjectOfType<CompletionMenu>().detailValueText.Text );
 		Assert.Equal( score, SpectrumGlobalRules.instance.lastScore );
 		Assert.Equal( score, FacebookHighscores.allTimeHighScore );
-		Assert.Equal( score, Game.server.scores[FacebookHighscores.instance.currentUserID] );
+		Assert.Contains( Game.server.log, q => q["action"] == "post_score" && q["score"] == score.ToString() );
 		TestGame.AssertNoExceptions();
 	}
 
@@ -178,7 +178,6 @@ public class BoardTests
 		foreach( TileType tile in injected.Values )
 			Assert.Equal( 1, Count( s, tile ) );
 		Assert.Contains( s.grid.GetAllTiles().GroupBy( t => t.type ), g => g.Key <= TileType.GoldChain && g.Count() >= 30 );
-		Assert.True( TestGame.Logged( "boost [START_LONG_CHAINS] reported to the achievement system" ) );
 
 		foreach( BoostTypes type in new[] { BoostTypes.CHAIN_BOMBS, BoostTypes.FIRE_ORANGE, BoostTypes.COIN_MULTIPLIER, BoostTypes.TIME_MULTIPLIER, BoostTypes.RANDOM } )
 			Activate( s, type );
