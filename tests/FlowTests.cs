@@ -154,6 +154,24 @@ public class FlowTests
 	}
 
 	[Fact]
+	public void AFacebookPlayersFirstMenuAdClosesAndTheNextOneLoads()
+	{
+		TestGame.Boot();
+		FacebookFacade.instance.LoginWithReadPermissions();
+		RemoteConfig.config.GetProperties( "ad_controller" ).SetObject( "show_ads_on_main_menu_start", true );
+		EngineHost.LoadScene( "Loading" );
+		Game.RunToMainMenu();
+		Assert.Equal( FlowManagerFlows.FacebookUser, flow.currentFlow );
+		Assert.True( EngineHost.RunUntil( () => MMAdManager.isShowingAd, 10 ) );
+		// The player closes it; another is loaded for a later show.
+		EngineHost.Frame();
+		Assert.False( MMAdManager.isShowingAd );
+		EngineHost.Frame();
+		Assert.True( MMAdManager.isAdPreloaded );
+		Clean();
+	}
+
+	[Fact]
 	public void TheBoostScreenShowsAtMostOnePrompt()
 	{
 		TestGame.StartToMainMenu();

@@ -1,4 +1,5 @@
-// Stands in for the MoPub Android plug-in (interstitials): a request loads at once, a show prints.
+// Stands in for the MoPub Android plug-in (interstitials): a request loads at once, a show prints and
+// the player closes the ad on the frame after it shows.
 using System;
 using P31RestKit;
 using UnityEngine;
@@ -20,6 +21,13 @@ public static class MoPubAndroidManager
 	{
 		if( onInterstitialShownEvent != null )
 			onInterstitialShownEvent();
+		NativeSide.Send( interstitialDismissed );
+	}
+
+	internal static void interstitialDismissed()
+	{
+		if( onInterstitialDismissedEvent != null )
+			onInterstitialDismissedEvent();
 	}
 }
 
