@@ -55,6 +55,7 @@ public static partial class Scenes
 		Build.Node( "AlertView" ).AddComponent<AlertView>();
 		ConfigureLoadingNet();
 		ConfigureLoadingData();
+		BuildLoadingHelpers();
 	}
 
 	static void BuildMainMenu()
@@ -100,6 +101,7 @@ public static partial class Scenes
 		BuildTournamentScreen( m );
 		BuildFacebegScreen( m );
 		BuildStatsScreen( m );
+		BuildMenuHelpers( m );
 	}
 
 	static void BuildMatch()
@@ -130,4 +132,7 @@ public static partial class Scenes
 	static partial void BuildStatsScreen( MainMenu m );
 	// The board (board).
 	static partial void BuildMatchBoard();
+	// Screen helpers, analytics senders, the ad relay and the boost screen's coins label (helpers).
+	static partial void BuildLoadingHelpers();
+	static partial void BuildMenuHelpers( MainMenu m );
 }

@@ -361,64 +361,10 @@ public class FlowTests
 	}
 
 	[Fact]
-	public void AnalyticsSendersKeepTheirLaunchReplayAndDelayRules()
+	public void ACurveIsCutPastItsLimit()
 	{
-		TestGame.StartToMainMenu();
-		Analytics();
-		PlayerPrefs.SetInt( "TimesLaunched", 2 );
-		PlayerPrefs.SetInt( "FTUE_replay", 1 );
-		GameObject button = Build.Node( "Sender" );
-		button.AddComponent<AnalyticsSender>().eventName = "first_launch";
-		button.AddComponent<Analytics2Sender>().eventName = "second_launch";
-		button.AddComponent<AnalyticsGameSender>().eventName = "replayed";
-		UIAnalyticsSender ui = button.AddComponent<UIAnalyticsSender>();
-		ui.eventName = "ui_click";
-		ui.eventTrigger = EventTrigger.OnClick;
-		EngineHost.Frame();
-		Assert.True( TestGame.Logged( "'second_launch'" ) );
-		Assert.False( TestGame.Logged( "'first_launch'" ) || TestGame.Logged( "'replayed'" ) );
-
-		EngineHost.RunSeconds( 1.1f );
-		button.SendMessage( "OnButtonClick" );
-		button.SendMessage( "OnButtonClick" );
-		Assert.Equal( 1, Count( "'ui_click'" ) );
-		EngineHost.RunSeconds( 1.1f );
-		button.SendMessage( "OnButtonClick" );
-		Assert.Equal( 2, Count( "'ui_click'" ) );
-		AnalyticsManager.instance.enable = false;
-		EngineHost.RunSeconds( 1.1f );
-		button.SendMessage( "OnButtonClick" );
-		Assert.Equal( 2, Count( "logEvent 'ui_click'" ) );
-	}
-
-	[Fact]
-	public void ScreenHelpersPlaceScaleShowAndOpenAsTheirSettingsSay()
-	{
-		TestGame.StartToMainMenu();
-		PlayerData.instance.playCount = 3;
-		GameObject go = Build.Node( "Helpers", GameObject.Find( "UI" ).transform );
-		UIScreenPosition position = go.AddComponent<UIScreenPosition>();
-		position.position = UIScreenPositions.TopRight;
-		position.offset = new Vector3( -10f, 0f, 0f );
-		AutoSpriteBase sprite = Build.Child<AutoSpriteBase>( go.transform, "Sprite" );
-		go.AddComponent<UIScreenSize>();
-		Build.Sprite( go );
-		UIMatchCountModifier count = go.AddComponent<UIMatchCountModifier>();
-		count.playCountConfigSection = count.playCountConfigProperty = "";
-		SpriteText played = go.AddComponent<SpriteText>();
-		go.AddComponent<GamesPlayed>();
-		go.AddComponent<ButtonLoadUrl>().defaultUrl = "http://127.0.0.1/more";
-		EngineHost.Frame();
-		Assert.Equal( new Vector3( Rendering.screenWidth / 2 - 10f, Rendering.screenHeight / 2, 0f ), go.transform.localPosition );
-		Assert.Equal( 1.1f * Screen.width / Rendering.adjustedScale, sprite.width, 3 );
-		Assert.False( go.renderer.enabled );
-		Assert.Equal( "3", played.Text );
-		go.SendMessage( "OnButtonClick" );
-		Assert.True( TestGame.Logged( "web view '': http://127.0.0.1/more" ) );
-
 		Curve curve = new Curve { type = CurveType.Polynomial, polynomialLinear = 2f, polynomialLimited = true, polynomialMaximum = 4f };
 		Assert.Equal( 8f, curve.Evaluate( 4f ) );
 		Assert.Equal( 0f, curve.Evaluate( 5f ) );
-		Clean();
 	}
 }

@@ -1,91 +1,162 @@
-// The screen helpers of issue 8 that the flow tests leave out, on GameObjects as a menu scene holds them.
+// The screen helpers and analytics senders (issues 8 and 19) where the host's scenes place them, and the
+// boost screen's coins label.
+using System;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
 public class ScreenHelperTests
 {
-	[Fact]
-	public void SpriteSheetStepsThroughItsRowsAndReportsTheEndOfAnAnimation()
-	{
-		TestGame.StartToMainMenu();
-		GameObject go = Build.Node( "Mascot Sheet" );
-		Build.Sprite( go ).sharedMaterial.mainTexture = new Texture2D( 256, 256 );
-		SpriteSheet sheet = go.AddComponent<SpriteSheet>();
-		sheet.framePixelWidth = sheet.framePixelHeight = 64f;
-		sheet.frames = new SpriteSheet.FrameDetails[0];
-		sheet.animations = new[] { new SpriteSheet.AnimationDetails { startFrame = 2, endFrame = 4, framesPerSecond = 10 } };
-		EngineHost.Frame();
-		Material material = go.renderer.material;
-		int ended = -1;
-		sheet.SetAnimationCompleteCallback( ( context, animation ) => ended = animation, go );
+	static GameObject Find( string name ) => GameObject.Find( name );
+	static int Count( string text ) => Debug.lines.Count( l => l.Contains( text ) );
 
-		sheet.SetAnimation( 0 );
-		Assert.Equal( new Vector3( 0.5f, 0.75f, 0f ), (Vector3)material.mainTextureOffset );
-		EngineHost.RunFrames( 8 );
-		// Frame 4 starts the second row of four.
-		Assert.Equal( new Vector3( 0f, 0.5f, 0f ), (Vector3)material.mainTextureOffset );
-		Assert.Equal( -1, ended );
-		EngineHost.RunFrames( 4 );
-		Assert.Equal( 0, ended );
+	static void Press( string button )
+	{
+		Find( button ).GetComponent<EZUIButton>().Press();
+		EngineHost.Frame();
+	}
+
+	[Fact]
+	public void CameraAndTopBarFitANarrowScreen()
+	{
+		// 600 x 960 is narrower than 2:3: the screen is 320 x 512 units, the camera shows them all.
+		Screen.width = 600;
+		try
+		{
+			TestGame.StartToMainMenu();
+		}
+		finally
+		{
+			Screen.width = 640;
+		}
+		Assert.Equal( 256f, Camera.main.orthographicSize, 3 );
+		GameObject bar = Find( "Top Bar" );
+		Assert.Equal( 256f, bar.transform.localPosition.y, 3 );
+		Assert.Equal( 1.1f * 320f, bar.GetComponent<AutoSpriteBase>().width, 3 );
 		TestGame.AssertNoExceptions();
 	}
 
 	[Fact]
-	public void ButtonsMascotsCameraAndPlatformHelpersDoTheirWork()
+	public void PlayScreenShowsTheAndroidLogoOneMascotPoseAndTheNewPlayerHintUntilThreeGames()
 	{
 		TestGame.StartToMainMenu();
-		GameObject button = Build.Node( "Noisy Button" );
-		button.AddComponent<ParticleSystem>();
-		UIButtonNoise noise = button.AddComponent<UIButtonNoise>();
-		noise.particlesEffect = true;
-		noise.OnButtonPress();
-		Assert.Equal( Vector3.one * 0.95f, button.transform.localScale );
-		noise.OnButtonClick();
-		Assert.Equal( Vector3.one, button.transform.localScale );
-		Assert.Equal( 5, button.particleSystem.emitted );
+		GameObject logo = Find( "Title Logo" );
+		Assert.Equal( 20f, logo.transform.localPosition.y );
+		Assert.Equal( Color.red, logo.renderer.sharedMaterial.color );
+		Assert.Single( Find( "Mascot" ).GetComponent<MascotManager>().poses, p => p.renderer.enabled );
+		Assert.True( Find( "New Player Hint" ).renderer.enabled );
+		Assert.Equal( "0", Find( "Games Played" ).GetComponent<SpriteText>().Text );
 
-		EZUIPanel options = FlowManager.instance.optionsScreenPanel;
-		FlowManager.instance.pushOptionsScreen();
-		button.AddComponent<UIPanelHack>().panel = options;
-		button.SendMessage( "OnButtonClick" );
-		Assert.False( options.Showing );
+		PlayerData.instance.playCount = 3;
+		TestGame.MainMenu();
+		Assert.False( Find( "New Player Hint" ).renderer.enabled );
+		Assert.Equal( "3", Find( "Games Played" ).GetComponent<SpriteText>().Text );
+		TestGame.AssertNoExceptions();
+	}
 
-		MascotManager mascot = Build.Node( "Mascot" ).AddComponent<MascotManager>();
-		mascot.poses = new EZUIButton[3];
-		for( int i = 0; i < 3; i++ )
-		{
-			mascot.poses[i] = Build.Child<EZUIButton>( mascot.transform, "Pose " + i );
-			Build.Sprite( mascot.poses[i].gameObject );
-		}
-		// A narrower screen than 2:3 scales the camera up by the aspect difference.
-		Screen.width = 600;
-		Camera camera = Build.Node( "Camera" ).AddComponent<Camera>();
-		camera.orthographicSize = 480f;
-		camera.gameObject.AddComponent<CameraAutoSizer>();
-		Screen.width = 640;
-		Assert.Equal( 480f * 960f / 900f, camera.orthographicSize, 3 );
+	[Fact]
+	public void HelperButtonsCloseOpenAndConfirmWithTheirNoiseAndEvents()
+	{
+		TestGame.StartToMainMenu();
+		// The close button's event waits a second from the start, as between clicks.
+		EngineHost.RunSeconds( 1f );
+		EZUIPanel stats = FlowManager.instance.statsScreenPanel;
+		FacebookTournament.instance.showStatsScreenWithRemoteUserId( "100001" );
+		Assert.True( stats.Showing );
+		Press( "Stats Close Button" );
+		Assert.False( stats.Showing );
+		Assert.Equal( 1, Count( "AudioManager: play ui_click" ) );
+		Assert.Equal( 1, Count( "logEvent 'stats_closed'" ) );
 
-		UIPlatformModifier moved = Build.Node( "Android Offset" ).AddComponent<UIPlatformModifier>();
-		moved.targetPlatform = DevicePlatform.ANDROID;
-		moved.offset = new Vector3( 0f, 20f, 0f );
-		UIPlatformModifier hidden = Build.Node( "Android Hidden" ).AddComponent<UIPlatformModifier>();
-		hidden.targetPlatform = DevicePlatform.ANDROID;
-		hidden.hide = true;
-		Build.Sprite( hidden.gameObject );
-		GameObject tinted = Build.Node( "Tinted" );
-		Build.Sprite( tinted );
-		tinted.SetActive( false );
-		PlatformShaderModifier shader = tinted.AddComponent<PlatformShaderModifier>();
-		shader.targetPlatform = DevicePlatform.ANDROID;
-		shader.setColor = true;
-		shader.newColor = Color.red;
-		tinted.SetActive( true );
+		Press( "Website Button" );
+		Assert.True( TestGame.Logged( "web view '': http://www.gamestudio.example/" ) );
+		Assert.Equal( 1, Count( "logEvent 'website_opened'" ) );
+
+		ConfirmationDialog dialog = Find( "Confirmation Dialog" ).GetComponent<ConfirmationDialog>();
+		bool yes = false;
+		dialog.show();
+		dialog.userHitYes += () => yes = true;
+		Press( "OK Button" );
+		Assert.True( yes );
+		Assert.False( dialog.isVisible() );
+		TestGame.AssertNoExceptions();
+	}
+
+	[Fact]
+	public void AnalyticsSendersKeepTheirLaunchReplayAndRetriggerRules()
+	{
+		TestGame.StartToMainMenu();
+		Assert.True( TestGame.Logged( "logEvent 'first_launch_menu'" ) );
+		Assert.False( TestGame.Logged( "second_launch_menu" ) );
+
+		// The second launch, after a session that ended: its own event only, and no replayed ones.
+		PlayerPrefs.SetInt( "TimesLaunched", 2 );
+		PlayerPrefs.SetInt( "FTUE_replay", 1 );
+		TestGame.Relaunch();
+		Assert.True( TestGame.Logged( "logEvent 'second_launch_menu'" ) );
+		Assert.False( TestGame.Logged( "first_launch_menu" ) );
+		Press( "Website Button" );
+		Assert.False( TestGame.Logged( "website_opened" ) );
+
+		// A second click within a second of the first sends nothing.
+		EngineHost.RunSeconds( 1f );
+		Press( "Stats Close Button" );
+		Press( "Stats Close Button" );
+		Assert.Equal( 1, Count( "'stats_closed'" ) );
+		EngineHost.RunSeconds( 1f );
+		Press( "Stats Close Button" );
+		Assert.Equal( 2, Count( "'stats_closed'" ) );
+	}
+
+	[Fact]
+	public void TheAdRelayPassesTheNativeCloseOn()
+	{
+		TestGame.Boot();
+		EngineHost.LoadScene( "Loading" );
+		int closed = 0;
+		Action close = () => closed++;
+		FacebookAudienceNetworkManager.didCloseInterstitial += close;
+		Find( "FacebookAudienceNetworkManager" ).SendMessage( "interstitialAdDidClose", "closed" );
+		FacebookAudienceNetworkManager.didCloseInterstitial -= close;
+		Assert.Equal( 1, closed );
+	}
+
+	[Fact]
+	public void OpeningTheBoostCoconutPlaysItsAnimationToTheLastFrame()
+	{
+		TestGame.StartToMainMenu();
+		Persistence.SetInt( "LastScore", 600000 );
+		PlayerPrefs.SetString( "FlowManager-DefaultPanel", "Completion Screen" );
+		TestGame.MainMenu();
+		EngineHost.RunSeconds( 5f );
+		Material sheet = Find( "Bonus boost" ).GetComponentInChildren<SpriteSheet>().renderer.material;
+
+		// A first-time player's coconuts all hold the boost; sixteen frames of 32 in a 128 texture.
+		UnityEngine.Object.FindObjectOfType<CompletionMenu>().coconuts[0].SendMessage( "OnButtonPressed" );
 		EngineHost.Frame();
+		Assert.Equal( new Vector3( 0f, 0.75f, 0f ), (Vector3)sheet.mainTextureOffset );
+		EngineHost.RunSeconds( 2f );
+		Assert.Equal( new Vector3( 0.75f, 0f, 0f ), (Vector3)sheet.mainTextureOffset );
+		TestGame.AssertNoExceptions();
+	}
 
-		Assert.Single( mascot.poses, p => p.renderer.enabled );
-		Assert.Equal( new Vector3( 0f, 20f, 0f ), moved.transform.localPosition );
-		Assert.False( hidden.renderer.enabled );
-		Assert.Equal( Color.red, tinted.renderer.sharedMaterial.color );
+	[Fact]
+	public void TheBoostScreenCoinsLabelCountsToTheBalanceAndFollowsAPlay()
+	{
+		TestGame.StartToMainMenu();
+		FlowManager.instance.pushBoostScreen();
+		SpriteText label = Find( "Coins Text" ).GetComponent<SpriteText>();
+		EngineHost.RunSeconds( 0.5f );
+		Assert.InRange( int.Parse( label.Text.Replace( ",", "" ) ), 1, 19999 );
+		EngineHost.RunSeconds( 3f );
+		Assert.Equal( "20,000", label.Text );
+
+		BoostManager b = BoostManager.instance;
+		b.itemScrollList.GetComponentsInChildren<BoostTableCell>().First( c => c.type == BoostTypes.START_BOMB ).SendMessage( "userSelectedButton" );
+		b.OnPlayButtonPressed();
+		// The bomb and the starting boost cost 5,500; the match loads a second later.
+		EngineHost.RunSeconds( 0.8f );
+		Assert.InRange( int.Parse( label.Text.Replace( ",", "" ) ), 14500, 14999 );
 		TestGame.AssertNoExceptions();
 	}
 }

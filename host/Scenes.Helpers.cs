@@ -1,0 +1,84 @@
+// The screen helpers, analytics senders and ad relay, each once where a scene holds it (helpers), and
+// the boost screen's coins label.
+using UnityEngine;
+
+public static partial class Scenes
+{
+	// A button whose press sends method to the handler's object.
+	static void Wire( GameObject go, MonoBehaviour handler, string method )
+	{
+		EZUIButton button = go.AddComponent<EZUIButton>();
+		button.scriptWithMethodToInvoke = handler;
+		button.methodToInvoke = method;
+	}
+
+	static partial void BuildLoadingHelpers()
+	{
+		AnalyticsManager analytics = GameObject.Find( "AnalyticsManager" ).GetComponent<AnalyticsManager>();
+		analytics.enable = analytics.verbose = true;
+		Build.Node( "FacebookAudienceNetworkManager" ).AddComponent<FacebookAudienceNetworkManager>();
+	}
+
+	static partial void BuildMenuHelpers( MainMenu m )
+	{
+		Camera camera = Build.Node( "Main Camera" ).AddComponent<Camera>();
+		camera.orthographicSize = 240f;
+		camera.gameObject.AddComponent<CameraAutoSizer>();
+
+		// The play screen: a bar across its top, a logo, a hint for new players and the mascot.
+		Transform play = m.Panel( "Play Screen" ).transform;
+		GameObject bar = Build.Node( "Top Bar", play );
+		bar.AddComponent<AutoSpriteBase>();
+		bar.AddComponent<UIScreenPosition>().position = UIScreenPositions.TopCenter;
+		bar.AddComponent<UIScreenSize>().stretchHeight = false;
+		GameObject logo = SpriteNode( play, "Title Logo" );
+		logo.AddComponent<UIPlatformModifier>().offset = new Vector3( 0f, 20f, 0f );
+		PlatformShaderModifier tint = logo.AddComponent<PlatformShaderModifier>();
+		tint.setColor = true;
+		tint.newColor = Color.red;
+		UIMatchCountModifier hint = SpriteNode( play, "New Player Hint" ).AddComponent<UIMatchCountModifier>();
+		hint.playCountTrigger = 3;
+		hint.playCountConfigSection = hint.playCountConfigProperty = "";
+		MascotManager mascot = Build.Child<MascotManager>( play, "Mascot" );
+		mascot.poses = new EZUIButton[3];
+		for( int i = 0; i < 3; i++ )
+		{
+			mascot.poses[i] = Build.Child<EZUIButton>( mascot.transform, "Pose " + ( i + 1 ) );
+			Build.Sprite( mascot.poses[i].gameObject );
+		}
+		play.gameObject.AddComponent<AnalyticsSender>().eventName = "first_launch_menu";
+		play.gameObject.AddComponent<Analytics2Sender>().eventName = "second_launch_menu";
+
+		// The stats screen, brought in by hand, closes by its own button.
+		EZUIPanel stats = m.Panel( "Stats Screen" );
+		Label( stats.transform, "Games Played" ).gameObject.AddComponent<GamesPlayed>();
+		UIPanelHack close = Build.Child<UIPanelHack>( stats.transform, "Stats Close Button" );
+		close.panel = stats;
+		Wire( close.gameObject, close, "OnButtonClick" );
+		close.gameObject.AddComponent<UIButtonNoise>();
+		UIAnalyticsSender closed = close.gameObject.AddComponent<UIAnalyticsSender>();
+		closed.eventName = "stats_closed";
+		closed.eventTrigger = EventTrigger.OnClick;
+
+		ButtonLoadUrl site = Build.Child<ButtonLoadUrl>( m.Panel( "Support Screen" ).transform, "Website Button" );
+		Wire( site.gameObject, site, "OnButtonClick" );
+		AnalyticsGameSender opened = site.gameObject.AddComponent<AnalyticsGameSender>();
+		opened.eventName = "website_opened";
+		opened.eventTrigger = EventTrigger.OnClick;
+
+		ConfirmationDialog dialog = Build.Child<ConfirmationDialog>( m.ui.transform, "Confirmation Dialog" );
+		Wire( Build.Node( "OK Button", dialog.transform ), dialog, "userPressedOK" );
+
+		// The boost bonus item's animation, which opening its coconut plays.
+		BonusItem bonus = GameObject.Find( "Bonus boost" ).GetComponent<BonusItem>();
+		GameObject animation = SpriteNode( bonus.transform, "Animation" );
+		animation.renderer.sharedMaterial.mainTexture = new Texture2D( 128, 128 );
+		SpriteSheet sheet = animation.AddComponent<SpriteSheet>();
+		sheet.framePixelWidth = sheet.framePixelHeight = 32f;
+		sheet.frames = new SpriteSheet.FrameDetails[0];
+		sheet.animations = new SpriteSheet.AnimationDetails[] { new SpriteSheet.AnimationDetails { endFrame = 15 } };
+		bonus.animationsToPlay = new BonusItem.AnimationToPlay[] { new BonusItem.AnimationToPlay { spriteSheet = sheet } };
+
+		Label( m.Panel( "Equip Screen" ).transform, "Coins Text" ).gameObject.AddComponent<CoinsDisplay>().boostManager = m.flowManager.equipScreen;
+	}
+}
