@@ -22,21 +22,7 @@ public static class Game
 		if( server == null )
 		{
 			server = new GameServer();
-			try
-			{
-				server.Start( new Uri( AppSettings.Instance.ApiHostUrl ).Port );
-			}
-			catch( System.Net.HttpListenerException )
-			{
-				// Another run on this machine holds the port: serve on a free one and point the settings there.
-				System.Net.Sockets.TcpListener probe = new System.Net.Sockets.TcpListener( System.Net.IPAddress.Loopback, 0 );
-				probe.Start();
-				int port = ( (System.Net.IPEndPoint)probe.LocalEndpoint ).Port;
-				probe.Stop();
-				server = new GameServer();
-				server.Start( port );
-				AppSettings.Instance.ApiHostUrl = "http://127.0.0.1:" + port + "/";
-			}
+			server.Start( new Uri( AppSettings.Instance.ApiHostUrl ).Port );
 		}
 	}
 

@@ -11,7 +11,6 @@ public class FlowTests
 	static GameObject Find( string name ) => GameObject.Find( name );
 	static void Native( string method, string arg ) => Find( "EtceteraBroadcaster" ).SendMessage( method, arg );
 	static int Count( string text ) => Debug.lines.Count( l => l.Contains( text ) );
-	static void Analytics() => AnalyticsManager.instance.enable = AnalyticsManager.instance.verbose = true;
 
 	static void Clean() => TestGame.AssertNoExceptions();
 
@@ -129,7 +128,6 @@ public class FlowTests
 	public void PlayCountsOnceAndLoadsTheMatchAfterTheFade()
 	{
 		TestGame.StartToMainMenu();
-		Analytics();
 		int plays = PlayerData.instance.playCount;
 		Press( "Play Button" );
 		Press( "Play Button" );
@@ -185,25 +183,27 @@ public class FlowTests
 	[Fact]
 	public void AdsShowOnTheFirstMenuLoadOnlyAsTheConfigAllows()
 	{
-		// A returning user gets an ad on the first menu load of a launch; later loads only preload one.
+		System.Action launch = () =>
+		{
+			RemoteConfig.config.GetProperties( "ad_controller" ).SetObject( "show_ads_on_main_menu_start", true );
+			EngineHost.LoadScene( "Loading" );
+			Game.RunToMainMenu();
+		};
+		// A new user gets none unless first-load ads are on.
 		TestGame.Boot();
-		PlayerPrefs.SetInt( "ReturnUser", 1 );
-		RemoteConfig.config.GetProperties( "ad_controller" ).SetObject( "show_ads_on_main_menu_start", true );
-		EngineHost.LoadScene( "Loading" );
-		Game.RunToMainMenu();
+		launch();
+		EngineHost.RunSeconds( 1f );
+		Assert.Equal( 0, Count( "[MoPub] show interstitial" ) );
+
+		// Back as a returning user: an ad on the first menu load of the launch; later loads only preload one.
+		PlayerPrefs.Save();
+		Game.Boot();
+		launch();
 		EngineHost.RunFrames( 3 );
 		Assert.Equal( 1, Count( "[MoPub] show interstitial" ) );
 		TestGame.MainMenu();
 		EngineHost.RunFrames( 3 );
 		Assert.Equal( 1, Count( "[MoPub] show interstitial" ) );
-
-		// A new user gets none unless first-load ads are on.
-		TestGame.Boot();
-		RemoteConfig.config.GetProperties( "ad_controller" ).SetObject( "show_ads_on_main_menu_start", true );
-		EngineHost.LoadScene( "Loading" );
-		Game.RunToMainMenu();
-		EngineHost.RunFrames( 3 );
-		Assert.Equal( 0, Count( "[MoPub] show interstitial" ) );
 		Clean();
 	}
 
@@ -250,7 +250,6 @@ public class FlowTests
 	public void PauseSendsSessionAnalyticsOnceUntilResumed()
 	{
 		TestGame.StartToMainMenu();
-		Analytics();
 		EngineHost.Pause( true );
 		EngineHost.Pause( true );
 		Assert.Equal( 1, Count( "named=Games_started" ) );

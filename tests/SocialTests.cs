@@ -73,7 +73,6 @@ public class SocialTests
 		FacebookAndroid.addFriend( "200", "Ana Maria Lopez", 900000 );
 		FacebookAndroid.addFriend( "300", "Bo", 100 );
 		FacebookTournament t = OpenTournament( 500000, true );
-		AnalyticsManager.instance.verbose = true;
 
 		Assert.True( FacebookFacade.instance.HasPublishPermissions );
 		Assert.Equal( "Local Player", PlayerStatsScreen.instance.playerName.Text );
