@@ -10,11 +10,7 @@ public static partial class Scenes
 		spectrum._tileColorBoostPrefab = EngineHost.Prefab( "Tile Color Boost", go => { } );
 		spectrum._actionButtonEffectPrefab = EngineHost.Prefab( "Action Button Effect", go => { } );
 		foreach( string name in new[] { "Pause", "Shuffle", "ColorBomb" } )
-		{
-			EZUIButton button = Build.Node( name + " Button" ).AddComponent<EZUIButton>();
-			button.scriptWithMethodToInvoke = spectrum;
-			button.methodToInvoke = "On" + name + "Button";
-		}
+			Button( null, name + " Button", spectrum, "On" + name + "Button" );
 
 		EngineHost.Prefab( "FreezeTimeEffect", go =>
 		{

@@ -1,4 +1,4 @@
-// The screen helpers and analytics senders (issues 8 and 19) where the host's scenes place them, and the
+// The screen helpers and analytics senders where the host's scenes place them, and the
 // boost screen's coins label.
 using System;
 using System.Linq;
