@@ -141,6 +141,7 @@ public static partial class Scenes
 		addTime.costText = Label( addTime.transform, "Cost" );
 		addTime.timeText = Label( addTime.transform, "Time" );
 		addTime.buttonText = Label( addTime.transform, "Button Text" );
+		Wire( addTime.gameObject, addTime, "OnButtonClick" );
 
 		BonusBoostsManager bonus = Build.Child<BonusBoostsManager>( t, "Bonus Boosts" );
 		bonus.boostManager = b;
@@ -215,6 +216,7 @@ public static partial class Scenes
 		{
 			CoconutButton coconut = Build.Child<CoconutButton>( t, "Coconut " + ( i + 1 ) );
 			coconut.index = i;
+			Wire( coconut.gameObject, coconut, "OnButtonPressed" );
 			coconut.transform.localPosition = new Vector3( -100f + 100f * i, 0f, 0f );
 			coconut.closedCoconut = SpriteNode( coconut.transform, "Closed" );
 			coconut.openCoconut = SpriteNode( coconut.transform, "Open" );
@@ -227,8 +229,8 @@ public static partial class Scenes
 		c.usedBoosts.iconPrefab = usedIcon;
 		c.usedUberBoosts = Build.Child<ScoreBoostList>( t, "Used Ultra Boosts" );
 		c.usedUberBoosts.iconPrefab = usedIcon;
-		c.continueButton = Button( t, "Continue Button", m.flowManager, "resetWithBoostScreen" ).gameObject;
-		c.continueButton.AddComponent<CompletionOkayButton>();
+		CompletionOkayButton okay = Build.Child<CompletionOkayButton>( t, "Continue Button" );
+		c.continueButton = Wire( okay.gameObject, okay, "OnButtonPressed" ).gameObject;
 		Button( t, "Replay Button", c, "OnReplayPressed" );
 
 		BonusItemsManager bonus = Build.Child<BonusItemsManager>( t, "Bonus Items" );
@@ -250,12 +252,13 @@ public static partial class Scenes
 		brag.logo.transform.localPosition = new Vector3( 0f, -100000f, 0f );
 		brag.logoTargetY = 200f;
 		brag.bragButtons = new Transform[3];
-		string[] buttons = { "Facebook Button", "Twitter Button", "Camera Roll Button" };
+		string[] buttons = { "Facebook", "Twitter", "CameraRoll" };
 		for( int i = 0; i < 3; i++ )
 		{
-			brag.bragButtons[i] = Build.Node( buttons[i], brag.transform ).transform;
+			brag.bragButtons[i] = Button( brag.transform, buttons[i] + " Brag Button", brag, "select" + buttons[i] ).transform;
 			brag.bragButtons[i].localPosition = new Vector3( -60f + 60f * i, -200f, 0f );
 		}
+		Button( brag.transform, "SMS Brag Button", brag, "selectSMS" );
 		brag.screenshotObjectsToHide = new Transform[] { Build.Node( "Screen Buttons", t ).transform };
 	}
 }

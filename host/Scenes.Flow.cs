@@ -7,11 +7,14 @@ public static partial class Scenes
 	// Where the scripts' popups and overlays sit while hidden.
 	static readonly Vector3 hidden = new Vector3( -1000f, -1000f, 0f );
 
-	static T Popup<T>( string name ) where T : MMPopup
+	// A popup closes by its close button, unless it has a button of its own that closes it.
+	static T Popup<T>( string name, bool closeButton = true ) where T : MMPopup
 	{
 		T popup = Build.Node( name ).AddComponent<T>();
 		popup.messageText = Build.Child<SpriteText>( popup.transform, "Message" );
 		popup.transform.localPosition = hidden;
+		if( closeButton )
+			Button( popup.transform, "Close Button", popup, "userClosed" );
 		return popup;
 	}
 
@@ -47,7 +50,7 @@ public static partial class Scenes
 		menu.popupDialogManager = Build.Node( "Popup Dialog Manager" ).AddComponent<MMPopupDialogManager>();
 		menu.popupDialogManager.endlessModeSurveyPopup = Popup<MMPopup>( "Endless Survey Popup" );
 		menu.popupDialogManager.endlessModeSurveyMessage = "Would you play an endless mode?";
-		menu.dailyCoinRewardPopup = Popup<DailyCoinRewardsPopup>( "Daily Coin Popup" );
+		menu.dailyCoinRewardPopup = Popup<DailyCoinRewardsPopup>( "Daily Coin Popup", false );
 		menu.dailyCoinRewardPopup.claimButton = Button( menu.dailyCoinRewardPopup.transform, "Claim Button", menu.dailyCoinRewardPopup, "userClaimed" ).gameObject;
 
 		m.flowManager.rainbow = Build.Node( "Rainbow" );
@@ -70,7 +73,8 @@ public static partial class Scenes
 		Build.Node( "Ask For Review" ).AddComponent<AskForReview>();
 		MultiplayerManager multiplayer = Build.Node( "Multiplayer Manager" ).AddComponent<MultiplayerManager>();
 		multiplayer.localPlayer = multiplayer.gameObject.AddComponent<Player>();
-		Button( m.Panel( "Completion Screen" ).transform, "FB Share Button" ).AddComponent<FBShareButton>();
+		FBShareButton share = Build.Child<FBShareButton>( m.Panel( "Completion Screen" ).transform, "FB Share Button" );
+		Wire( share.gameObject, share, "OnButtonPressed" );
 	}
 
 	static partial void BuildPlayScreen( MainMenu m )
@@ -86,6 +90,7 @@ public static partial class Scenes
 		Button( panel.transform, "Tournament Button", m.flowManager, "pushTournamentScreen" );
 		Button( panel.transform, "Missions Button", m.flowManager, "pushMissionScreen" );
 		Button( panel.transform, "Connect Facebook Button", m.flowManager, "pushFacebegScreen" );
+		Button( panel.transform, "Endless Survey Button", m.mainMenuManager, "endlessSurveyButtonPressed" );
 		Build.Child<MissionCompleteNotification>( panel.transform, "Mission Complete Notification" );
 	}
 

@@ -8,11 +8,11 @@ public static partial class Scenes
 	{
 		AnalyticsManager analytics = GameObject.Find( "AnalyticsManager" ).GetComponent<AnalyticsManager>();
 		analytics.enable = analytics.verbose = true;
-		Build.Node( "FacebookAudienceNetworkManager" ).AddComponent<FacebookAudienceNetworkManager>();
 	}
 
 	static partial void BuildMenuHelpers( MainMenu m )
 	{
+		Build.Node( "FacebookAudienceNetworkManager" ).AddComponent<FacebookAudienceNetworkManager>();
 		Camera camera = Build.Node( "Main Camera" ).AddComponent<Camera>();
 		camera.orthographicSize = 240f;
 		camera.gameObject.AddComponent<CameraAutoSizer>();
@@ -41,22 +41,21 @@ public static partial class Scenes
 		play.gameObject.AddComponent<AnalyticsSender>().eventName = "first_launch_menu";
 		play.gameObject.AddComponent<Analytics2Sender>().eventName = "second_launch_menu";
 
-		// The stats screen, brought in by hand, closes by its own button.
+		// The stats screen, pushed on the flow, closes back to the screen below it.
 		EZUIPanel stats = m.Panel( "Stats Screen" );
 		Label( stats.transform, "Games Played" ).gameObject.AddComponent<GamesPlayed>();
-		UIPanelHack close = Build.Child<UIPanelHack>( stats.transform, "Stats Close Button" );
-		close.panel = stats;
-		Wire( close.gameObject, close, "OnButtonClick" );
-		close.gameObject.AddComponent<UIButtonNoise>();
-		UIAnalyticsSender closed = close.gameObject.AddComponent<UIAnalyticsSender>();
-		closed.eventName = "stats_closed";
-		closed.eventTrigger = EventTrigger.OnClick;
+		Button( stats.transform, "Stats Close Button", m.flowManager, "popPanel" );
 
+		// The website button clicks with its noise and sends a game event and a UI one.
 		ButtonLoadUrl site = Build.Child<ButtonLoadUrl>( m.Panel( "Support Screen" ).transform, "Website Button" );
 		Wire( site.gameObject, site, "OnButtonClick" );
+		site.gameObject.AddComponent<UIButtonNoise>();
 		AnalyticsGameSender opened = site.gameObject.AddComponent<AnalyticsGameSender>();
 		opened.eventName = "website_opened";
 		opened.eventTrigger = EventTrigger.OnClick;
+		UIAnalyticsSender clicked = site.gameObject.AddComponent<UIAnalyticsSender>();
+		clicked.eventName = "website_clicked";
+		clicked.eventTrigger = EventTrigger.OnClick;
 
 		ConfirmationDialog dialog = Build.Child<ConfirmationDialog>( m.ui.transform, "Confirmation Dialog" );
 		Wire( Build.Node( "OK Button", dialog.transform ), dialog, "userPressedOK" );

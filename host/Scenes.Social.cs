@@ -15,7 +15,7 @@ public static partial class Scenes
 		builder.badges = new Texture2D[] { new Texture2D( 32, 32 ), new Texture2D( 32, 32 ), new Texture2D( 32, 32 ) };
 		t.singleTournamentBuilder = builder;
 
-		// A row: the taunt button's press is OnTauntButtonPressed on the row.
+		// A row: its taunt button nudges the row's player, its background shows the stats screen.
 		t.soloFBTournamentPrefab = EngineHost.Prefab( "Solo Tournament Row", root =>
 		{
 			root.AddComponent<UIListItemContainer>();
@@ -27,14 +27,15 @@ public static partial class Scenes
 			Build.Sprite( row.icon );
 			row.badge = Build.Node( "Badge", root.transform );
 			Build.Sprite( row.badge );
-			row.tauntButton = Build.Child<EZUIButton>( root.transform, "Taunt Button" ).gameObject;
+			row.tauntButton = Button( root.transform, "Taunt Button", row, "OnTauntButtonPressed" ).gameObject;
 			row.backgroundButton = Button( root.transform, "Background", t, "showStatsScreenWithRemoteUserId" );
 		} );
 
 		t.fbTournamentScrollList = Build.Child<UIScrollList>( panel.transform, "Tournament List" );
-		t.soloFBConnectButton = Build.Child<EZUIButton>( panel.transform, "Connect Button" ).gameObject;
+		// The connect and challenge buttons are heard by the menu manager, by their names.
+		t.soloFBConnectButton = Button( panel.transform, "Facebook" );
 		t.fbButtonContainer = Build.Node( "Buttons", panel.transform );
-		t.challengeFBButton = Build.Child<EZUIButton>( t.fbButtonContainer.transform, "Challenge Button" );
+		t.challengeFBButton = Button( t.fbButtonContainer.transform, "FB Invite Button" ).GetComponent<EZUIButton>();
 		t.countdownText = Build.Child<SpriteText>( panel.transform, "Countdown" );
 		t.loadingText = Build.Child<SpriteText>( panel.transform, "Loading" );
 		m.flowManager.tournamentScreen = t;
@@ -46,6 +47,8 @@ public static partial class Scenes
 		EZUIPanel panel = m.Panel( "Facebeg Screen" );
 		FacebegManager f = panel.gameObject.AddComponent<FacebegManager>();
 		f.fbScreenPanel = panel;
+		f.cancelFBButton = Button( panel.transform, "Skip Button", f, "skip" );
+		f.yesFBConnectButton = Button( panel.transform, "Connect Button", f, "FBconnect" );
 		m.flowManager.facebegScreen = f;
 	}
 

@@ -136,6 +136,7 @@ public class CompletionMenu : MonoBehaviour, GameScreen
 		
 		// Clean 'em up.
 		Invoke("CleanupRandomBonusItems", 1f);
+		FlowManager.instance.resetWithBoostScreen();
 	}
 	
 	void CleanupRandomBonusItems()

@@ -7,7 +7,6 @@ public class IAPCloseButton : MonoBehaviour
 	
 	public void OnButtonPressed()
 	{
-		// Dismisses the panel directly, so the FlowManager stack still lists it as open.
-		iapScreenPanel.Dismiss();
+		FlowManager.instance.popPanel();
 	}
 }

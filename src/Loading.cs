@@ -11,6 +11,7 @@ public class Loading : MonoBehaviour
 		
 		AchievementSystem.instance.ToString();
 		ApplicationState.currentUserLocationInApplication = userAppLocation.kUserIn_FrontEnd;
+		PlayerPrefs.SetInt( "TimesLaunched", PlayerPrefs.GetInt( "TimesLaunched", 0 ) + 1 );
 		
 		VirtualRewardManager.instance.ping(); //ping all virtual rewards so that they are ready when we come back
 

@@ -118,6 +118,7 @@ public class Spectrum : MonoBehaviour
 		gameBoosts.clearActiveBoosts();
 		SpectrumGlobalRules.instance.lastScore = score;
 		Persistence.SetInt("LastScore", score);
+		FacebookHighscores.instance.saveScore(score);
 		FacebookHighscores.instance.postScore(score);
 		PlayerData.instance.addCoins(new ScoreCoinRewarder().coinsForScore(ref score));
 		ApplicationState.currentUserLocationInApplication = userAppLocation.kUserIn_FrontEnd;

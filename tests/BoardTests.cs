@@ -36,15 +36,7 @@ public class BoardTests
 		return tiles;
 	}
 
-	// A finger lands on the first tile, slides over the others and lifts; the board then has a frame.
-	static void Swipe( params Tile[] tiles )
-	{
-		tiles[0].SendMessage( "OnMouseDown" );
-		foreach( Tile tile in tiles.Skip( 1 ) )
-			tile.SendMessage( "OnMouseEnter" );
-		tiles[0].SendMessage( "OnMouseUp" );
-		EngineHost.Frame();
-	}
+	static void Swipe( params Tile[] tiles ) { TestGame.Swipe( tiles ); }
 
 	[Fact]
 	public void AMatchPlayedByTouchWithStartBoostsEndsOnTheCompletionScreenWithItsScore()
@@ -53,21 +45,17 @@ public class BoardTests
 		FacebookFacade.instance.LoginWithReadPermissions();
 		Assert.True( EngineHost.RunUntil( () => FacebookHighscores.instance.currentUserID != string.Empty ) );
 		EngineHost.RunSeconds( 2f );
-		Persistence.SetString( "bonusBoost0", "START_ROW" );
-		FlowManager.instance.pushBoostScreen();
-		EngineHost.Frame();
+		TestGame.Press( "Boosts Button", "Play Screen" );
 		BoostManager b = BoostManager.instance;
 		foreach( BoostTableCell cell in b.itemScrollList.GetComponentsInChildren<BoostTableCell>().Where( c => c.type == BoostTypes.START_BOMB || c.type == BoostTypes.START_EXTRA_TIME ) )
 			cell.button.GetComponent<EZUIButton>().Press();
-		b.GetComponentsInChildren<EZUIButton>().First( button => button.name == "Play Button" ).Press();
+		TestGame.Press( "Play Button", "Equip Screen" );
 		Assert.True( EngineHost.RunUntil( () => Application.loadedLevelName == "Match" ) );
 		EngineHost.Frame();
 		Spectrum s = Spectrum.instance;
 		int coins = PlayerData.instance.coins;
 		Assert.Equal( 90f, s.timeLeft, 0 );
 		Assert.Equal( 0f, PlayerData.instance.currentExtraGameTime );
-		Assert.Equal( 1, Count( s, TileType.DestroyRow ) );
-		Assert.False( Persistence.HasKey( "bonusBoost0" ) );
 
 		Tile bomb = Assert.Single( s.grid.GetAllTiles(), t => t.type == TileType.DestroyNeighbors );
 		Coord c = s.grid.CoordOf( bomb );

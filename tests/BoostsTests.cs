@@ -38,12 +38,6 @@ public class BoostsTests
 		return PushBoostScreen();
 	}
 
-	static void Press( Component c, string method )
-	{
-		c.SendMessage( method );
-		EngineHost.Frame();
-	}
-
 	// A finger on the button the scene wires to c's method.
 	static void Tap( Component c, string method )
 	{
@@ -156,16 +150,16 @@ public class BoostsTests
 		EquipScreen();
 		BoostsAddTimeButton add = UnityEngine.Object.FindObjectOfType<BoostsAddTimeButton>();
 		PlayerData.instance.setCoinsWithoutMultiplier( 5000 );
-		Press( add, "OnButtonClick" );
-		Press( add, "OnButtonClick" );
+		Tap( add, "OnButtonClick" );
+		Tap( add, "OnButtonClick" );
 		Assert.Equal( 500, coins );
-		Press( add, "OnButtonClick" );
+		Tap( add, "OnButtonClick" );
 		Assert.Equal( "IAP Screen", FlowManager.instance.currentPanelName );
 		Assert.Equal( 500, coins );
 
 		PlayerData.instance.setCoinsWithoutMultiplier( 20000 );
 		for( int i = 0; i < 3; i++ )
-			Press( add, "OnButtonClick" );
+			Tap( add, "OnButtonClick" );
 		Assert.Equal( 20000 - 4500 - 6000, coins );
 		Assert.Equal( 60f, PlayerData.instance.currentExtraGameTime );
 	}
@@ -212,27 +206,33 @@ public class BoostsTests
 	}
 
 	[Fact]
-	public void BonusBoostsFillTheBonusSlotsCentred()
+	public void TwoCoconutsBoostsFillTheBonusSlotsCentredAndGoOffInTheNextMatch()
 	{
-		EquipScreen( () =>
-		{
-			Persistence.SetString( "bonusBoost0", "START_BOMB" );
-			Persistence.SetString( "bonusBoost1", "START_ROW" );
-		} );
+		CompletionMenu c = Completion( 11 );
+		EngineHost.RunSeconds( 5f );
+		Tap( c.coconuts[0], "OnButtonPressed" );
+		Tap( c.coconuts[1], "OnButtonPressed" );
+		Tap( c.continueButton.GetComponent<CompletionOkayButton>(), "OnButtonPressed" );
 		SelectedBoostSlot[] slots = BonusBoostsManager.instance.slots;
 		Assert.Equal( BoostTypes.START_BOMB, slots[0].type );
-		Assert.Equal( "row", slots[1].button.renderer.material.mainTexture.name );
+		Assert.Equal( "bomb", slots[1].button.renderer.material.mainTexture.name );
 		Assert.Equal( -47.5f, slots[0].transform.localPosition.x );
 		Assert.Equal( 47.5f, slots[1].transform.localPosition.x );
 		Assert.False( slots[2].button.renderer.enabled );
+
+		Tap( BoostManager.instance, "OnPlayButtonPressed" );
+		Assert.True( EngineHost.RunUntil( () => Application.loadedLevelName == "Match", 300 ) );
+		EngineHost.Frame();
+		Assert.Equal( 2, Spectrum.instance.grid.GetAllTiles().Count( t => t.type == TileType.DestroyNeighbors ) );
+		Assert.False( Persistence.HasKey( "bonusBoost0" ) || Persistence.HasKey( "bonusBoost1" ) );
+		TestGame.AssertNoExceptions();
 	}
 
 	[Fact]
-	public void StoreListsPacksAndStaysOpenAfterPaidPurchases()
+	public void StoreListsPacksStaysOpenAfterPaidPurchasesAndClosesBackToTheBoostScreen()
 	{
-		MainMenu();
-		FlowManager.instance.pushStoreScreen();
-		EngineHost.Frame();
+		EquipScreen();
+		TestGame.Press( "Store Button", "Equip Screen" );
 		IAPListItem[] items = StoreManager.instance.itemList.GetComponentsInChildren<IAPListItem>();
 		Assert.Equal( 5, items.Length );
 		Assert.Equal( "0.99", items[0].priceText.Text );
@@ -258,6 +258,9 @@ public class BoostsTests
 		// Past the store's 25 s timeout: a completed purchase unlocked the screen.
 		EngineHost.RunSeconds( 30f );
 		Assert.Equal( "IAP Screen", FlowManager.instance.currentPanelName );
+		TestGame.Press( "Close Button", "IAP Screen" );
+		Assert.Equal( "Equip Screen", FlowManager.instance.currentPanelName );
+		Assert.True( FlowManager.instance.equipScreenPanel.Showing );
 		TestGame.AssertNoExceptions();
 	}
 
@@ -285,51 +288,59 @@ public class BoostsTests
 		Assert.Null( UnityEngine.Object.FindObjectOfType<IAPOfferDialog>() );
 	}
 
-	static CompletionMenu Completion( int score )
+	// A match of that many whole-board chains (48,000 points each), played from the start, ends on this screen.
+	static CompletionMenu Completion( int chains )
 	{
 		MainMenu();
-		if( score >= 0 )
-			Persistence.SetInt( "LastScore", score );
-		PlayerPrefs.SetString( "FlowManager-DefaultPanel", "Completion Screen" );
-		TestGame.MainMenu();
+		TestGame.PlayMatch( chains );
 		return UnityEngine.Object.FindObjectOfType<CompletionMenu>();
 	}
 
 	[Fact]
-	public void ScoreCountsUpAndEachCoconutOpensOnceForItsBonus()
+	public void ScoreCountsUpEachCoconutOpensOnceForItsBonusAndContinueCleansUpIntoTheBoostScreen()
 	{
-		CompletionMenu c = Completion( 600000 );
+		CompletionMenu c = Completion( 11 );
 		Assert.Equal( "Completion Screen", FlowManager.instance.currentPanelName );
 		EngineHost.RunSeconds( 2f );
-		Assert.InRange( int.Parse( c.detailValueText.Text.Replace( ",", "" ) ), 1, 599999 );
+		Assert.InRange( int.Parse( c.detailValueText.Text.Replace( ",", "" ) ), 1, 527999 );
 		EngineHost.RunSeconds( 3f );
-		Assert.Equal( "600,000", c.detailValueText.Text );
+		Assert.Equal( "528,000", c.detailValueText.Text );
 		Assert.Equal( new[] { true, true, false }, c.coconuts.Select( k => k.gameObject.activeSelf ).ToArray() );
 		Assert.False( c.continueButton.activeSelf );
 
 		// A first-time player gets the first-time item (a bonus boost) from every coconut.
-		Press( c.coconuts[0], "OnButtonPressed" );
-		Press( c.coconuts[0], "OnButtonPressed" );
+		Tap( c.coconuts[0], "OnButtonPressed" );
+		Tap( c.coconuts[0], "OnButtonPressed" );
 		Assert.Equal( "START_BOMB", Persistence.GetString( "bonusBoost0" ) );
 		Assert.False( Persistence.HasKey( "bonusBoost1" ) || c.continueButton.activeSelf );
-		Press( c.coconuts[1], "OnButtonPressed" );
+		Tap( c.coconuts[1], "OnButtonPressed" );
 		Assert.Equal( "START_BOMB", Persistence.GetString( "bonusBoost1" ) );
 		Assert.True( c.continueButton.activeSelf );
 
-		Press( c.continueButton.GetComponent<CompletionOkayButton>(), "OnButtonPressed" );
+		Tap( c.continueButton.GetComponent<CompletionOkayButton>(), "OnButtonPressed" );
+		Assert.Equal( "Equip Screen", FlowManager.instance.currentPanelName );
 		EngineHost.RunSeconds( 1.5f );
 		Assert.Equal( 3, UnityEngine.Object.FindObjectsOfType( typeof( BonusItem ) ).Length );
 		TestGame.AssertNoExceptions();
 	}
 
 	[Fact]
-	public void WithoutASavedScoreTheScreenStaysStill()
+	public void WithoutFacebookTheMatchKeepsTheBestScoreWhichUnlocksABoost()
 	{
-		CompletionMenu c = Completion( -1 );
-		EngineHost.RunSeconds( 5f );
-		Assert.Equal( string.Empty, c.detailValueText.Text );
-		Assert.DoesNotContain( c.coconuts, k => k.gameObject.activeSelf );
-		Assert.True( c.continueButton.activeSelf );
+		Completion( 3 );
+		Assert.Equal( 144000, FacebookHighscores.allTimeHighScore );
+		EngineHost.PressKey( KeyCode.Escape );
+		EngineHost.RunFrames( 10 );
+		Assert.Equal( "Tournament Screen", FlowManager.instance.currentPanelName );
+		Assert.Equal( "144,000", FacebookTournament.instance.fbTournamentScrollList.GetComponentsInChildren<SoloTournamentListItem>().Single( r => r.userName.Text == "YOU" ).scoreText.Text );
+
+		EngineHost.PressKey( KeyCode.Escape );
+		EngineHost.Frame();
+		TestGame.Press( "Boosts Button", "Play Screen" );
+		BoostManager b = BoostManager.instance;
+		Tap( Cell( b, BoostTypes.START_FOUR_WAY ), "userSelectedButton" );
+		Assert.Equal( BoostTypes.START_FOUR_WAY, Slots( b )[1] );
+		TestGame.AssertNoExceptions();
 	}
 
 	[Fact]
@@ -337,11 +348,7 @@ public class BoostsTests
 	{
 		BoostManager b = EquipScreen( () => Persistence.SetInt( "currentuberboostprice", 1 ) );
 		Tap( b.uberBoostScreen, "claim" );
-		Tap( b, "OnPlayButtonPressed" );
-		Assert.True( EngineHost.RunUntil( () => Application.loadedLevelName == "Match", 300 ) );
-		Persistence.SetInt( "LastScore", 1000 );
-		PlayerPrefs.SetString( "FlowManager-DefaultPanel", "Completion Screen" );
-		TestGame.MainMenu();
+		TestGame.PlayMatch( 0 );
 
 		CompletionMenu c = UnityEngine.Object.FindObjectOfType<CompletionMenu>();
 		Assert.Equal( new[] { "longChains" }, c.usedBoosts.GetComponentsInChildren<Renderer>().Select( r => r.material.mainTexture.name ).ToArray() );
@@ -350,15 +357,15 @@ public class BoostsTests
 	}
 
 	[Fact]
-	public void BragBySmsCameraRollTwitterAndFacebook()
+	public void BragBySmsCameraRollTwitterAndFacebookAndShareOnFacebook()
 	{
-		BragScreen brag = Completion( 12345 ).bragScreen;
+		BragScreen brag = Completion( 1 ).bragScreen;
 		Transform flash = brag.cameraFlash.transform;
-		Press( brag, "selectSMS" );
-		Assert.True( TestGame.Logged( "[Etcetera] SMS composer body: 'I just scored 12,345 points!" ) );
+		Tap( brag, "selectSMS" );
+		Assert.True( TestGame.Logged( "[Etcetera] SMS composer body: 'I just scored 48,000 points!" ) );
 		Assert.Equal( -100000f, brag.logo.transform.localPosition.y );
 
-		Press( brag, "selectCameraRoll" );
+		Tap( brag, "selectCameraRoll" );
 		Assert.True( TestGame.Logged( "[Etcetera] save to gallery" ) );
 		Assert.False( brag.screenshotObjectsToHide[0].gameObject.activeSelf );
 		EngineHost.RunSeconds( 0.7f );
@@ -367,16 +374,20 @@ public class BoostsTests
 		Assert.Equal( 100f, flash.localPosition.z );
 		Assert.True( brag.screenshotObjectsToHide[0].gameObject.activeSelf );
 
-		Press( brag, "selectTwitter" );
+		Tap( brag, "selectTwitter" );
 		EngineHost.RunSeconds( 3f );
 		Assert.True( TestGame.Logged( "[TwitterAndroid] post" ) );
 		Assert.True( System.IO.File.Exists( Application.persistentDataPath + "/score_screenshot.png" ) );
 
-		Press( brag, "selectFacebook" );
+		Tap( brag, "selectFacebook" );
 		EngineHost.RunSeconds( 3f );
 		// Logged in, then asked for publishing: one post.
 		Assert.Single( Debug.lines, l => l.Contains( "[Facebook] post image" ) );
 		Assert.Equal( 100f, flash.localPosition.z );
+
+		FBShareButton share = FBShareButton.instance;
+		Tap( share, "OnButtonPressed" );
+		Assert.True( TestGame.Logged( "caption: 'I just scored 48,000 points!" ) );
 		TestGame.AssertNoExceptions();
 	}
 }

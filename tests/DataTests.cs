@@ -141,16 +141,16 @@ public class DataTests : IDisposable
 		TestGame.MainMenu();
 		FlowManager.instance.pushBoostScreen();
 		EngineHost.Frame();
-		BoostManager.instance.itemScrollList.GetComponentsInChildren<BoostTableCell>().First( c => c.type == equip ).SendMessage( "userSelectedButton" );
+		BoostManager.instance.itemScrollList.GetComponentsInChildren<BoostTableCell>().First( c => c.type == equip ).button.GetComponent<EZUIButton>().Press();
 		EngineHost.Frame();
 		int coins = PlayerData.instance.coins;
-		BoostManager.instance.OnPlayButtonPressed();
+		TestGame.Press( "Play Button", "Equip Screen" );
 		return coins - PlayerData.instance.coins;
 	}
 
 	static void PressAndRunToMatch( string button )
 	{
-		GameObject.Find( button ).SendMessage( "ButtonPressed" );
+		TestGame.Press( button, "Play Screen" );
 		Assert.True( EngineHost.RunUntil( () => Application.loadedLevelName == "Match", 300 ) );
 	}
 

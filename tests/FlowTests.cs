@@ -14,11 +14,7 @@ public class FlowTests
 
 	static void Clean() => TestGame.AssertNoExceptions();
 
-	static void Press( string button, string screen = "Play Screen" )
-	{
-		Find( screen ).GetComponentsInChildren<EZUIButton>( true ).First( b => b.name == button ).Press();
-		EngineHost.Frame();
-	}
+	static void Press( string button, string screen = "Play Screen" ) => TestGame.Press( button, screen );
 
 	[Fact]
 	public void ButtonsLeadFromThePlayScreenToEachScreenAndTheirJobs()
@@ -62,9 +58,8 @@ public class FlowTests
 		Assert.True( EngineHost.RunUntil( () => Application.loadedLevelName == "Match", 60 ) );
 		Assert.True( PlayerData.instance.coins < coins );
 
-		PlayerPrefs.SetString( "FlowManager-DefaultPanel", "Completion Screen" );
-		TestGame.MainMenu();
-		flow.completionScreen.continueButton.SetActive( true );
+		// The match runs out without a chain: nothing to open, Continue goes on.
+		Assert.True( Game.RunToMainMenu() );
 		Press( "Continue Button", "Completion Screen" );
 		Assert.Equal( "Equip Screen", flow.currentPanelName );
 		Clean();
@@ -243,6 +238,20 @@ public class FlowTests
 		flow.pushBoostScreen();
 		EngineHost.RunSeconds( 1f );
 		Assert.Equal( reviews + 1, Count( "review prompt" ) );
+		Clean();
+	}
+
+	[Fact]
+	public void TheEndlessSurveyButtonShowsTheSurveyAndItsCloseButtonHidesIt()
+	{
+		TestGame.StartToMainMenu();
+		Press( "Endless Survey Button" );
+		MMPopup survey = MainMenuManager.instance.popupDialogManager.endlessModeSurveyPopup;
+		Assert.Equal( 0f, survey.transform.localPosition.y );
+		Assert.Equal( "Would you play an endless mode?", survey.messageText.Text );
+		Assert.Equal( 0, PlayerPrefs.GetInt( "endlesssurveykey", -1 ) );
+		Press( "Close Button", "Endless Survey Popup" );
+		Assert.Equal( -1000f, survey.transform.localPosition.y );
 		Clean();
 	}
 

@@ -55,22 +55,16 @@ public class ScreenHelperTests
 	}
 
 	[Fact]
-	public void HelperButtonsCloseOpenAndConfirmWithTheirNoiseAndEvents()
+	public void HelperButtonsOpenAndConfirmWithTheirNoiseAndEvents()
 	{
 		TestGame.StartToMainMenu();
-		// The close button's event waits a second from the start, as between clicks.
+		// The UI event waits a second from the start, as between clicks.
 		EngineHost.RunSeconds( 1f );
-		EZUIPanel stats = FlowManager.instance.statsScreenPanel;
-		FacebookTournament.instance.showStatsScreenWithRemoteUserId( "100001" );
-		Assert.True( stats.Showing );
-		Press( "Stats Close Button" );
-		Assert.False( stats.Showing );
-		Assert.Equal( 1, Count( "AudioManager: play ui_click" ) );
-		Assert.Equal( 1, Count( "logEvent 'stats_closed'" ) );
-
 		Press( "Website Button" );
 		Assert.True( TestGame.Logged( "web view '': http://www.gamestudio.example/" ) );
+		Assert.Equal( 1, Count( "AudioManager: play ui_click" ) );
 		Assert.Equal( 1, Count( "logEvent 'website_opened'" ) );
+		Assert.Equal( 1, Count( "logEvent 'website_clicked'" ) );
 
 		ConfirmationDialog dialog = Find( "Confirmation Dialog" ).GetComponent<ConfirmationDialog>();
 		bool yes = false;
@@ -90,29 +84,27 @@ public class ScreenHelperTests
 		Assert.False( TestGame.Logged( "second_launch_menu" ) );
 
 		// The second launch, after a session that ended: its own event only, and no replayed ones.
-		PlayerPrefs.SetInt( "TimesLaunched", 2 );
 		PlayerPrefs.SetInt( "FTUE_replay", 1 );
 		TestGame.Relaunch();
+		Assert.Equal( 2, PlayerPrefs.GetInt( "TimesLaunched" ) );
 		Assert.True( TestGame.Logged( "logEvent 'second_launch_menu'" ) );
 		Assert.False( TestGame.Logged( "first_launch_menu" ) );
+
+		// A second click within a second of the first sends no UI event.
+		EngineHost.RunSeconds( 1f );
+		Press( "Website Button" );
 		Press( "Website Button" );
 		Assert.False( TestGame.Logged( "website_opened" ) );
-
-		// A second click within a second of the first sends nothing.
+		Assert.Equal( 1, Count( "'website_clicked'" ) );
 		EngineHost.RunSeconds( 1f );
-		Press( "Stats Close Button" );
-		Press( "Stats Close Button" );
-		Assert.Equal( 1, Count( "'stats_closed'" ) );
-		EngineHost.RunSeconds( 1f );
-		Press( "Stats Close Button" );
-		Assert.Equal( 2, Count( "'stats_closed'" ) );
+		Press( "Website Button" );
+		Assert.Equal( 2, Count( "'website_clicked'" ) );
 	}
 
 	[Fact]
 	public void TheAdRelayPassesTheNativeCloseOn()
 	{
-		TestGame.Boot();
-		EngineHost.LoadScene( "Loading" );
+		TestGame.StartToMainMenu();
 		int closed = 0;
 		Action close = () => closed++;
 		FacebookAudienceNetworkManager.didCloseInterstitial += close;
@@ -125,15 +117,12 @@ public class ScreenHelperTests
 	public void OpeningTheBoostCoconutPlaysItsAnimationToTheLastFrame()
 	{
 		TestGame.StartToMainMenu();
-		Persistence.SetInt( "LastScore", 600000 );
-		PlayerPrefs.SetString( "FlowManager-DefaultPanel", "Completion Screen" );
-		TestGame.MainMenu();
+		TestGame.PlayMatch( 2 );
 		EngineHost.RunSeconds( 5f );
 		Material sheet = Find( "Bonus boost" ).GetComponentInChildren<SpriteSheet>().renderer.material;
 
 		// A first-time player's coconuts all hold the boost; sixteen frames of 32 in a 128 texture.
-		UnityEngine.Object.FindObjectOfType<CompletionMenu>().coconuts[0].SendMessage( "OnButtonPressed" );
-		EngineHost.Frame();
+		TestGame.Press( "Coconut 1", "Completion Screen" );
 		Assert.Equal( new Vector3( 0f, 0.75f, 0f ), (Vector3)sheet.mainTextureOffset );
 		EngineHost.RunSeconds( 2f );
 		Assert.Equal( new Vector3( 0.75f, 0f, 0f ), (Vector3)sheet.mainTextureOffset );
@@ -152,8 +141,8 @@ public class ScreenHelperTests
 		Assert.Equal( "20,000", label.Text );
 
 		BoostManager b = BoostManager.instance;
-		b.itemScrollList.GetComponentsInChildren<BoostTableCell>().First( c => c.type == BoostTypes.START_BOMB ).SendMessage( "userSelectedButton" );
-		b.OnPlayButtonPressed();
+		b.itemScrollList.GetComponentsInChildren<BoostTableCell>().First( c => c.type == BoostTypes.START_BOMB ).button.GetComponent<EZUIButton>().Press();
+		TestGame.Press( "Play Button", "Equip Screen" );
 		// The bomb and the starting boost cost 5,500; the match loads a second later.
 		EngineHost.RunSeconds( 0.8f );
 		Assert.InRange( int.Parse( label.Text.Replace( ",", "" ) ), 14500, 14999 );

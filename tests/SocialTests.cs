@@ -64,6 +64,9 @@ public class SocialTests
 		Thread.Sleep( 1100 );
 		EngineHost.RunSeconds( 1 );
 		Assert.NotEqual( shown, t.countdownText.Text );
+
+		TestGame.Press( "Facebook", "Tournament Screen" );
+		Assert.True( FacebookFacade.instance.IsSessionValid() );
 		TestGame.AssertNoExceptions();
 	}
 
@@ -84,6 +87,8 @@ public class SocialTests
 		Assert.Equal( new Color( 1f, 0.3f, 0f, 1f ), self.backgroundButton.Color );
 		Assert.Same( self.GetComponent<UIListItemContainer>(), t.fbTournamentScrollList.ScrolledToItem );
 		Assert.Equal( rows.Length - 1, PlayerPrefs.GetInt( "FBfriendOrig" ) );
+		TestGame.Press( "FB Invite Button", "Tournament Screen" );
+		Assert.True( TestGame.Logged( "dialog apprequests message: '" + Translations.Xlat( "implaying" ) ) );
 
 		// again the same day: nothing; a day later: the daily update
 		t.reStart();
@@ -117,7 +122,7 @@ public class SocialTests
 		Assert.False( rows.Single( r => r.playerID == me ).tauntButton.activeSelf );
 		Assert.False( t.CanTaunt( me ) );
 
-		friend.SendMessage( "OnTauntButtonPressed" );
+		friend.tauntButton.GetComponent<EZUIButton>().Press();
 		string score = 500000.ToString( "n0" );
 		Assert.True( TestGame.Logged( "dialog apprequests to: '400', message: 'I scored " + score + " in this week's tournament, and my best ever is " + score ) );
 		Assert.False( friend.tauntButton.activeSelf );
@@ -148,22 +153,20 @@ public class SocialTests
 	public void FacebegConnectLogsInAndSkipGoesBackToPlay()
 	{
 		Start( false );
-		GameObject facebeg = FlowManager.instance.facebegScreen.gameObject;
-		FlowManager.instance.pushFacebegScreen();
+		TestGame.Press( "Connect Facebook Button", "Play Screen" );
 		Assert.Equal( "Facebeg Screen", FlowManager.instance.currentPanelName );
-		facebeg.SendMessage( "FBconnect" );
-		EngineHost.Frame();
+		TestGame.Press( "Connect Button", "Facebeg Screen" );
 		Assert.True( FacebookFacade.instance.IsSessionValid() );
 		Assert.Equal( "Play Screen", FlowManager.instance.currentPanelName );
 
-		FlowManager.instance.pushFacebegScreen();
-		facebeg.SendMessage( "skip" );
+		TestGame.Press( "Connect Facebook Button", "Play Screen" );
+		TestGame.Press( "Skip Button", "Facebeg Screen" );
 		Assert.Equal( "Play Screen", FlowManager.instance.currentPanelName );
 		TestGame.AssertNoExceptions();
 	}
 
 	[Fact]
-	public void StatsPanelComesInAndListsOneRowPerBoostUsed()
+	public void StatsPanelComesInListsOneRowPerBoostUsedAndClosesBackToTheTournament()
 	{
 		FacebookTournament t = OpenTournament( 0, false );
 		t.fbTournamentScrollList.GetComponentsInChildren<SoloTournamentListItem>()[0].backgroundButton.Press();
@@ -171,6 +174,7 @@ public class SocialTests
 		// the back key on a screen with no GameScreen does nothing
 		EngineHost.PressKey( KeyCode.Escape );
 		EngineHost.Frame();
+		Assert.Equal( "Stats Screen", FlowManager.instance.currentPanelName );
 
 		GameObject cellPrefab = EngineHost.Prefab( "Boost Stat Cell", root =>
 		{
@@ -192,6 +196,10 @@ public class SocialTests
 		Assert.Equal( Translations.Xlat( "boost_start_bomb" ), cells[0].title.Text );
 		BoostIconTextureHelper icons = BoostManager.instance.boostIconTextureHelper;
 		Assert.Same( icons.boardShuffle, cells[1].icon.renderer.material.mainTexture );
+
+		TestGame.Press( "Stats Close Button", "Stats Screen" );
+		Assert.Equal( "Tournament Screen", FlowManager.instance.currentPanelName );
+		Assert.True( t.fbScreenPanel.Showing && !FlowManager.instance.statsScreenPanel.Showing );
 		TestGame.AssertNoExceptions();
 	}
 }

@@ -63,6 +63,49 @@ public static class TestGame
 		Assert.True( Game.RunToMainMenu() );
 	}
 
+	/// <summary>A finger on the button of that name under the screen's object, then a frame.</summary>
+	public static void Press( string button, string screen )
+	{
+		GameObject.Find( screen ).GetComponentsInChildren<EZUIButton>( true ).First( b => b.name == button ).Press();
+		EngineHost.Frame();
+	}
+
+	// A finger lands on the first tile, slides over the others and lifts; the board then has a frame.
+	public static void Swipe( params Tile[] tiles )
+	{
+		tiles[0].SendMessage( "OnMouseDown" );
+		foreach( Tile tile in tiles.Skip( 1 ) )
+			tile.SendMessage( "OnMouseEnter" );
+		tiles[0].SendMessage( "OnMouseUp" );
+		EngineHost.Frame();
+	}
+
+	/// <summary>
+	/// From the boost screen (pushed by the play screen's button unless it shows) the Play button starts a match,
+	/// where each of the chains turns the whole board red and swipes it, a snake of 48 tiles; the match then runs
+	/// out into "Main Menu", which has run its first frame.
+	/// </summary>
+	public static void PlayMatch( int chains )
+	{
+		if( FlowManager.instance.currentPanelName != "Equip Screen" )
+			Press( "Boosts Button", "Play Screen" );
+		Press( "Play Button", "Equip Screen" );
+		Assert.True( EngineHost.RunUntil( () => Application.loadedLevelName == "Match", 300 ) );
+		EngineHost.Frame();
+		Spectrum s = Spectrum.instance;
+		Coord d = s.grid.dimensions;
+		for( int i = 0; i < chains; i++ )
+		{
+			List<Tile> snake = new List<Tile>();
+			for( int x = 0; x < d.x; x++ )
+				for( int y = 0; y < d.y; y++ )
+					snake.Add( s.grid.GetTile( new Coord( x, x % 2 == 0 ? y : d.y - 1 - y ) ) );
+			snake.ForEach( t => t.type = TileType.Red );
+			Swipe( snake.ToArray() );
+		}
+		Assert.True( Game.RunToMainMenu() );
+	}
+
 	public static void AssertNoExceptions()
 	{
 		Assert.DoesNotContain( Debug.lines, l => l.StartsWith( "[Exception]" ) );
