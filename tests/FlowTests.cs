@@ -77,13 +77,14 @@ public class FlowTests
 
 		// What a returning install has saved, once the server has the install.
 		EngineHost.RunSeconds( 1f );
-		PlayerPrefs.SetString( "FlowManager-DefaultPanel", "Options Screen" );
 		PlayerPrefs.SetInt( "FlowManager-DefaultFlow", 1 );
 		TestGame.Relaunch();
 		Assert.Equal( FlowManagerFlows.ReturnUser, flow.currentFlow );
 		Assert.True( Find( "Return User Banner" ).activeSelf && !Find( "New User Banner" ).activeSelf );
-		Assert.Equal( "Options Screen", flow.currentPanelName );
 
+		// A match's end saves the completion screen as the next default panel.
+		TestGame.PlayMatch( 0 );
+		Assert.Equal( "Completion Screen", flow.currentPanelName );
 		TestGame.Relaunch();
 		Assert.Equal( "Play Screen", flow.currentPanelName );
 		Clean();
