@@ -58,7 +58,7 @@ public class AskForReview : MonoBehaviour
 	void Awake()
 	{
 		// The most recently woken instance becomes the singleton, and its listener is registered
-		// until MyOnDestroy removes it.
+		// until MyOnDestroy or OnDestroy removes it.
 		_instance = this;
 		//  Add a static event handler to dispatch events to us, which is basically what we have to do. 
 		Messenger<string>.AddListener("EtceteraAlertButtonClicked", OnAlertButtonClicked);
@@ -83,6 +83,14 @@ public class AskForReview : MonoBehaviour
 		{
 			CheckForReviewPrompt();
 		}
+	}
+
+	void OnDestroy()
+	{
+		Messenger<string>.RemoveListener("EtceteraAlertButtonClicked", OnAlertButtonClicked);
+		EtceteraAndroidManager.askForReviewWillOpenMarketEvent -= askForReviewWillOpenMarketEvent;
+		EtceteraAndroidManager.askForReviewRemindMeLaterEvent -= askForReviewRemindMeLaterEvent;
+		EtceteraAndroidManager.askForReviewDontAskAgainEvent -= askForReviewDontAskAgainEvent;
 	}
 
 	private int displayCount
@@ -145,12 +153,18 @@ public class AskForReview : MonoBehaviour
 			Log("Skipping review prompt, not enough time has passed since last prompt");
 			return false;
 		}
+		//  If the user hasn't played enough games yet, return false
+		else if(hasExceededPlayCount == false)
+		{
+			Log("Skipping review prompt, not enough games played");
+			return false;
+		}
 		//  Show the alert view...
 		else
 		{
 			Log("All checks passed, showing prompt for review!");
-			// The flag is set before the delay, and it stays true if the prompt is then skipped
-			// during gameplay.
+			// The flag is set before the delay, and cleared if the prompt is then skipped during
+			// gameplay.
 			StartCoroutine("ShowAlertPromptDelayed");
 			return true;
 		}
@@ -165,6 +179,7 @@ public class AskForReview : MonoBehaviour
 		if(ApplicationState.currentUserLocationInApplication != userAppLocation.kUserIn_Game) {
 			ShowAlertPrompt ();
 		} else {
+			isShowingReviewPrompt = false;
 			Log ("SKIPPING SHOW ALERT PROMPT, app state is user in game!");		
 		}
 	}

@@ -395,11 +395,17 @@ public class FlowTests
 	[Fact]
 	public void ReviewPromptWaitsADaySkipsMatchesAndFollowsTheAnswer()
 	{
+		// A new player is not asked; back in the menu after ten games, he is, and only the new menu hears the answer.
 		TestGame.StartToMainMenu();
+		EngineHost.RunSeconds( 0.5f );
+		Assert.Equal( 0, Count( "[Etcetera] review prompt" ) );
+		PlayerData.instance.playCount = 10;
+		TestGame.MainMenu();
 		EngineHost.RunSeconds( 0.5f );
 		Assert.Equal( 1, Count( "[Etcetera] review prompt" ) );
 		Assert.Equal( 1, PlayerPrefs.GetInt( "display_count_" + App.bundleVersion ) );
 		EtceteraAndroidManager.RaiseAskForReviewRemindMeLater();
+		Assert.Equal( 1, Count( "logEvent 'review_later'" ) );
 		Assert.False( AskForReview.instance.CheckForReviewPrompt() );
 
 		PlayerPrefs.SetString( "AskForReview_lastReview" + App.bundleVersion, System.DateTime.UtcNow.AddDays( -2 ).ToString( "r" ) );
