@@ -23,17 +23,26 @@ public class Analytics2Sender : MonoBehaviour
 	
 	private void Start()
 	{
-		LogEvent();
+		if(eventTrigger == EventTrigger.OnStart)
+		{
+			LogEvent();
+		}
 	}
 	
 	private void OnButtonClick()
 	{
-		LogEvent();
+		if(eventTrigger == EventTrigger.OnClick)
+		{
+			LogEvent();
+		}
 	}
 	
 	private void OnButtonPress()
 	{
-		LogEvent();
+		if(eventTrigger == EventTrigger.OnPress)
+		{
+			LogEvent();
+		}
 	}
 	
 	private void LogEvent()

@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections;
 
 /// <summary>
-/// Logs an event with three categories on start, click and press, whatever eventTrigger says.
+/// Logs an event with three categories on the start, click or press that eventTrigger picks.
 /// </summary>
 public class AnalyticsSender : MonoBehaviour
 {
@@ -23,17 +23,26 @@ public class AnalyticsSender : MonoBehaviour
 	
 	private void Start()
 	{
-		LogEvent();
+		if(eventTrigger == EventTrigger.OnStart)
+		{
+			LogEvent();
+		}
 	}
 	
 	private void OnButtonClick()
 	{
-		LogEvent();
+		if(eventTrigger == EventTrigger.OnClick)
+		{
+			LogEvent();
+		}
 	}
 	
 	private void OnButtonPress()
 	{
-		LogEvent();
+		if(eventTrigger == EventTrigger.OnPress)
+		{
+			LogEvent();
+		}
 	}
 	
 	private void LogEvent()

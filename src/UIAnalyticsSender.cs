@@ -16,7 +16,7 @@ public class UIAnalyticsSender : MonoBehaviour
 	public float aggregateDelay = 1f;
 	
 	private int queueCount = 0;
-	private float lastTrigger = 0f;
+	private float lastTrigger = float.NegativeInfinity;
 
 	void Start () 
 	{
@@ -81,9 +81,9 @@ public class UIAnalyticsSender : MonoBehaviour
 	{
 		get
 		{
-			// The value sent is eventValue times queueCount. For example, 3 presses with a value
-			// of 2 give a queueCount of 6 and send 12.
-			return eventValue * queueCount;
+			// The value sent is queueCount. For example, 3 aggregated presses with a value of 2
+			// give a queueCount of 6 and send 6.
+			return queueCount;
 		}
 	}
 	

@@ -58,7 +58,6 @@ public class ScreenHelperTests
 	public void HelperButtonsOpenAndConfirmWithTheirNoiseAndEvents()
 	{
 		TestGame.StartToMainMenu();
-		// The UI event waits a second from the start, as between clicks.
 		EngineHost.RunSeconds( 1f );
 		Press( "Website Button" );
 		Assert.True( TestGame.Logged( "web view '': http://www.gamestudio.example/" ) );
@@ -89,6 +88,10 @@ public class ScreenHelperTests
 		Assert.Equal( 2, PlayerPrefs.GetInt( "TimesLaunched" ) );
 		Assert.True( TestGame.Logged( "logEvent 'second_launch_menu'" ) );
 		Assert.False( TestGame.Logged( "first_launch_menu" ) );
+		// A funnel sender set for clicks sends on each click only.
+		Analytics2Sender clicks = Find( "Website Button" ).AddComponent<Analytics2Sender>();
+		clicks.eventName = "second_launch_click";
+		clicks.eventTrigger = EventTrigger.OnClick;
 
 		// A second click within a second of the first sends no UI event.
 		EngineHost.RunSeconds( 1f );
@@ -99,6 +102,7 @@ public class ScreenHelperTests
 		EngineHost.RunSeconds( 1f );
 		Press( "Website Button" );
 		Assert.Equal( 2, Count( "'website_clicked'" ) );
+		Assert.Equal( 3, Count( "'second_launch_click'" ) );
 	}
 
 	[Fact]
