@@ -38,9 +38,7 @@ public class Translations : MonoBehaviour
 		{
 			if(_instance == null)
 			{
-				// A MonoBehaviour created with new is not attached to a GameObject; Unity warns
-				// about this, and == null on such an object can still compare as null.
-				_instance = new Translations();
+				_instance = new GameObject("Translations").AddComponent<Translations>();
 			}
 			return _instance;
 		}
@@ -169,13 +167,17 @@ public class Translations : MonoBehaviour
 		
 		foreach ( XmlNode l in mnodes )
 		{
-			// The "named" attribute has to come first: the loop below starts at index 1 and treats
-			// every other attribute as a language code.
+			// The "named" attribute may come anywhere: the loop below skips it and treats every
+			// other attribute as a language code.
 			string key = l.Attributes["named"].Value;
 			Dictionary<LanguageId, string> wordlist = new Dictionary<LanguageId, string>();
 			
-			for(int i = 1; i < l.Attributes.Count; i++)
+			for(int i = 0; i < l.Attributes.Count; i++)
 			{
+				if ( l.Attributes[i].Name == "named" )
+				{
+					continue;
+				}
 				string message = l.Attributes[i].Value;
 				// Any attribute name that is not a LanguageId throws, and the whole load aborts
 				// with no table stored.
