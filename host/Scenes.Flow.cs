@@ -91,7 +91,7 @@ public static partial class Scenes
 		Button( panel.transform, "Missions Button", m.flowManager, "pushMissionScreen" );
 		Button( panel.transform, "Connect Facebook Button", m.flowManager, "pushFacebegScreen" );
 		Button( panel.transform, "Endless Survey Button", m.mainMenuManager, "endlessSurveyButtonPressed" );
-		Build.Child<MissionCompleteNotification>( panel.transform, "Mission Complete Notification" );
+		SpriteNode( panel.transform, "Mission Complete Notification" ).AddComponent<MissionCompleteNotification>();
 	}
 
 	static partial void BuildOptionsScreen( MainMenu m )

@@ -247,8 +247,10 @@ public class FlowManager : MonoBehaviour
 	void pushInitialPanel(FlowManagerPanels targetPanel)
 	{
 		pushPanel(targetPanel);
-		// Snaps the first panel to the origin so it shows without waiting for a transition.
-		panelFromEnum(targetPanel).transform.position = Vector3.zero;
+		// Snaps the first panel to the origin so it shows without waiting for a transition; an
+		// enum with no panel pushed nothing and is skipped.
+		if(panelFromEnum(targetPanel) != null)
+			panelFromEnum(targetPanel).transform.position = Vector3.zero;
 	}
 	
 	private System.Collections.IEnumerator StartRainbowAnimation()

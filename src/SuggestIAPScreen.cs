@@ -5,6 +5,7 @@ public class SuggestIAPScreen : MonoBehaviour
 {
 	private Properties _sku;
 	public SpriteText _description;
+	private string _descriptionFormat;
 	
 	private static SuggestIAPScreen _instance;
 
@@ -43,7 +44,9 @@ public class SuggestIAPScreen : MonoBehaviour
 	{
 		_sku = StoreManager.instance.SuggestSkuForCoinDifference( coinDiff );
 		var quantity = _sku.GetInt("bounty");
-		_description.Text = _description.Text.Replace( "{quantity}", quantity.ToString( "n0" ) );
+		// The label's own text is the format, kept from the first show since each show replaces it.
+		if( _descriptionFormat == null ) _descriptionFormat = _description.Text;
+		_description.Text = _descriptionFormat.Replace( "{quantity}", quantity.ToString( "n0" ) );
 
 		var pos = transform.localPosition;
 		pos.x = 0f;
@@ -73,6 +76,8 @@ public class SuggestIAPScreen : MonoBehaviour
 
 		if(store.canMakePayments)
 		{
+			// A purchase that failed or was cancelled left its handler subscribed; it is not added twice.
+			store.userPurchaseRewarded -= purchaseCompleted;
 			store.userPurchaseRewarded += purchaseCompleted;
 			store.PurchaseSku( _sku.GetString("sku"), false );
 		}

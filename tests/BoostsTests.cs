@@ -145,6 +145,43 @@ public class BoostsTests
 	}
 
 	[Fact]
+	public void TheSuggestionShowsEachDifferenceAndAPurchaseAfterAFailedOneIsHandledOnce()
+	{
+		// Past a million points, without the starting boost: every boost can be armed.
+		BoostManager b = EquipScreen();
+		Tap( b.activeBoostsManager.slots[0], "userSelectedButton" );
+		TestGame.PlayMatch( 21 );
+		b = PushBoostScreen();
+		SuggestIAPScreen suggest = b._suggestIAPScreen;
+		PlayerData.instance.setCoinsWithoutMultiplier( 1000 );
+		foreach( BoostTypes type in new[] { BoostTypes.CHAIN_BOMBS, BoostTypes.FIRE_ORANGE, BoostTypes.START_BOMB } )
+			Tap( Cell( b, type ), "userSelectedButton" );
+		Tap( b, "OnPlayButtonPressed" );
+		Assert.Equal( "Get 75,000 coins and play now?", suggest._description.Text );
+		Tap( suggest, "userHitNo" );
+		Tap( Cell( b, BoostTypes.START_BOMB ), "userSelectedButton" );
+		Tap( b, "OnPlayButtonPressed" );
+		Assert.Equal( "Get 20,000 coins and play now?", suggest._description.Text );
+
+		Tap( suggest, "userHitYes" );
+		EngineHost.RunSeconds( 1f );
+		Assert.True( TestGame.Logged( "[Etcetera] alert 'Error'" ) );
+		Tap( b, "OnPlayButtonPressed" );
+		GoogleIAB.payForTesting = true;
+		try
+		{
+			Tap( suggest, "userHitYes" );
+			Assert.True( EngineHost.RunUntil( () => Application.loadedLevelName == "Match", 300 ) );
+		}
+		finally
+		{
+			GoogleIAB.payForTesting = false;
+		}
+		Assert.Single( Debug.lines, l => l.Contains( "PURCHASED: " ) );
+		Assert.Equal( 1000 + 20000 - 2500, coins );
+	}
+
+	[Fact]
 	public void AddTimeCostsMoreEachStepUpToTheMaximumAndOpensTheStoreWhenShort()
 	{
 		EquipScreen();

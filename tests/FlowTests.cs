@@ -87,6 +87,11 @@ public class FlowTests
 		Assert.Equal( "Completion Screen", flow.currentPanelName );
 		TestGame.Relaunch();
 		Assert.Equal( "Play Screen", flow.currentPanelName );
+
+		// A saved name with no panel here (a lives screen's) falls back to the play screen.
+		PlayerPrefs.SetString( "FlowManager-DefaultPanel", "Lives Countdown Screen" );
+		TestGame.Relaunch();
+		Assert.Equal( "Play Screen", flow.currentPanelName );
 		Clean();
 	}
 
@@ -281,12 +286,16 @@ public class FlowTests
 	public void UnclaimedAchievementsShowTheNotificationAndLeadCompletionToTheMissions()
 	{
 		TestGame.StartToMainMenu();
-		Assert.False( Find( "Mission Complete Notification" ).activeSelf );
+		Renderer notification = Find( "Mission Complete Notification" ).renderer;
+		System.Func<bool> shown = () => notification.gameObject.activeSelf && notification.enabled;
+		Assert.False( shown() );
 		flow.pushPanel( FlowManagerPanels.CompletionScreen );
 		flow.completionScreen.userPressedEscape();
 		Assert.Equal( "Tournament Screen", flow.currentPanelName );
 
 		AchievementSystem.instance.getUnclaimedAchievements().Add( "Score 100,000" );
+		EngineHost.Frame();
+		Assert.True( shown() );
 		flow.pushPanel( FlowManagerPanels.CompletionScreen );
 		flow.completionScreen.userPressedEscape();
 		Assert.Equal( "Mission Screen", flow.currentPanelName );
