@@ -128,7 +128,7 @@ public class BoostManager : MonoBehaviour, GameScreen
 		LoadLastUsedBoosts();
 		
 		if (missionScreen == null) {
-			missionScreen = (MissionAchievementScreenManager) Instantiate(missionScreen);
+			missionScreen = GetComponent<MissionAchievementScreenManager>();
 		}
 	}
 	
@@ -227,14 +227,14 @@ public class BoostManager : MonoBehaviour, GameScreen
 		if(PlayerData.instance.GetGameMode() < SpectrumMode.PRACBROKEN) {
 			activeBoostsManager.DecrementBoostUseDisplays();
 			PlayerData.instance.subtractCoins(activeBoostsManager.totalCost);
+			
+			// Adds totalCost, the value last copied from activeBoostsManager.totalCost, which is the
+			// amount subtracted above.
+			_coinsSpent += totalCost;
+			SendAnalytics("spend", "boost_screen", string.Empty, _coinsSpent.ToString());
 		}
 		
 		Persistence.Save();
-		
-		// Adds totalCost, the value last copied from activeBoostsManager.totalCost, which is the
-		// amount subtracted above.
-		_coinsSpent += totalCost;
-		SendAnalytics("spend", "boost_screen", string.Empty, _coinsSpent.ToString());
 		
 		// count usage of each active boost
 		List<BoostTypes> aBoosts = activeBoostsManager.GetActiveBoosts();

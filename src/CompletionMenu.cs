@@ -54,7 +54,9 @@ public class CompletionMenu : MonoBehaviour, GameScreen
 
 		_spinStartTime = Time.time;
 		_totalSpinUpTime = 4.0f;
-		// Shows the starting value of zero before the count-up begins in Update.
+		// Shows the starting value of zero before the count-up begins in Update; no coconut's label
+		// animation is running yet.
+		_scoreAnimationTime = SCORE_ANIMATION_TIME;
 		SetScore( 0 );
 
 		// A score of -1 means no "LastScore" was stored, so the ticker never starts and the screen

@@ -28,8 +28,11 @@ public class IAPListItem : MonoBehaviour
 	{
 		// Throws if called before setProduct has stored a product.
 		priceText.Text = _product.currencySymbol + _product.price;
-		descriptionText.Text = _description;
+		setDescription(_description);
 		discountText.Text = _discountText;
+		// A discount that was set keeps its localized template.
+		if(_discountText != string.Empty)
+			setDiscountText(_discountText);
 		setBestDeal(_bestDeal);
 	}
 	

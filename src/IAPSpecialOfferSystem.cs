@@ -14,11 +14,11 @@ public class IAPSpecialOfferSystem
     }
 
     /// <summary>
-    /// forceShow is never read, so the availability check always applies.
+    /// forceShow skips the checker's wait.
     /// </summary>
     public void checkAndServe(Vector3 displayPoint, bool forceShow = false)
     {
-        if(!_checker.specialOfferAvailable(false))
+        if(!_checker.specialOfferAvailable(forceShow))
             return;
 
         GameObject dialog = Resources.Load("Limited IAP Offer Dialog") as GameObject;

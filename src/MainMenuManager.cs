@@ -204,6 +204,7 @@ public class MainMenuManager : MonoBehaviour
 		MessengerButton.RemoveListener(OnButtonPressed);
 		FacebookManager.sessionOpenedEvent -= OnFacebookLogin;
 		Messenger<string>.RemoveListener("EtceteraAlertButtonClicked", OnAlertButtonClicked);
+		MMAdManager.onAdPreloaded -= onAdPreloaded;
 
 	}
 		
