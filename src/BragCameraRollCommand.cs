@@ -12,13 +12,15 @@ public class BragCameraRollCommand : BragPhotoPostCommand
 	
 	override public void postPhoto(BragPhotoObject photo)
 	{
+		EtceteraAndroid.saveImageToGallery(photo.url, "Fruit Pop High Score");
 	}
 
     override public void execute()
     {
 		sendBragAnalytics("cameraroll_brag");
         _bragSystem.getPhoto(this);
-        // Marked complete at once, because getPhoto saves to the gallery without calling back.
+        // Marked complete at once; the screenshot reaches postPhoto, which saves it, before the
+        // screen is restored.
         _isComplete = true;
         _bragSystem.currentCommandFinished();
     }

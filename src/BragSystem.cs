@@ -105,8 +105,8 @@ public class BragSystem : MonoBehaviour
     }
 
     /// <summary>
-    /// Camera roll saves directly. Other states take one screenshot per initialize and reuse it for
-    /// later commands.
+    /// Camera roll takes a fresh screenshot, which the command saves to the gallery. Other states
+    /// take one screenshot per initialize and reuse it for later commands.
     /// </summary>
     public void getPhoto(BragPhotoPostCommand cmd)
     {
@@ -116,8 +116,7 @@ public class BragSystem : MonoBehaviour
 		if (_state == eBragState.BRAG_CAMERAROLL)
 		{
             // saving to camera roll
-            string saveName = "FP_" + Random.Range(0, 10000) + ".png";
-            EtceteraAndroid.saveImageToGallery(saveName, "Fruit Pop High Score");
+            _photoLoader.takePhoto( cmd );
 		}
         // photo has not been taken yet
         else if (_photo == null)

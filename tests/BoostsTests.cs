@@ -366,7 +366,8 @@ public class BoostsTests
 		Assert.Equal( -100000f, brag.logo.transform.localPosition.y );
 
 		Tap( brag, "selectCameraRoll" );
-		Assert.True( TestGame.Logged( "[Etcetera] save to gallery" ) );
+		string shot = Application.persistentDataPath + "/score_screenshot.png";
+		Assert.True( TestGame.Logged( "[Etcetera] save to gallery: " + shot ) && System.IO.File.Exists( shot ) );
 		Assert.False( brag.screenshotObjectsToHide[0].gameObject.activeSelf );
 		EngineHost.RunSeconds( 0.7f );
 		Assert.Equal( -550f, flash.localPosition.z );
@@ -377,7 +378,7 @@ public class BoostsTests
 		Tap( brag, "selectTwitter" );
 		EngineHost.RunSeconds( 3f );
 		Assert.True( TestGame.Logged( "[TwitterAndroid] post" ) );
-		Assert.True( System.IO.File.Exists( Application.persistentDataPath + "/score_screenshot.png" ) );
+		Assert.True( System.IO.File.Exists( shot ) );
 
 		Tap( brag, "selectFacebook" );
 		EngineHost.RunSeconds( 3f );
