@@ -75,6 +75,7 @@ public class FacebookHighscores : MonoBehaviour
 
 	bool _waiting;
 	Callback<object> _callback;
+	Callback<object> _postCallback;
 	FacebookHighscoreMethods _method = FacebookHighscoreMethods.None;
 
 	public string currentUserID
@@ -261,9 +262,8 @@ public class FacebookHighscores : MonoBehaviour
             Log("PostScore called with callback but _waiting = true; bailing.");
             return;
         }
-        // The callback is stored, but this path never sets _waiting, so it stays in place until a
-        // later graph request completes and then runs with that request's result.
-        _callback = callback;
+        // The callback runs with the server's answer to the post; posts never set _waiting.
+        _postCallback = callback;
         postScore(score);
     }
 
@@ -353,10 +353,13 @@ public class FacebookHighscores : MonoBehaviour
 	{
 		Log("zomg! facebook received custom request!");
 
-		// While the start button flag is set, results are dropped and _waiting stays true until
-		// OnEnable clears it.
+		// While the start button flag is set, results are dropped, but the request is still
+		// finished so later ones are not refused.
 		if (App.startButtonPressed)
+		{
+			OnFacebookDone();
 			return;
+		}
 
 		switch (_method)
 		{
@@ -393,7 +396,7 @@ public class FacebookHighscores : MonoBehaviour
 	{
 		Debug.Log("OnFacebookCustomRequestFailed");
 		LogError(error.ToString());
-		OnFacebookDone();
+		OnFacebookDone(null);
 	}
 
 	void OnFacebookDone()
@@ -425,6 +428,12 @@ public class FacebookHighscores : MonoBehaviour
 	void OnSafeHTTP(SafeHTTPResult result)
 	{
 		Log(result.text);
+		if (_postCallback != null)
+		{
+			Callback<object> callback = _postCallback;
+			_postCallback = null;
+			callback(result);
+		}
 	}
 
 	#region logging

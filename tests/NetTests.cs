@@ -171,9 +171,13 @@ public class NetTests : IDisposable
 		Assert.True( EngineHost.RunUntil( () => scores.currentUserID != string.Empty ) );
 		EngineHost.RunSeconds( 2f );
 
+		// the post's callback gets the server's answer, not a later graph result
+		object answer = null;
 		scores.postScore( 1200 );
-		scores.postScore( 800 );
+		scores.postScore( 800, r => answer = r );
+		scores.requestScores();
 		EngineHost.RunSeconds( 6f );
+		Assert.Contains( "success", Assert.IsType<SafeHTTPResult>( answer ).text );
 		Assert.Equal( new[] { "1200", "800" }, Sent( "post_score" ).Select( q => q["score"] ) );
 		Assert.Equal( scores.currentUserID, Sent( "post_score" )[0]["id"] );
 		Assert.Equal( 1200, FacebookHighscores.allTimeHighScore );

@@ -113,6 +113,19 @@ public class SocialTests
 	}
 
 	[Fact]
+	public void AScoresAnswerArrivingAfterPlayIsPressedStillLetsTheTournamentLoadAfterTheMatch()
+	{
+		Start( true );
+		TestGame.Press( "Boosts Button", "Play Screen" );
+		Assert.True( EngineHost.RunUntil( () => TestGame.Logged( "graph GET " + FacebookHighscores.fbAppId + "/scores" ) ) );
+		TestGame.PlayMatch( 0 );
+		TestGame.Press( "Tournament Button", "Play Screen" );
+		EngineHost.RunFrames( 5 );
+		Assert.Contains( Rows( FacebookTournament.instance ), r => r.playerID == me );
+		TestGame.AssertNoExceptions();
+	}
+
+	[Fact]
 	public void NudgeSendsTheScoreTextToAFriendOnceIn24Hours()
 	{
 		FacebookAndroid.addFriend( "400", "Nia Nudge", 700000 );
