@@ -395,9 +395,8 @@ public class FacebookTournament : MonoBehaviour, GameScreen
                 {
                     int totalGrowth = FBfriendCount - PlayerPrefs.GetInt(fbFriendOrig);
                     int dailyGrowth = FBfriendCount - PlayerPrefs.GetInt(fbFriendNow);
-                    TimeSpan timeSinceBeginning = now - lastMeasured;
-                    // Measured from the last report, not from the first connection, so at a daily
-                    // pace this is usually 1.
+                    TimeSpan timeSinceBeginning = now - System.DateTime.Parse(PlayerPrefs.GetString(fbFriendTime));
+                    // Measured from the first connection on this device.
                     int numberDays = timeSinceBeginning.Days;
 
                     PlayerPrefs.SetInt(fbFriendNow, FBfriendCount);
@@ -512,6 +511,7 @@ public class FacebookTournament : MonoBehaviour, GameScreen
             }
 
             loadingText.Text = Translations.Xlat("sharepop");
+            loadingText.gameObject.SetActive(true);
         }
     }
 
@@ -519,9 +519,8 @@ public class FacebookTournament : MonoBehaviour, GameScreen
     {
         public int Compare(SinglePlayerTournamentUser x, SinglePlayerTournamentUser y)
         {
-            // Sorts by score, highest first; it never returns 0, so equal scores have no stable
-            // order.
-            return (x.score <= y.score) ? 1 : -1;
+            // Sorts by score, highest first; equal scores compare as 0 and have no stable order.
+            return y.score.CompareTo(x.score);
         }
     }
 
@@ -641,11 +640,11 @@ public class FacebookTournament : MonoBehaviour, GameScreen
             // reserved for viewing a stats for a particular user
             spt.userId = snid;
 
-            // Runs for every row, including the player's, so the score stored in the response,
-            // already raised to the local score when higher, takes the final say.
+            // Runs for every row, including the player's, whose row keeps the local weekly best
+            // when the score stored in the response is lower.
             if (entryData.ContainsKey("score"))
             {
-                spt.score = (int)((long)entryData["score"]);
+                spt.score = Math.Max(spt.score, (int)((long)entryData["score"]));
             }
             results.Add(spt);
         }
