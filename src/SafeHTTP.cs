@@ -178,28 +178,36 @@ public class SafeHTTP : MonoBehaviour
             break;
         }
         
-        // This line runs for every method, so an unsupported or unknown method reaches it with www
-        // still null.
+        //  An unsupported or unknown method is answered at once with an error
+        if(www == null)
+        {
+            SafeHTTPResult failed = new SafeHTTPResult();
+            failed.error = "'" + requestObj.method + "' method not implemented";
+            if(requestObj.callback != null)
+                requestObj.callback(failed);
+            CheckRequestQ();
+            yield break;
+        }
         www.threadPriority = defaultThreadPriority;
         
         //  Add the object to the active requests list
         _activeRequests.Add(requestObj);
         
         //  When will we *stop* waiting for a request to happen?
-        float stop = Time.time + requestObj.timeout;
+        float stop = Time.realtimeSinceStartup + requestObj.timeout;
         
         //  Wait for the request to complete, or we're past the timeout
-        //  --> Using Time.time can cause strange results when Unity pauses
-        //      the game clock, ultimately resulting in requests always timing out. 
-        while(!www.isDone && (stop > Time.time))
-            yield return new WaitForSeconds(1.0f);
+        //  --> Real time, as Time.time stops when Unity pauses the game clock;
+        //      so does WaitForSeconds, so a paused game checks every frame. 
+        while(!www.isDone && (stop > Time.realtimeSinceStartup))
+            yield return Time.timeScale > 0 ? new WaitForSeconds(1.0f) : null;
         
         //  Create a result object to return to the caller
         SafeHTTPResult result = new SafeHTTPResult();
         if(www.isDone)
         {
-            // The response fields are copied only when the request finished with no error, so on
-            // failure or timeout the caller receives an empty result.
+            // The response fields are copied only when the request finished with no error; on
+            // failure only the error is, and on timeout the caller receives an empty result.
             if(www.error == null || www.error.Length <= 0)
             {
                 result.headers = www.responseHeaders;
@@ -209,15 +217,22 @@ public class SafeHTTP : MonoBehaviour
                 // On this branch the copied error is always null or empty.
                 result.error = www.error;
                 
-                if (www.texture != null)
+                //  Each read of www.texture makes a new texture, so it is read once
+                Texture2D texture = www.texture;
+                if (texture != null)
                 {
-                    result.texture = www.texture;
+                    result.texture = texture;
                 }
+            }
+            else
+            {
+                result.error = www.error;
             }
         }
         
         // A request counts as timed out whenever it had not finished by the deadline.
         result.timeout = www.isDone ? false : true;
+        www.Dispose();
         // The request is removed before the callback runs, so a request made from inside the
         // callback sees the freed slot.
         _activeRequests.Remove(requestObj);
@@ -296,8 +311,8 @@ public class SafeHTTP : MonoBehaviour
             result += entry.Key + "=" + WWW.EscapeURL((string)entry.Value) + "&";
         }
 
-        //  Chop off the last ampersand before returning
-        return result.Remove(result.Length - 1, 1);
+        //  Chop off the last ampersand (if any) before returning
+        return result.Length > 0 ? result.Remove(result.Length - 1, 1) : result;
     }
 
     /// <summary>

@@ -63,9 +63,9 @@ public class TimeManager : MonoBehaviour {
 	void Awake()
 	{
 		DontDestroyOnLoad(this);
-		// A saved time only counts as valid if the key exists; otherwise the "0.0" default is
-		// parsed and stays unused until a server reply arrives.
-		_lastServerTimeValid = PlayerPrefs.HasKey("lastServerTime");
+		// A saved time is from an earlier session, and the offset counts this session only, so
+		// it stays unused until this session's server reply arrives.
+		_lastServerTimeValid = false;
 		_lastServerTimeUTC = Convert.ToDouble(PlayerPrefs.GetString("lastServerTime", "0.0"));
 		_instance = this;
 
@@ -80,14 +80,14 @@ public class TimeManager : MonoBehaviour {
 	
     void Update()
     {
-        // The offset runs on unscaled frame deltas from game time, so it pauses whenever
+        // The offset and the cached time run on unscaled time, so they go on while
         // Time.timeScale is 0.
-        _timeOffset += Time.deltaTime;
+        _timeOffset += Time.unscaledDeltaTime;
 		//  Update the cached time after 0.5 seconds have passed since the last time we updated
-        if (Time.time - _lastCachedTimeUpdate > 0.5f)
+        if (Time.realtimeSinceStartup - _lastCachedTimeUpdate > 0.5f)
         {
 			UpdateCachedTime();
-			_lastCachedTimeUpdate = Time.time;
+			_lastCachedTimeUpdate = Time.realtimeSinceStartup;
         }
     }
 	#endregion
@@ -198,8 +198,7 @@ public class TimeManager : MonoBehaviour {
 	{		
 		//  Shortcut ...
 		bool noTimeout = !result.timeout;
-		// SafeHTTP sets error only on success, so a failed request also appears here with a null
-		// error; the JSON check below filters it out because the text is empty.
+		// A failed request comes with its error set.
 		bool noError = result.error == null;
 	
 		//  If there was no timeout, nor an error...

@@ -95,10 +95,10 @@ public class TimedEvent
 	{
 		get
 		{
-			// This is the time already spent in the current period, not the time remaining.
-			// Example: an elapsed time of 2500 with a duration of 1000 gives 500.
+			// This is the time left in the current period.
+			// Example: an elapsed time of 2250 with a duration of 1000 gives 750.
 			float eventTime = ((float)(elapsedTime / duration) % 1.0f);
-			return (eventTime * duration);
+			return (duration - eventTime * duration);
 		}
 	}
 

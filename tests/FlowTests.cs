@@ -378,6 +378,8 @@ public class FlowTests
 			int coins = PlayerData.instance.coins;
 			Press( "Claim Button", "Daily Coin Popup" );
 			Assert.Equal( coins + reward, PlayerData.instance.coins );
+			// a claim starts a full cooldown over again
+			Assert.InRange( new TimedEvent( "DailyCoinRewards", 24 * 3600000f ).timeUntilNextEvent, 23.9f * 3600000f, 24 * 3600000f );
 			Assert.Equal( -1000f, popup.transform.localPosition.y );
 		}
 		TestGame.Relaunch();

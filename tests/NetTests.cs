@@ -52,7 +52,7 @@ public class NetTests : IDisposable
 	}
 
 	[Fact]
-	public void ServerTimeReplacesAStaleSavedTimeButNotOneWithinFiveSeconds()
+	public void ServerTimeWithinFiveSecondsOfTheDeviceIsNotSavedAndAStaleSavedOneIsNotUsed()
 	{
 		Boot();
 		Launch();
@@ -60,12 +60,32 @@ public class NetTests : IDisposable
 		// the device clock agrees with the server: nothing to replace
 		Assert.False( PlayerPrefs.HasKey( "lastServerTime" ) );
 
-		PlayerPrefs.SetString( "lastServerTime", ( Now() - 3600 ).ToString() );
+		string stale = ( Now() - 3600 ).ToString();
+		PlayerPrefs.SetString( "lastServerTime", stale );
 		Relaunch();
 		Assert.Equal( 2, Sent( "get_time" ).Count );
-		// the reply is moved on by 0.8 of the time the request waited, in SafeHTTP's queue too
-		Assert.InRange( double.Parse( PlayerPrefs.GetString( "lastServerTime" ) ), Now() - 5, Now() + 5 );
-		Assert.InRange( TimeManager.instance.time, Now() - 5, Now() + 10 );
+		Assert.Equal( stale, PlayerPrefs.GetString( "lastServerTime" ) );
+		Assert.InRange( TimeManager.instance.time, Now() - 5, Now() + 5 );
+
+		// a pause through the time scale does not stop the time
+		Time.timeScale = 0f;
+		System.Threading.Thread.Sleep( 2000 );
+		EngineHost.RunSeconds( 1f );
+		Time.timeScale = 1f;
+		Assert.InRange( TimeManager.instance.time, Now() - 1, Now() + 1 );
+		TestGame.AssertNoExceptions();
+	}
+
+	[Fact]
+	public void SafeHTTPAnswersAnUnsupportedMethodWithAnErrorAndBuildsAnEmptyQuery()
+	{
+		Boot();
+		Launch();
+		SafeHTTPResult result = null;
+		SafeHTTP.instance.request( SafeHTTPMethod.PUT, AppSettings.Instance.ApiHostUrl, r => result = r );
+		EngineHost.Frame();
+		Assert.Contains( "PUT", result.error );
+		Assert.Equal( string.Empty, SafeHTTP.QueryFromHashtable( new System.Collections.Hashtable() ) );
 		TestGame.AssertNoExceptions();
 	}
 
@@ -199,7 +219,8 @@ public class NetTests : IDisposable
 		Assert.Equal( stale, PlayerPrefs.GetString( "lastServerTime" ) );
 		Assert.False( PlayerPrefs.HasKey( "VirtualRewardManager-LastPing" ) );
 		Assert.False( PlayerPrefs.HasKey( "LoginManager-LastPing" ) );
-		Assert.True( TestGame.Logged( "HTTP Response is null!" ) );
+		Assert.Contains( Debug.lines, l => l.Contains( "error talking to the server! result.error = " ) && !l.EndsWith( "= " ) );
+		Assert.InRange( TimeManager.instance.time, Now() - 5, Now() + 5 );
 		Assert.True( TestGame.Logged( "'init' was not accepted" ) );
 
 		Game.server.Start( new Uri( AppSettings.Instance.ApiHostUrl ).Port );

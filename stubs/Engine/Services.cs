@@ -14,6 +14,7 @@ namespace UnityEngine
 
 		public static float time { get; private set; }
 		public static float deltaTime { get; private set; }
+		public static float unscaledDeltaTime { get; private set; }
 		public static float smoothDeltaTime { get { return deltaTime; } }
 		public static float realtimeSinceStartup { get; private set; }
 
@@ -26,13 +27,14 @@ namespace UnityEngine
 		internal static void Advance( float frame )
 		{
 			deltaTime = frame * _timeScale;
+			unscaledDeltaTime = frame;
 			time += deltaTime;
 			realtimeSinceStartup += frame;
 		}
 
 		internal static void Reset()
 		{
-			time = deltaTime = realtimeSinceStartup = 0f;
+			time = deltaTime = unscaledDeltaTime = realtimeSinceStartup = 0f;
 			_timeScale = 1f;
 		}
 	}
