@@ -11,16 +11,15 @@ public class FallingTile
 	private float _fallAcceleration;
 	private float _maxFallRate;
 
-	public FallingTile(Tile tile_, Coord destination_)
+	public FallingTile(Tile tile_, Coord destination_, bool explosionBelow_)
 	{
 		tile = tile_;
 		tile.currentBehavior = IdleBehavior.Fall;
 		destination = destination_;
+		explosionBelow = explosionBelow_;
 		
 		float fallRateGlobal = Spectrum.instance.tileFallRate;
 		_startTime = Time.time;
-		// explosionBelow is always false while the constructor runs, so the non-bomb fall rate is
-		// the one used.
 		_initialSpeed = fallRateGlobal * (explosionBelow ? SpectrumGlobalRules.instance.fallRateBomb : SpectrumGlobalRules.instance.fallRate);
 		_fallAcceleration = fallRateGlobal * SpectrumGlobalRules.instance.fallAcceleration;
 		_maxFallRate = fallRateGlobal * SpectrumGlobalRules.instance.maxFallRate;
@@ -30,9 +29,9 @@ public class FallingTile
 	{
 		get {
 			float elapsedTime = Time.time - _startTime;
-			// Speed grows with the square of elapsed time and is capped, e.g. initial 2,
-			// acceleration 4, 0.5s gives 2 + 4·0.25 = 3.
-			float speed = _initialSpeed + _fallAcceleration * elapsedTime * elapsedTime;
+			// Speed grows linearly with elapsed time and is capped, e.g. initial 2,
+			// acceleration 4, 0.5s gives 2 + 4·0.5 = 4.
+			float speed = _initialSpeed + _fallAcceleration * elapsedTime;
 			return (speed > _maxFallRate ? _maxFallRate : speed);
 		}
 	}

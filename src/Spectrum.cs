@@ -313,8 +313,7 @@ public class Spectrum : MonoBehaviour
 	{
 		grid.SetTile(destination, tile);
 		fallingTiles.RemoveAll(falling => falling.tile == tile);
-		FallingTile fallingTile = new FallingTile(tile, destination);
-		fallingTile.explosionBelow = explosionColumns[destination.x];
+		FallingTile fallingTile = new FallingTile(tile, destination, explosionColumns[destination.x]);
 		fallingTiles.Add(fallingTile);
 	}
 

@@ -389,7 +389,7 @@ public class BoardTests
 		Assert.Equal( 1f, above.transform.localPosition.y );
 
 		EngineHost.RunFrames( 10 );
-		Assert.Equal( start + 4f * 0.25f, falling.fallVelocity, 3 );
+		Assert.Equal( start + 4f * 0.5f, falling.fallVelocity, 3 );
 		Assert.True( EngineHost.RunUntil( () => s.fallingTiles.Count == 0, 60 ) );
 		Assert.Equal( IdleBehavior.None, above.currentBehavior );
 		Assert.Equal( new Vector3( 0, 7, 0 ), At( s, 0, 7 ).transform.localPosition );
