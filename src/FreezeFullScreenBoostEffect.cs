@@ -13,7 +13,8 @@ public class FreezeFullScreenBoostEffect : FullScreenBoostEffect {
 	private float _progress;
 
 	/// <summary>
-	/// Fade lasts a quarter of a second, stepped every 0.05 seconds of invoke time.
+	/// Fade lasts a quarter of a second, stepped every 0.05 real seconds (every frame while
+	/// Time.timeScale is 0).
 	/// </summary>
 	private static float _fadeDuration = 0.25f;
 	
@@ -27,12 +28,11 @@ public class FreezeFullScreenBoostEffect : FullScreenBoostEffect {
 		Color c = mat.color;
 		// Linear blend from beginAlpha toward alpha by elapsed fraction, e.g. progress 0.125 gives
 		// halfway.
-		c.a = beginAlpha + ((_progress / _fadeDuration) * (alpha - beginAlpha));
+		c.a = beginAlpha + (Mathf.Clamp01(_progress / _fadeDuration) * (alpha - beginAlpha));
 		mat.color = c;		
 	}
 	
 	void updateAlphaLerp(float alpha, float beginAlpha) {
-		_fadeTime += Time.deltaTime;
 		updateAlphaLerpWithMaterial(alpha, beginAlpha, _leftMaterial);
 		updateAlphaLerpWithMaterial(alpha, beginAlpha, _rightMaterial);
 		updateAlphaLerpWithMaterial(alpha, beginAlpha, _topMaterial);
@@ -44,7 +44,7 @@ public class FreezeFullScreenBoostEffect : FullScreenBoostEffect {
 		_progress = Time.realtimeSinceStartup - _fadeTime;
 		updateAlphaLerp(1f, 0f);
 		if (_progress <= _fadeDuration) 
-			Invoke("fadeIn", 0.05f);
+			Invoke("fadeIn", 0.05f * Time.timeScale);
 	}
 
 	void fadeOut() {
@@ -53,7 +53,7 @@ public class FreezeFullScreenBoostEffect : FullScreenBoostEffect {
 		// Reschedules itself until the duration passes, then hides the renderers through the base
 		// class.
 		if (_progress <= _fadeDuration) 
-			Invoke("fadeOut", 0.05f);
+			Invoke("fadeOut", 0.05f * Time.timeScale);
 		else
 			base.hide();
 	}

@@ -207,6 +207,19 @@ public class BoardTests
 	}
 
 	[Fact]
+	public void TheFreezeEffectHiddenWhileTheBoardIsStillFrozenFadesOutOnRealTime()
+	{
+		Spectrum s = Match();
+		Activate( s, BoostTypes.ACTIVE_PAUSE );
+		s.FireGameBoost( 0 );
+		FreezeFullScreenBoostEffect effect = EngineHost.Find<FreezeFullScreenBoostEffect>();
+		effect.hide();
+		EngineHost.RunFrames( 15 );
+		Assert.Equal( 0f, Time.timeScale );
+		Assert.False( effect._top.renderer.enabled );
+	}
+
+	[Fact]
 	public void PauseEndsOnceASelectionOfThreeIsFinished()
 	{
 		Spectrum s = Match();
