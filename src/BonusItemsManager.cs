@@ -135,8 +135,7 @@ public class BonusItemsManager : MonoBehaviour
 	{
 		for(int i = 0; i < _clonedBonusItems.Count; ++i)
 		{
-			// Destroys the BonusItem components only, leaving the cloned GameObjects in the scene.
-			Object.Destroy(_clonedBonusItems[i]);
+			Object.Destroy(_clonedBonusItems[i].gameObject);
 		}
 		_clonedBonusItems.Clear();
 	}

@@ -317,10 +317,12 @@ public class BoostsTests
 		Assert.Equal( "START_BOMB", Persistence.GetString( "bonusBoost1" ) );
 		Assert.True( c.continueButton.activeSelf );
 
+		Assert.NotNull( GameObject.Find( "Bonus boost(Clone)" ) );
 		Tap( c.continueButton.GetComponent<CompletionOkayButton>(), "OnButtonPressed" );
 		Assert.Equal( "Equip Screen", FlowManager.instance.currentPanelName );
 		EngineHost.RunSeconds( 1.5f );
 		Assert.Equal( 3, UnityEngine.Object.FindObjectsOfType( typeof( BonusItem ) ).Length );
+		Assert.Null( GameObject.Find( "Bonus boost(Clone)" ) );
 		TestGame.AssertNoExceptions();
 	}
 
