@@ -65,10 +65,9 @@ public class Coord {
 	}
 	
 	/// <summary>
-	/// Equals compares by value but the hash is by reference, so equal coords can land in different
-	/// hash buckets.
+	/// Hashes by value like Equals, so a coord must not change while it is a key.
 	/// </summary>
 	public override int GetHashCode() {
-		return base.GetHashCode();
+		return (x << 16) ^ y;
 	}
 }
