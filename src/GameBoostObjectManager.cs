@@ -7,10 +7,10 @@ public class GameBoostObjectManager {
 	}
 
 	/// <summary>
-	/// Only empties the lists: finalisation runs off the main thread, so running boosts are ended
-	/// by clearActiveBoosts before the match leaves, not here.
+	/// Stops running boosts during finalisation so their end logic still runs.
 	/// </summary>
 	~GameBoostObjectManager() {
+		clearActiveBoosts();
 		_boostObjects.RemoveRange(0, _boostObjects.Count);
 		_executingBoostObjects.RemoveRange(0, _executingBoostObjects.Count);
 	}
