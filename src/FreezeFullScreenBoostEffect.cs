@@ -33,6 +33,7 @@ public class FreezeFullScreenBoostEffect : FullScreenBoostEffect {
 	}
 	
 	void updateAlphaLerp(float alpha, float beginAlpha) {
+		_fadeTime += Time.deltaTime;
 		updateAlphaLerpWithMaterial(alpha, beginAlpha, _leftMaterial);
 		updateAlphaLerpWithMaterial(alpha, beginAlpha, _rightMaterial);
 		updateAlphaLerpWithMaterial(alpha, beginAlpha, _topMaterial);

@@ -217,6 +217,7 @@ public class BoardTests
 		EngineHost.RunFrames( 15 );
 		Assert.Equal( 0f, Time.timeScale );
 		Assert.False( effect._top.renderer.enabled );
+		s.gameBoosts.clearActiveBoosts();
 	}
 
 	[Fact]
