@@ -78,7 +78,7 @@ public class Analytics2Sender : MonoBehaviour
 			string category2 = "Play2";
 			string category3 = "";
 			
-			if((bool)AnalyticsManager.instance)
+			if(AnalyticsManager.instance)
 			{
 				AnalyticsManager.category1 = category1;
 				AnalyticsManager.category2 = category2;

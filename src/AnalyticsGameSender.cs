@@ -84,7 +84,7 @@ public class AnalyticsGameSender : MonoBehaviour
 		}
 		else
 		{
-			if((bool)AnalyticsManager.instance)
+			if(AnalyticsManager.instance)
 			{
 				// The summed queueCount is not passed on; each send reports eventValue.
 				AnalyticsManager.eventValue = eventValue;

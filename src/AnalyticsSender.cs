@@ -91,7 +91,7 @@ public class AnalyticsSender : MonoBehaviour
 		{
 			return;
 		}
-		if((bool)AnalyticsManager.instance)
+		if(AnalyticsManager.instance)
 		{
 			AnalyticsManager.category1 = category1;
 			AnalyticsManager.category2 = category2;

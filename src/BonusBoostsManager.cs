@@ -35,7 +35,7 @@ public class BonusBoostsManager : MonoBehaviour
 		}
 		
 		// center the shown bonus slots depending on how many we have
-		float xOffset = ((-((float)index - 1f)) * 0.5f) * slotWidth;
+		float xOffset = ((-(index - 1f)) * 0.5f) * slotWidth;
 		// More stored keys than slots would already have failed in SetSlotBoost with an index
 		// error.
 		for(int i = 0; i < slots.Length; i++)

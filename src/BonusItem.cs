@@ -124,7 +124,7 @@ public class BonusItem : MonoBehaviour
 		if(coinsGiven > 0)
 		{
 			// With variance 0.25 and 100 coins this gives 75 to 125, truncated toward zero.
-			int coinsToGive = (int)((float)coinsGiven * (1f + Random.Range(-coinVariance, coinVariance)));
+			int coinsToGive = (int)(coinsGiven * (1f + Random.Range(-coinVariance, coinVariance)));
 			if(bonusText != null && bonusText.text != null)
 			{
 				bonusText.text.Text = coinsToGive.ToString();

@@ -615,9 +615,7 @@ public class BoostManager : MonoBehaviour, GameScreen
 	}
 	
 	void SendAnalytics(string mainCategoryFolder, string categoryFolder, string folder, string eventName) {
-		// The explicit bool cast uses Unity's object check, so a destroyed manager counts as
-		// missing.
-		if((bool) AnalyticsManager.instance) {
+		if(AnalyticsManager.instance) {
 			AnalyticsManager.category1 = mainCategoryFolder;
 			AnalyticsManager.category2 = categoryFolder;
 			AnalyticsManager.category3 = folder;

@@ -183,17 +183,17 @@ public class FlowManager : MonoBehaviour
 			_screens = new Dictionary<string, GameScreen>();
 		}
 		
-		_screens.Add(iapScreenPanel.name,			(GameScreen)storeScreen);	
-		_screens.Add(completionScreenPanel.name,	(GameScreen)completionScreen);	
-		_screens.Add(optionsScreenPanel.name,		(GameScreen)optionsScreen);	
-		_screens.Add(languageScreenPanel.name,		(GameScreen)languageScreen);	
-		_screens.Add(supportScreenPanel.name,		(GameScreen)supportScreen);	
-		_screens.Add(equipScreenPanel.name,			(GameScreen)equipScreen);	
-		_screens.Add(tournamentScreenPanel.name,	(GameScreen)tournamentScreen);	
-		_screens.Add(facebegScreenPanel.name,		(GameScreen)facebegScreen);	
-		_screens.Add(missionScreenPanel.name,		(GameScreen)missionScreen);	
-		_screens.Add(playScreenPanel.name,			(GameScreen)playScreen);
-		_screens.Add(rewardPopupScreenPanel.name,	(GameScreen)rewardPopupScreen);
+		_screens.Add(iapScreenPanel.name,			storeScreen);	
+		_screens.Add(completionScreenPanel.name,	completionScreen);	
+		_screens.Add(optionsScreenPanel.name,		optionsScreen);	
+		_screens.Add(languageScreenPanel.name,		languageScreen);	
+		_screens.Add(supportScreenPanel.name,		supportScreen);	
+		_screens.Add(equipScreenPanel.name,			equipScreen);	
+		_screens.Add(tournamentScreenPanel.name,	tournamentScreen);	
+		_screens.Add(facebegScreenPanel.name,		facebegScreen);	
+		_screens.Add(missionScreenPanel.name,		missionScreen);	
+		_screens.Add(playScreenPanel.name,			playScreen);
+		_screens.Add(rewardPopupScreenPanel.name,	rewardPopupScreen);
 		_screens.Add(statsScreenPanel.name,		null);
 
 		if(_panelList != null)

@@ -385,7 +385,7 @@ public class SafeHTTP : MonoBehaviour
                 //  Then add a new instance of the object, attach it's runtime script, and finish it's creation. 
                 GameObject obj = new GameObject();
                 // The new object is never set inactive, so the first request goes out immediately.
-                _instance = (SafeHTTP)obj.AddComponent<SafeHTTP>();
+                _instance = obj.AddComponent<SafeHTTP>();
                 
                 //  Set the singleton instance not to destroy
                 DontDestroyOnLoad(obj);

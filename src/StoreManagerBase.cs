@@ -442,11 +442,11 @@ public class StoreManagerBase : MonoBehaviour, GameScreen
 	{
 		public int Compare( StoreKitProduct x, StoreKitProduct y )
 		{
-			var xprice = float.Parse( (x as StoreKitProduct).price );
-			var yprice = float.Parse((y as StoreKitProduct).price );
+			var xprice = float.Parse( x.price );
+			var yprice = float.Parse(y.price );
 			
-			if( ( x as StoreKitProduct).price == ( y as StoreKitProduct ).price )
-				return string.Compare( ( x as StoreKitProduct ).title, ( y as StoreKitProduct).title );
+			if( x.price == y.price )
+				return string.Compare( x.title, y.title );
 			return  xprice >= yprice ? -1 : 1;
 		}
 	}

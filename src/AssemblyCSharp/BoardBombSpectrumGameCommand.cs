@@ -20,7 +20,7 @@ namespace AssemblyCSharp
 			// Destroys the second half first, drops tiles, then the first half; e.g. a 6x8 grid
 			// splits at index 24.
 			int numTiles = spectrum.grid.dimensions.x * spectrum.grid.dimensions.y;
-			int halfNumTiles = (int)((float)numTiles * 0.5f);
+			int halfNumTiles = (int)(numTiles * 0.5f);
 
 			for (int i = halfNumTiles; i < numTiles; ++i) {
 				spectrum.DestroyTile(allTiles[i], true);

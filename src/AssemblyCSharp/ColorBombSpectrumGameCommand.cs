@@ -17,7 +17,7 @@ namespace AssemblyCSharp
 			int[] colorTiles = new int[(int)TileType.GoldChain];
 			for (int i = 0; i < tiles.Length; ++i ) {
 				Tile tile = tiles[i];
-				if (tile != null && (int)tile.type <= (int)TileType.GoldChain)
+				if (tile != null && tile.type <= TileType.GoldChain)
 					colorTiles[(int)tile.type-1]++;
 			}
 			

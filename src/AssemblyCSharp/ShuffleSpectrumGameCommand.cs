@@ -36,7 +36,7 @@ public class ShuffleSpectrumGameCommand : SpectrumGameCommand {
 				Tile thisTile = copyOfAllTiles[i];
 				// Special tiles above GoldChain are pulled out and placed just after a
 				// colour-group boundary, one per group.
-				if ((int)thisTile.type > (int)TileType.GoldChain) {
+				if (thisTile.type > TileType.GoldChain) {
 					toRemove.Add(thisTile);
 				} else if (thisTile.type != prevTile) {
 					prevTile = thisTile.type;
