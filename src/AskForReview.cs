@@ -330,8 +330,7 @@ public class AskForReview : MonoBehaviour
 		get 
 		{ 
 			if (Persistence.HasKey (lastPromptKey)) {
-				string val = Persistence.GetString (lastPromptKey);
-				return val;
+				return Persistence.GetString (lastPromptKey);
 			} else {
 				// A fixed date far in the past makes the first check always expire.
 				return "2000-01-01";			

@@ -486,10 +486,9 @@ public class FacebookTournament : MonoBehaviour, GameScreen
                         else
                         {
                             Log("3) no score exists from FB, creating default score of 0");
-                            long zero = 0;
                             // Rows without a score get 0 so the list builder can read a score from
                             // every entry.
-                            entryData.Add("score", zero);
+                            entryData.Add("score", 0L);
                         }
                     }
                 }

@@ -109,8 +109,7 @@ public class StoreManagerBase : MonoBehaviour, GameScreen
 			UnlockScreen();
 			if( _purchasingSku != null )
 			{
-				var sku = _purchasingSku;
-				PurchaseSku( sku,true );
+				PurchaseSku( _purchasingSku,true );
 				_purchasingSku = null;
 			}
 

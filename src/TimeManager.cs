@@ -138,8 +138,7 @@ public class TimeManager : MonoBehaviour {
 	{
 		get
 		{
-			double timestamp = (DateTime.UtcNow - unixEpoch).TotalSeconds;
-			return timestamp;
+			return (DateTime.UtcNow - unixEpoch).TotalSeconds;
 		}
 	}
 

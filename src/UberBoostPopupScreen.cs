@@ -51,11 +51,9 @@ public class UberBoostPopupScreen : MonoBehaviour {
 	}
 
 	private void changeZPosition(GameObject obj,float zPos) {
-		var claimButton = obj;
-
-		Vector3 v3 = claimButton.transform.localPosition;
+		Vector3 v3 = obj.transform.localPosition;
 		v3.z = zPos;
-		claimButton.transform.localPosition = v3;
+		obj.transform.localPosition = v3;
 	}
 
 	public void toggleAffordable(bool affordable) {

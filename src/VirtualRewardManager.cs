@@ -90,8 +90,7 @@ public class VirtualRewardManager : MonoBehaviour
 	
 	private static VirtualRewardManager FindInstance()
 	{
-		VirtualRewardManager objects  = FindObjectOfType(typeof(VirtualRewardManager)) as VirtualRewardManager;
-		return objects;
+		return FindObjectOfType(typeof(VirtualRewardManager)) as VirtualRewardManager;
 	}
 	
 	// Use this for initialization

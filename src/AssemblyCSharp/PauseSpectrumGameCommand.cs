@@ -72,8 +72,7 @@ namespace AssemblyCSharp
 
 		public override bool shelf (BoostTypes type)
 		{
-			BoostTypes t = type;
-			switch(t) {
+			switch(type) {
 			case BoostTypes.ACTIVE_COLORBOMB: 
 				// Resetting the start to 0 makes elapsed time huge, so the freeze completes on its
 				// next update after a colour bomb.
