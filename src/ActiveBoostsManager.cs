@@ -109,7 +109,7 @@ public class ActiveBoostsManager : MonoBehaviour
         selectedBoostSlot.FeedBoostData(boost, boost.inUse);
         // The handler is added on every fill and ClearData here does not remove it, so refilling
         // the same slot can stack handlers.
-        selectedBoostSlot.userSelectedActiveSlot += new System.Action<BoostTypes>(this.UserSelectedActiveSlot);
+        selectedBoostSlot.userSelectedActiveSlot += this.UserSelectedActiveSlot;
         this.UpdateNextAvailableSlot();
         return selectedBoostSlot;
     }

@@ -13,7 +13,7 @@ public class BonusItem : MonoBehaviour
 	public float coinVariance;
 	public string boostGiven;
 	
-	[System.SerializableAttribute]
+	[System.Serializable]
 	public class AnimationToPlay
 	{
 		public SpriteSheet spriteSheet;
@@ -29,7 +29,7 @@ public class BonusItem : MonoBehaviour
 	public float hideDelay;
 	public bool alwaysClone = false;
 
-	[System.SerializableAttribute]
+	[System.Serializable]
 	public class BonusText
 	{
 		public SpriteText text;

@@ -654,7 +654,7 @@ public class FacebookTournament : MonoBehaviour, GameScreen
             results.AddRange( users );
         }
 
-        results.Sort(default(TournamentCellSorter));
+        results.Sort(new TournamentCellSorter());
 
         // render all tournament cells
         foreach (SinglePlayerTournamentUser data2 in results)

@@ -134,7 +134,7 @@ public class LoginManager : MonoBehaviour
 		lastSuccessfulPing = DateTime.MinValue;
 	}
 
-	void OnApplicationPause(Boolean pause) {
+	void OnApplicationPause(bool pause) {
         if (!pause) {
             Sync();
         }

@@ -6,8 +6,6 @@ using UnityEngine;
 
 public class Translations : MonoBehaviour
 {
-    private static Dictionary<string, int> cd;
-
     //make us a singleton please
     private static Translations _instance = null;
 
