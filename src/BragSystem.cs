@@ -38,9 +38,9 @@ public class BragSystem : MonoBehaviour
         for (int i = 0; i < objects.Count; i++)
         {
             GameObject obj = objects[i];
-            Vector3 pa = obj.transform.localPosition;
-            pa.z = zBegin + i;
-            obj.transform.localPosition = pa;
+            Vector3 position = obj.transform.localPosition;
+            position.z = zBegin + i;
+            obj.transform.localPosition = position;
         }
     }
 

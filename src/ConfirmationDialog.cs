@@ -9,9 +9,9 @@ public class ConfirmationDialog : MonoBehaviour
 
 	void setZ(float z)
 	{
-		Vector3 boardTransform = transform.localPosition;
-		boardTransform.z = z;
-		transform.localPosition = boardTransform;		
+		Vector3 position = transform.localPosition;
+		position.z = z;
+		transform.localPosition = position;		
 	}
 	
 	public void userPressedOK()

@@ -657,13 +657,13 @@ public class FacebookTournament : MonoBehaviour, GameScreen
         results.Sort(new TournamentCellSorter());
 
         // render all tournament cells
-        foreach (SinglePlayerTournamentUser data2 in results)
+        foreach (SinglePlayerTournamentUser userData in results)
         {
             GameObject listItem = (GameObject)Instantiate(soloFBTournamentPrefab, Vector3.zero, Quaternion.identity);
             SoloTournamentListItem item = listItem.GetComponent<SoloTournamentListItem>();
             UIListItemContainer listContainer = listItem.GetComponent<UIListItemContainer>();
             item.tournament = this;
-            item.InitializeWithUser(data2);
+            item.InitializeWithUser(userData);
 
             fbTournamentScrollList.AddItem(listContainer);
             
@@ -678,14 +678,14 @@ public class FacebookTournament : MonoBehaviour, GameScreen
             item.SetBadge(singleTournamentBuilder.GetBadgeForPosition(position));
             item.position.Text = (position > 3) ? position.ToString() : string.Empty;
 
-            if (data2.fbUserType == USER_TYPE.kFB_USER_SERVER)
+            if (userData.fbUserType == USER_TYPE.kFB_USER_SERVER)
             {
-                item.icon.renderer.material.mainTexture = data2.texture;
+                item.icon.renderer.material.mainTexture = userData.texture;
             }
             else
             {
-                StartCoroutine(loadImage(item, data2.texturePath));
-                if (data2.fbUserType == USER_TYPE.kFB_USER_SELF)
+                StartCoroutine(loadImage(item, userData.texturePath));
+                if (userData.fbUserType == USER_TYPE.kFB_USER_SELF)
                 {
                     // Position was already incremented, so the zero-based row index is position -
                     // 1.

@@ -57,7 +57,7 @@ public class FlowManager : MonoBehaviour
 	public bool verbose = true;
 	public bool dontAutoProgress = false;
 	
-	private static string _flowName;
+	private static string _panelName;
 	private static FlowManagerFlows _currentFlow = FlowManagerFlows.NewUser;
 	
 	private GameObject[] _newUserGameObjects;
@@ -355,47 +355,47 @@ public class FlowManager : MonoBehaviour
 	}
 	public string getPanelName()
 	{
-		return _flowName;
+		return _panelName;
 	}
 	void setPanelName(FlowManagerPanels panel)
 	{
 		switch(panel)
 		{
 		case FlowManagerPanels.CompletionScreen:
-			_flowName = "CompletionScreen";
+			_panelName = "CompletionScreen";
 			break;
 		case FlowManagerPanels.IAPScreen:
-			_flowName = "IAPScreen";
+			_panelName = "IAPScreen";
 			break;
 		case FlowManagerPanels.OptionsScreen:
-			_flowName = "OptionsScreen";
+			_panelName = "OptionsScreen";
 			break;
 		case FlowManagerPanels.LanguageScreen:
-			_flowName = "LanguageScreen";
+			_panelName = "LanguageScreen";
 			break;
 		case FlowManagerPanels.SupportScreen:
-			_flowName = "SupportScreen";
+			_panelName = "SupportScreen";
 			break;
 		case FlowManagerPanels.PlayScreen:
-			_flowName = "PlayScreen";
+			_panelName = "PlayScreen";
 			break;
 		case FlowManagerPanels.EquipScreen:
-			_flowName = "EquipScreen";
+			_panelName = "EquipScreen";
 			break;
 		case FlowManagerPanels.TournamentScreen:
-			_flowName = "TournamentScreen";
+			_panelName = "TournamentScreen";
 			break;
 		case FlowManagerPanels.FacebegScreen:
-			_flowName = "FacebegScreen";
+			_panelName = "FacebegScreen";
 			break;
 		case FlowManagerPanels.MissionScreen:
-			_flowName = "MissionScreen";
+			_panelName = "MissionScreen";
 			break;
 		case FlowManagerPanels.StatsScreen:
-			_flowName = "StatsScreen";
+			_panelName = "StatsScreen";
 			break;
 		case FlowManagerPanels.RewardPopupScreen:
-			_flowName = "RewardPopupScreen";
+			_panelName = "RewardPopupScreen";
 			break;
 		}
 	}

@@ -426,9 +426,9 @@ public class MainMenuManager : MonoBehaviour
 		{
 			int coinBonus = PlayerData.instance.lives*2500;
 			
-			string obliterationBonusInfo = "NO MORE LIVES! Your lives balance of " + PlayerData.instance.lives 
+			string livesConversionInfo = "NO MORE LIVES! Your lives balance of " + PlayerData.instance.lives 
 				+ " lives was converted into " + coinBonus + " coins!";
-			oneButtonPopup.displayWithMessageAndPosition(obliterationBonusInfo, new Vector3(0f, 0f, -50f));
+			oneButtonPopup.displayWithMessageAndPosition(livesConversionInfo, new Vector3(0f, 0f, -50f));
 			
 			PlayerData.instance.addCoins(coinBonus);
 			
@@ -446,10 +446,10 @@ public class MainMenuManager : MonoBehaviour
 	{
 		if(BoostManager.instance.HasUnlockedNewBoosts()) {
 
-			string obliterationBonusInfo = "BOOST UNLOCKED! You unlocked a new boost with your high score of " 
+			string boostUnlockedInfo = "BOOST UNLOCKED! You unlocked a new boost with your high score of " 
 				+ FacebookHighscores.allTimeHighScore.ToString("n0") + " points!";
 			
-			oneButtonPopup.displayWithMessageAndPosition(obliterationBonusInfo, new Vector3(0f, 0f, -50f));
+			oneButtonPopup.displayWithMessageAndPosition(boostUnlockedInfo, new Vector3(0f, 0f, -50f));
 			
 			BoostManager.instance.SaveLastUnlockedBoostCount();
 			

@@ -68,13 +68,13 @@ public class Translations : MonoBehaviour
 		case "Portuguese":
 			return LanguageId.pt;
 		case "Korean":
-			// Unrecognized system languages fall back to English.
 			return LanguageId.kp;
 		case "Chinese":
 			return LanguageId.cn;
 		case "Klingon":
 			return LanguageId.kl;
 		default:
+			// Unrecognized system languages fall back to English.
 			return LanguageId.en;
 		}
 	}

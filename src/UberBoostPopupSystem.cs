@@ -162,8 +162,8 @@ public class UberBoostPopupSystem
 
 	public void reset() {
 
-		foreach(var key in _popupData.Values){
-			key.reset();
+		foreach(var calculator in _popupData.Values){
+			calculator.reset();
 		}
 	}
 	
