@@ -122,6 +122,7 @@ public class BoardTests
 		EngineHost.RunSeconds( 2f );
 		Assert.Equal( time + 4f - 1f / 30, s.timeLeft, 2 );
 		TestGame.AssertNoExceptions();
+		s.gameBoosts.clearActiveBoosts();
 	}
 
 	[Fact]
